@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace MineLia.Tests
+{
+    /// <summary>
+    /// プログラムを Program.Main から UI スレッドで起動し、テストから操作するための補助。
+    /// setting.xml は実行ファイルの横に置かれるので、起動前に消して初回起動の状態にする。
+    /// </summary>
+    public static class Ui
+    {
+        public static MainForm main;
+        public static bool startDialogOpened;
+        static readonly object startLock = new object();
+
+        public static void start()
+        {
+            lock (startLock)
+            {
+                if (main != null) return;
+                File.Delete(Path.Combine(Application.StartupPath, AppCommon.SETTING_FILE));
+                var t = new Thread(() =>
+                    typeof(MainForm).Assembly.GetType("MineLia.Program")
+                        .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
+                t.SetApartmentState(ApartmentState.STA);
+                t.IsBackground = true;
+                t.Start();
+                waitUntil(() => ServerManager.mainForm != null && ServerManager.mainForm.IsHandleCreated);
+                main = ServerManager.mainForm;
+                Form dlg = waitForm<FormServerEdit>();
+                startDialogOpened = true;
+                run(() => dlg.Close());
+                waitUntil(() => findForm<FormServerEdit>() == null);
+            }
+        }
+
+        public static void run(Action a) { main.Invoke(a); }
+        public static T run<T>(Func<T> f) { return (T)main.Invoke(f); }
+        /// <summary>モーダルを開く操作など、戻らない操作を UI スレッドに投げる</summary>
+        public static void post(Action a) { main.BeginInvoke(a); }
+
+        public static void waitUntil(Func<bool> cond, int timeoutMs = 20000)
+        {
+            var limit = DateTime.Now.AddMilliseconds(timeoutMs);
+            while (!cond())
+            {
+                Assert.True(DateTime.Now < limit, "timeout");
+                Thread.Sleep(50);
+            }
+        }
+
+        public static T findForm<T>() where T : Form
+        {
+            return run(() => Application.OpenForms.OfType<T>().LastOrDefault());
+        }
+
+        public static Form findForm(string typeNamePart)
+        {
+            return run(() => Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name.Contains(typeNamePart)));
+        }
+
+        public static T waitForm<T>() where T : Form
+        {
+            T f = null;
+            waitUntil(() => (f = findForm<T>()) != null);
+            return f;
+        }
+
+        /// <summary>メッセージボックスが出るのを待って閉じ、その本文を返す</summary>
+        public static string closeMessageBox()
+        {
+            Form box = null;
+            waitUntil(() => (box = findForm("MessageBox")) != null);
+            // Mono のメッセージボックスは本文をラベルでなくフィールドに持つ
+            string text = run(() => string.Join("\n", box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
+                .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box))));
+            run(() => box.Close());
+            return text;
+        }
+
+        public static System.Collections.Generic.IEnumerable<Control> allControls(Control c)
+        {
+            foreach (Control child in c.Controls)
+            {
+                yield return child;
+                foreach (Control g in allControls(child)) yield return g;
+            }
+        }
+
+        public static object field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).GetValue(o);
+        }
+
+        public static T field<T>(object o, string name) { return (T)field(o, name); }
+
+        public static object call(object o, string name, params object[] args)
+        {
+            Type t = o as Type ?? o.GetType();
+            MethodInfo m = t.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+            return m.Invoke(o is Type ? null : o, args);
+        }
+
+        /// <summary>メニュー等のクリック処理を UI スレッドで呼ぶ（戻りを待たない）</summary>
+        public static void click(object form, string handler)
+        {
+            post(() => call(form, handler, null, EventArgs.Empty));
+        }
+
+        public static void clickButton(Form f, string name)
+        {
+            post(() => ((Button)field(f, name)).PerformClick());
+        }
+
+        /// <summary>メッセージボックスの、文字列を含むボタンを押す</summary>
+        public static void answerMessageBox(string buttonText)
+        {
+            Form box = null;
+            waitUntil(() => (box = findForm("MessageBox")) != null);
+            post(() => allControls(box).OfType<Button>().First(b => b.Text.Contains(buttonText)).PerformClick());
+            waitUntil(() => findForm("MessageBox") == null);
+        }
+
+        public static void setText(Form f, string name, string text)
+        {
+            run(() => { ((Control)field(f, name)).Text = text; });
+        }
+    }
+}
