@@ -39,6 +39,42 @@ namespace MineLia.Tests
             }
         }
 
+        /// <summary>サーバ追加ダイアログの OK と同じ経路でサーバを登録する</summary>
+        public static ServerInfo addServer(string name, int port = 1, string user = "me")
+        {
+            var info = new ServerInfo();
+            info.name = name;
+            info.host = "localhost";
+            info.port = port;
+            info.user = user;
+            info.pass = "pw";
+            run(() => main.formServerEditCallback(info, false));
+            return info;
+        }
+
+        /// <summary>チャンネルツリーでの選択と同じ</summary>
+        public static void select(ServerInfo serverInfo, ChannelInfo chInfo)
+        {
+            Type tagType = typeof(MainForm).GetNestedType("ServerInfoTag", BindingFlags.NonPublic);
+            object tag = Activator.CreateInstance(tagType, serverInfo, chInfo);
+            run(() => call(main, "selectTreeView", tag));
+        }
+
+        static string key(ServerInfo serverInfo, ChannelInfo chInfo)
+        {
+            return (string)call(main, "getKeyStr", serverInfo, chInfo);
+        }
+
+        public static string panelText(ServerInfo serverInfo, ChannelInfo chInfo = null)
+        {
+            return run(() => field<System.Collections.Generic.Dictionary<string, RichTextBox>>(main, "textBoxMap")[key(serverInfo, chInfo)].Text);
+        }
+
+        public static ListView userList(ServerInfo serverInfo, ChannelInfo chInfo)
+        {
+            return run(() => field<System.Collections.Generic.Dictionary<string, ListView>>(main, "listViewMap")[key(serverInfo, chInfo)]);
+        }
+
         public static void run(Action a) { main.Invoke(a); }
         public static T run<T>(Func<T> f) { return (T)main.Invoke(f); }
         /// <summary>モーダルを開く操作など、戻らない操作を UI スレッドに投げる</summary>
