@@ -801,12 +801,16 @@ namespace MineLia
                     {
                         while (this.isConnected)
                         {
-                            // A read of 0 bytes means the peer closed the connection. The loop
-                            // then ends without calling disConnect, so isConnected stays true.
+                            // A read of 0 bytes means the peer closed the connection, so the
+                            // connection is closed here and the UI is told at once.
                             readLen = this.stream.Read(readBytes, 0, readBytes.Length);
                             if (readLen <= 0)
                             {
                                 Console.WriteLine("readスレッドdebug＠len=" + readLen);
+                                if (this.isConnected)
+                                {
+                                    this.disConnect();
+                                }
                                 break;
                             }
 

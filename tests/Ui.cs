@@ -32,6 +32,14 @@ namespace MineLia.Tests
                 t.Start();
                 waitUntil(() => ServerManager.mainForm != null && ServerManager.mainForm.IsHandleCreated);
                 main = ServerManager.mainForm;
+                // Mono は終了時に通信スレッドを中断させ、その例外処理が止まった UI スレッドへ
+                // Invoke して終わらなくなるので、先に全接続を切断済みにしておく
+                AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+                {
+                    var map = (System.Collections.IDictionary)typeof(ServerManager)
+                        .GetField("serverConnectMap", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                    foreach (object c in map.Values) c.GetType().GetField("isConnected").SetValue(c, false);
+                };
                 Form dlg = waitForm<FormServerEdit>();
                 startDialogOpened = true;
                 run(() => dlg.Close());
@@ -70,9 +78,77 @@ namespace MineLia.Tests
             return run(() => field<System.Collections.Generic.Dictionary<string, RichTextBox>>(main, "textBoxMap")[key(serverInfo, chInfo)].Text);
         }
 
+        public static string panelTextOrEmpty(ServerInfo serverInfo, ChannelInfo chInfo)
+        {
+            return run(() =>
+            {
+                RichTextBox box;
+                return field<System.Collections.Generic.Dictionary<string, RichTextBox>>(main, "textBoxMap").TryGetValue(key(serverInfo, chInfo), out box) ? box.Text : "";
+            });
+        }
+
         public static ListView userList(ServerInfo serverInfo, ChannelInfo chInfo)
         {
             return run(() => field<System.Collections.Generic.Dictionary<string, ListView>>(main, "listViewMap")[key(serverInfo, chInfo)]);
+        }
+
+        /// <summary>接続メニューで接続し、ログインを待つ</summary>
+        public static void connect(ServerInfo info)
+        {
+            select(info, null);
+            click(main, "tsMenuItemServerConnect_Click");
+            waitPanel(info, null, info.name + "　ログインしました");
+        }
+
+        public static void waitPanel(ServerInfo info, ChannelInfo ch, string text)
+        {
+            waitUntil(() => panelText(info, ch).Contains(text));
+        }
+
+        public static ChannelInfo channel(ServerInfo info, string name)
+        {
+            var map = (System.Collections.IDictionary)typeof(ServerManager)
+                .GetField("serverConnectMap", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return (ChannelInfo)call(map[info.index], "getChannel", name);
+        }
+
+        /// <summary>チャンネルツリーのダブルクリックで入室し、入室を待つ</summary>
+        public static ChannelInfo join(ServerInfo info, string name)
+        {
+            waitUntil(() => run(() => field<System.Collections.Generic.Dictionary<string, RichTextBox>>(main, "textBoxMap")
+                .ContainsKey(key(info, channel(info, name)))));
+            ChannelInfo ch = channel(info, name);
+            select(info, ch);
+            run(() => call(main, "chtree_DoubleClick", null, EventArgs.Empty));
+            waitUntil(() => ch.joined);
+            return ch;
+        }
+
+        /// <summary>入力欄に書いて Enter</summary>
+        public static void say(ServerInfo info, ChannelInfo ch, string text)
+        {
+            select(info, ch);
+            run(() =>
+            {
+                var box = (TextBox)field(main, "inputbox");
+                box.Text = text;
+                call(main, "inputbox_keydown", box, new KeyEventArgs(Keys.Return));
+            });
+        }
+
+        /// <summary>メンバー一覧の名前を右クリックする</summary>
+        public static void rightClickUser(ServerInfo info, ChannelInfo ch, string nick)
+        {
+            select(info, ch);
+            ListView lv = userList(info, ch);
+            waitUntil(() => run(() => lv.Items.Cast<ListViewItem>().Any(i => i.Text == nick)));
+            run(() =>
+            {
+                var item = lv.Items.Cast<ListViewItem>().First(i => i.Text == nick);
+                var p = item.Bounds.Location;
+                call(main, "userList_MouseDown", lv, new MouseEventArgs(MouseButtons.Right, 1, p.X + 2, p.Y + 2, 0));
+                field<ContextMenuStrip>(main, "ctxMenuUserInfo").Close();
+            });
         }
 
         public static void run(Action a) { main.Invoke(a); }
