@@ -70,10 +70,10 @@ namespace MineLia
           str2 = str2.Replace("," , "");
           try
           {
-            // int.Parse throws above 2,147,483,647 bytes; such rows fall back to string
-            // comparison, so "3,000,000,000" sorts as text against other rows.
-            int val1 = int.Parse(str1);
-            int val2 = int.Parse(str2);
+            // long.Parse keeps sizes over 2,147,483,647 bytes numeric, so "3,000,000,000" sorts
+            // after "900,000,000".
+            long val1 = long.Parse(str1);
+            long val2 = long.Parse(str2);
             return _objectCompare.Compare(val1 , val2);
           }
           catch (Exception exp)

@@ -70,12 +70,12 @@ namespace MineLia
                 sharedFileKeyList = flist;
                 sharedFileSizeList = flength;
             }
-            // The list is sent to every server that was logged in before the swap, with the old
-            // map and relativeFlg true, so that the loading check in sendSharedFileList does not
-            // block it.
+            // The list is sent to every server that was logged in before the swap, with a copy
+            // of the old map each (the send thread removes matched entries from it) and
+            // relativeFlg true, so that the loading check in sendSharedFileList does not block it.
             foreach (ServerInfo sinfo in sinfos)
             {
-                sendSharedFileList(sinfo, true, oldMap);
+                sendSharedFileList(sinfo, true, new Dictionary<string, SharedFileInfo>(oldMap));
             }
         }
 

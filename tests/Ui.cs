@@ -24,6 +24,8 @@ namespace MineLia.Tests
             {
                 if (main != null) return;
                 File.Delete(Path.Combine(Application.StartupPath, AppCommon.SETTING_FILE));
+                File.Delete(AppCommon.EXCLUDE_FILE);
+                File.Delete(AppCommon.RESUME_FILE);
                 var t = new Thread(() =>
                     typeof(MainForm).Assembly.GetType("MineLia.Program")
                         .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));

@@ -1,0 +1,206 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Windows.Forms;
+using OpenNapStub;
+using Xunit;
+
+namespace MineLia.Tests
+{
+    /// <summary>
+    /// 共有・検索・一覧・ダウンロード・アップロード。プログラムは代用サーバに自分(me)と相手(peer)の
+    /// 2つのサーバ設定でログインし、相手として自分自身のアップロードサーバから受け取る。
+    /// </summary>
+    public class ShareTests
+    {
+        static NapServer server;
+        static ServerInfo me, peer;
+        static string shareDir, dlDir;
+        static int dataPort;
+        static readonly Random rnd = new Random(7);
+
+        public ShareTests()
+        {
+            Ui.start();
+            if (server != null) return;
+            server = new NapServer(0, new[] { "lobby" });
+            server.Start();
+            string root = Path.Combine(Path.GetTempPath(), "minelia-share-" + Guid.NewGuid().ToString("N"));
+            shareDir = Path.Combine(root, "share");
+            dlDir = Path.Combine(root, "dl");
+            Directory.CreateDirectory(shareDir);
+            makeFile("alpha song.bin", 300000);
+            makeFile("beta.bin", 2000000);
+            makeFile("gamma.bin", 400000);
+            dataPort = freePort();
+            AppCommon.setting.lastFilterWithoutSharedFile = false;
+
+            // 設定画面で共有を有効にする（フォルダ走査とアップロード待受が始まる）
+            Ui.click(Ui.main, "configToolStripMenuItem_Click");
+            var dlg = Ui.waitForm<FormConfig>();
+            Ui.run(() =>
+            {
+                Ui.field<CheckBox>(dlg, "checkBoxEnableShare").Checked = true;
+                Ui.field<TextBox>(dlg, "textBoxSharedPort").Text = dataPort.ToString();
+                Ui.field<ListBox>(dlg, "listBoxShareDirList").Items.Add(shareDir);
+                Ui.field<TextBox>(dlg, "textBoxDownLoadFolder").Text = dlDir;
+            });
+            Ui.clickButton(dlg, "button1");
+            Ui.waitUntil(() => Ui.findForm<FormConfig>() == null);
+            Ui.waitUntil(() => (bool)upload("isRefleshOk"));
+
+            me = Ui.addServer("shareMe", server.Port, "shareMe");
+            peer = Ui.addServer("sharePeer", server.Port, "sharePeer");
+            Ui.connect(me);
+            Ui.connect(peer);
+            // ユーザ情報のチャンネル欄が空だと項目がずれるので、ロビーに入っておく
+            Ui.join(me, "lobby");
+            Ui.join(peer, "lobby");
+            Ui.waitUntil(() => sharedCount(me, peer.user) == 3);
+        }
+
+        static void makeFile(string name, int size)
+        {
+            byte[] b = new byte[size];
+            rnd.NextBytes(b);
+            File.WriteAllBytes(Path.Combine(shareDir, name), b);
+        }
+
+        static int freePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        static object upload(string method, params object[] args)
+        {
+            return typeof(MainForm).Assembly.GetType("MineLia.UploadManager")
+                .GetMethod(method, BindingFlags.Public | BindingFlags.Static).Invoke(null, args);
+        }
+
+        /// <summary>ユーザ情報画面で見える相手の共有数</summary>
+        static int sharedCount(ServerInfo from, string nick)
+        {
+            ServerManager.whoisC2Server(from, nick);
+            FormUserInfo f = Ui.waitForm<FormUserInfo>();
+            string n = Ui.run(() => Ui.field<ListView>(f, "listViewInfo").Items[5].SubItems[1].Text);
+            Ui.run(() => f.Close());
+            Ui.waitUntil(() => Ui.findForm<FormUserInfo>() == null);
+            return int.Parse(n);
+        }
+
+        static FormTransfer transfer()
+        {
+            return (FormTransfer)typeof(FormTransfer).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
+        static DownloadTaskInfo waitDownload(string fileName, DownloadTaskState state, int timeoutMs = 30000)
+        {
+            DownloadTaskInfo t = null;
+            Ui.waitUntil(() => (t = DownloadManager.getTaskAry().LastOrDefault(x => x.searchResult.filename == fileName && x.state == state)) != null, timeoutMs);
+            return t;
+        }
+
+        static void assertSameFile(string name, string downloaded)
+        {
+            Assert.Equal(File.ReadAllBytes(Path.Combine(shareDir, name)), File.ReadAllBytes(downloaded));
+        }
+
+        static void doubleClickRow(Form f, string listName, string handler, Func<ListViewItem, bool> which)
+        {
+            ListView lv = Ui.field<ListView>(f, listName);
+            Ui.waitUntil(() => Ui.run(() => lv.Items.Cast<ListViewItem>().Any(which)));
+            var p = Ui.run(() => lv.Items.Cast<ListViewItem>().First(which).Bounds.Location);
+            // ダウンロード開始はリジューム確認を出すことがあるので戻りを待たない
+            Ui.post(() => Ui.call(f, handler, lv, new MouseEventArgs(MouseButtons.Left, 2, p.X + 2, p.Y + 2, 0)));
+        }
+
+        /// <summary>共有フォルダとダウンロードフォルダのファイル数</summary>
+        static int filesOnDisk()
+        {
+            return Directory.GetFiles(shareDir).Length
+                + (Directory.Exists(dlDir) ? Directory.GetFiles(dlDir).Count(f => !f.EndsWith(".download")) : 0);
+        }
+
+        [Fact]
+        public void ShareListIsSentAtLoginAndUpdateSendsTheChanges()
+        {
+            Assert.Equal(filesOnDisk(), sharedCount(peer, me.user));
+            File.Delete(Path.Combine(shareDir, "gamma.bin"));
+            makeFile("delta.bin", 1000);
+            makeFile("epsilon.bin", 1000);
+            Ui.waitUntil(() => (bool)upload("isRefleshOk"));
+            Ui.run(() => Ui.call(Ui.main, "tsMenuItemUpdateShareList_Click", null, EventArgs.Empty));
+            Ui.waitUntil(() => sharedCount(peer, me.user) == filesOnDisk());
+            File.Delete(Path.Combine(shareDir, "delta.bin"));
+            File.Delete(Path.Combine(shareDir, "epsilon.bin"));
+            makeFile("gamma.bin", 400000);
+            Ui.waitUntil(() => (bool)upload("isRefleshOk"));
+            Ui.run(() => Ui.call(Ui.main, "tsMenuItemUpdateShareList_Click", null, EventArgs.Empty));
+            Ui.waitUntil(() => sharedCount(peer, me.user) == filesOnDisk());
+        }
+
+        [Fact]
+        public void SearchShowsResultsFiltersExcludesAndDownloadsOnDoubleClick()
+        {
+            FormSearch search = Ui.run(() => FormSearch.openNew(Ui.main));
+            try
+            {
+                Ui.setText(search, "textBoxSearchWord", "ALPHA");
+                Ui.clickButton(search, "buttonSearchExec");
+                ListView lv = Ui.field<ListView>(search, "listViewSearchResult");
+                Ui.waitUntil(() => Ui.run(() => lv.Items.Cast<ListViewItem>().Any(i => i.Text == "alpha song.bin" && i.SubItems[2].Text == peer.user)));
+                Ui.waitUntil(() => Ui.findForm<FormSearchBlock>() == null);
+
+                doubleClickRow(search, "listViewSearchResult", "listViewSearchResult_MouseDoubleClick", i => i.SubItems[2].Text == peer.user);
+                DownloadTaskInfo done = waitDownload("alpha song.bin", DownloadTaskState.COMPLETE);
+                assertSameFile("alpha song.bin", done.localTrueFilePath);
+                Assert.Contains(upload("getTaskAry") as UploadTaskInfo[], u => u.user == me.user && u.state == UploadTaskState.COMPLETE);
+
+                // 除外リストに入れた名前は一覧から消える
+                Ui.run(() => { foreach (ListViewItem i in lv.Items) i.Selected = true; });
+                Ui.click(search, "toolStripMenuItemExclude_Click");
+                Ui.closeMessageBox();
+                Ui.waitUntil(() => Ui.run(() => lv.Items.Count) == 0 && Ui.run(() => Ui.field<Button>(search, "buttonSearchExec").Enabled));
+
+                // 検索中窓のキャンセルで全窓のロックが外れる
+                Ui.clickButton(search, "buttonSearchExec");
+                FormSearchBlock block = Ui.waitForm<FormSearchBlock>();
+                Ui.clickButton(block, "buttonCancel");
+                Ui.waitUntil(() => Ui.findForm<FormSearchBlock>() == null && Ui.run(() => Ui.field<Button>(search, "buttonSearchExec").Enabled));
+            }
+            finally
+            {
+                AppCommon.excludeFileList.fileNames.Clear();
+                File.Delete(AppCommon.EXCLUDE_FILE);
+                Ui.run(() => search.Close());
+            }
+        }
+
+        [Fact]
+        public void BrowsedFileIsDownloadedAndAPartialOneIsResumed()
+        {
+            // 途中まで落としたファイルがある
+            Directory.CreateDirectory(dlDir);
+            byte[] whole = File.ReadAllBytes(Path.Combine(shareDir, "beta.bin"));
+            File.WriteAllBytes(Path.Combine(dlDir, "beta.bin.download"), whole.Take(700000).ToArray());
+            DownloadManager.addResumeInfo("beta.bin", whole.Length, "beta.bin.download");
+
+            Ui.run(() => FormPersonalBrowse.startNew(me, peer.user));
+            FormPersonalBrowse browse = Ui.waitForm<FormPersonalBrowse>();
+            Ui.waitUntil(() => Ui.run(() => Ui.field<Label>(browse, "labelStatus").Text).StartsWith("取得完了"));
+            doubleClickRow(browse, "listViewResult", "listViewResult_MouseDoubleClick", i => i.Text == "beta.bin");
+            Ui.answerMessageBox("Yes");
+            DownloadTaskInfo done = waitDownload("beta.bin", DownloadTaskState.COMPLETE);
+            Assert.True(done.isResume);
+            assertSameFile("beta.bin", done.localTrueFilePath);
+            Ui.run(() => browse.Close());
+        }
+    }
+}
