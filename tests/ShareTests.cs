@@ -202,5 +202,139 @@ namespace MineLia.Tests
             assertSameFile("beta.bin", done.localTrueFilePath);
             Ui.run(() => browse.Close());
         }
+    
+        static FormPersonalBrowse browse(ServerInfo from, string nick)
+        {
+            Ui.run(() => FormPersonalBrowse.startNew(from, nick));
+            FormPersonalBrowse f = Ui.waitForm<FormPersonalBrowse>();
+            Ui.waitUntil(() => Ui.run(() => Ui.field<Label>(f, "labelStatus").Text).StartsWith("取得完了"));
+            return f;
+        }
+
+        static string[] consoleMessages()
+        {
+            var list = (System.Collections.Generic.List<string>)typeof(FormTransfer).GetField("messageList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            lock (list) return list.ToArray();
+        }
+
+        [Fact]
+        public void OverTheUploadLimitTheDownloaderIsQueuedRemotelyAndStillGetsBothFiles()
+        {
+            int before = DownloadManager.getTaskAry().Count(t => t.state == DownloadTaskState.COMPLETE);
+            AppCommon.setting.maxUploadNum = 1;
+            try
+            {
+                FormPersonalBrowse f = browse(me, peer.user);
+                Ui.run(() =>
+                {
+                    foreach (ListViewItem i in Ui.field<ListView>(f, "listViewResult").Items) i.Selected = i.Text == "gamma.bin" || i.Text == "alpha song.bin";
+                    Ui.call(f, "toolStripMenuItemDownload_Click", null, EventArgs.Empty);
+                });
+                Ui.waitUntil(() => consoleMessages().Any(m => m.StartsWith("エラー：キュー限界")));
+                Ui.waitUntil(() => DownloadManager.getTaskAry().Any(t => t.remoteQueueflg));
+                Ui.waitUntil(() => DownloadManager.getTaskAry().Count(t => t.state == DownloadTaskState.COMPLETE) == before + 2, 60000);
+                DownloadTaskInfo queued = DownloadManager.getTaskAry().Last(t => t.remoteQueueflg);
+                assertSameFile(queued.searchResult.filename, queued.localTrueFilePath);
+                Ui.run(() => f.Close());
+            }
+            finally
+            {
+                AppCommon.setting.maxUploadNum = AppCommon.DEFAULT_MAX_UL;
+            }
+        }
+
+        [Fact]
+        public void AUserWhoseDataPortIsZeroIsDownloadedFromThroughTheAlternateRequest()
+        {
+            ServerInfo zero = Ui.addServer("shareZero", server.Port, "shareZero");
+            AppCommon.setting.shareWaitPort = 0;
+            try
+            {
+                Ui.connect(zero);
+            }
+            finally
+            {
+                AppCommon.setting.shareWaitPort = dataPort;
+            }
+            Ui.join(zero, "lobby");
+            Ui.waitUntil(() => sharedCount(me, zero.user) == filesOnDisk());
+            FormPersonalBrowse f = browse(me, zero.user);
+            doubleClickRow(f, "listViewResult", "listViewResult_MouseDoubleClick", i => i.Text == "gamma.bin");
+            DownloadTaskInfo done = null;
+            Ui.waitUntil(() => (done = DownloadManager.getTaskAry().LastOrDefault(t => t.searchResult.nick == zero.user && t.state == DownloadTaskState.COMPLETE)) != null, 30000);
+            Assert.True(done.portZeroDownloadFlg);
+            assertSameFile("gamma.bin", done.localTrueFilePath);
+            Ui.run(() => f.Close());
+        }
+
+        [Fact]
+        public void TransferWindowRowsGiveUserInfoFileListRetryDeleteAndClear()
+        {
+            FormPersonalBrowse f = browse(me, peer.user);
+            doubleClickRow(f, "listViewResult", "listViewResult_MouseDoubleClick", i => i.Text == "gamma.bin");
+            Ui.run(() => f.Close());
+            DownloadTaskInfo done = waitDownload("gamma.bin", DownloadTaskState.COMPLETE);
+            FormTransfer tw = transfer();
+            Assert.Contains(Ui.run(() => Ui.field<ListView>(tw, "listViewUpload").Items.Cast<ListViewItem>().Select(i => (UploadTaskInfo)i.Tag).ToList()),
+                u => u.user == me.user && u.state == UploadTaskState.COMPLETE);
+
+            ListView lv = Ui.field<ListView>(tw, "listViewDownload");
+            Action rightClick = () =>
+            {
+                Ui.waitUntil(() => Ui.run(() => lv.Items.Cast<ListViewItem>().Any(i => i.Tag == done)));
+                Ui.run(() =>
+                {
+                    ListViewItem row = lv.Items.Cast<ListViewItem>().First(i => i.Tag == done);
+                    foreach (ListViewItem i in lv.Items) i.Selected = i == row;
+                    var p = row.Bounds.Location;
+                    Ui.call(tw, "listViewDownload_MouseClick", lv, new MouseEventArgs(MouseButtons.Right, 1, p.X + 2, p.Y + 2, 0));
+                    Ui.field<ContextMenuStrip>(tw, "ctxMenuDownLoadList").Close();
+                });
+            };
+
+            rightClick();
+            Ui.run(() => Ui.call(tw, "tsMenuItemDownListUserInfo_Click", null, EventArgs.Empty));
+            FormUserInfo info = Ui.waitForm<FormUserInfo>();
+            Assert.Equal(peer.user, Ui.run(() => Ui.field<ListView>(info, "listViewInfo").Items[0].SubItems[1].Text));
+            Ui.run(() => info.Close());
+            Ui.run(() => Ui.call(tw, "tsMenuItemDownloadListFileList_Click", null, EventArgs.Empty));
+            FormPersonalBrowse list = Ui.waitForm<FormPersonalBrowse>();
+            Ui.waitUntil(() => Ui.run(() => Ui.field<ListView>(list, "listViewResult").Items.Cast<ListViewItem>().Any(i => i.Text == "gamma.bin")));
+            Ui.run(() => list.Close());
+
+            // 再試行は同じファイルを別名で取り直す
+            Ui.run(() => Ui.call(tw, "menuItemDLRetry_Click", null, EventArgs.Empty));
+            DownloadTaskInfo again = null;
+            Ui.waitUntil(() => (again = DownloadManager.getTaskAry().LastOrDefault(t => t.searchResult.filename == "gamma.bin" && t != done && t.state == DownloadTaskState.COMPLETE)) != null, 30000);
+            assertSameFile("gamma.bin", again.localTrueFilePath);
+            Assert.DoesNotContain(DownloadManager.getTaskAry(), t => t == done);
+
+            done = again;
+            rightClick();
+            Ui.click(tw, "menuItemDLDeleteFile_Click");
+            Ui.answerMessageBox("Yes");
+            Ui.waitUntil(() => !File.Exists(done.localTrueFilePath));
+            Ui.run(() => Ui.call(tw, "menuItemDLClear_Click", null, EventArgs.Empty));
+            Ui.waitUntil(() => Ui.run(() => lv.Items.Cast<ListViewItem>().All(i => i.Tag != done)));
+        }
+
+        [Fact]
+        public void BytesColumnSortsSizesAsNumbersAboveTwoGigabytes()
+        {
+            FormSearch search = Ui.run(() => FormSearch.openNew(Ui.main));
+            ListView lv = Ui.field<ListView>(search, "listViewSearchResult");
+            Ui.run(() =>
+            {
+                foreach (string size in new[] { "3000000000", "900000000", "12345", "2147483648" })
+                {
+                    var r = new SearchResult(me, "C:\\f" + size, size, "x", "0");
+                    lv.Items.Add(new ListViewItem(new[] { r.filename, r.sizeStr, r.nick, r.linktype, me.name }) { Tag = r });
+                }
+                Ui.call(search, "listViewSearchResult_ColumnClick", lv, new ColumnClickEventArgs(1));
+            });
+            Assert.Equal("12,345|900,000,000|2,147,483,648|3,000,000,000",
+                Ui.run(() => string.Join("|", lv.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text))));
+            Ui.run(() => search.Close());
+        }
     }
 }
