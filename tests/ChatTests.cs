@@ -132,9 +132,9 @@ namespace MineLia.Tests
             Ui.run(() => Ui.call(Ui.main, "tsMenuItemUserMsg_Click", null, EventArgs.Empty));
             ChannelInfo priv = ServerManager.getPrivChatChannelInfo(me, peer.user);
             Ui.say(me, priv, "secret");
+            Ui.waitUntil(() => Ui.run(() => Ui.field<System.Collections.Generic.Dictionary<string, RichTextBox>>(Ui.main, "textBoxMap")
+                .Any(kv => kv.Key.StartsWith("P_" + peer.index + "_") && kv.Value.Text.Contains(me.user + " > secret"))));
             ChannelInfo back = ServerManager.getPrivChatChannelInfo(peer, me.user);
-            Ui.waitUntil(() => Ui.run(() => Ui.field<System.Collections.Generic.Dictionary<string, RichTextBox>>(Ui.main, "textBoxMap").Count > 0)
-                && Ui.panelTextOrEmpty(peer, back).Contains(me.user + " > secret"));
             Ui.say(peer, back, "reply");
             Ui.waitPanel(me, priv, peer.user + " > reply");
 

@@ -36,7 +36,6 @@ namespace MineLia.Tests
             makeFile("beta.bin", 2000000);
             makeFile("gamma.bin", 400000);
             dataPort = freePort();
-            AppCommon.setting.lastFilterWithoutSharedFile = false;
 
             // 設定画面で共有を有効にする（フォルダ走査とアップロード待受が始まる）
             Ui.click(Ui.main, "configToolStripMenuItem_Click");
@@ -149,6 +148,9 @@ namespace MineLia.Tests
         [Fact]
         public void SearchShowsResultsFiltersExcludesAndDownloadsOnDoubleClick()
         {
+            // 自分も同じファイルを共有しているので、共有済みファイルは除外しない絞込みにする
+            AppCommon.setting.lastFilterWithoutSharedFile = false;
+            AppCommon.setting.lastFilterEnableDisregardList = true;
             FormSearch search = Ui.run(() => FormSearch.openNew(Ui.main));
             try
             {
@@ -164,10 +166,12 @@ namespace MineLia.Tests
                 Assert.Contains(upload("getTaskAry") as UploadTaskInfo[], u => u.user == me.user && u.state == UploadTaskState.COMPLETE);
 
                 // 除外リストに入れた名前は一覧から消える
-                Ui.run(() => { foreach (ListViewItem i in lv.Items) i.Selected = true; });
+                Ui.run(() => { foreach (ListViewItem i in lv.Items) i.Selected = i.Text == "alpha song.bin"; });
                 Ui.click(search, "toolStripMenuItemExclude_Click");
                 Ui.closeMessageBox();
-                Ui.waitUntil(() => Ui.run(() => lv.Items.Count) == 0 && Ui.run(() => Ui.field<Button>(search, "buttonSearchExec").Enabled));
+                Ui.waitUntil(() => Ui.run(() => Ui.field<Button>(search, "buttonSearchExec").Enabled
+                    && lv.Items.Cast<ListViewItem>().All(i => i.Text != "alpha song.bin")));
+                Assert.Contains("alpha song.bin", File.ReadAllText(AppCommon.EXCLUDE_FILE));
 
                 // 検索中窓のキャンセルで全窓のロックが外れる
                 Ui.clickButton(search, "buttonSearchExec");

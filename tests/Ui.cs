@@ -80,15 +80,6 @@ namespace MineLia.Tests
             return run(() => field<System.Collections.Generic.Dictionary<string, RichTextBox>>(main, "textBoxMap")[key(serverInfo, chInfo)].Text);
         }
 
-        public static string panelTextOrEmpty(ServerInfo serverInfo, ChannelInfo chInfo)
-        {
-            return run(() =>
-            {
-                RichTextBox box;
-                return field<System.Collections.Generic.Dictionary<string, RichTextBox>>(main, "textBoxMap").TryGetValue(key(serverInfo, chInfo), out box) ? box.Text : "";
-            });
-        }
-
         public static ListView userList(ServerInfo serverInfo, ChannelInfo chInfo)
         {
             return run(() => field<System.Collections.Generic.Dictionary<string, ListView>>(main, "listViewMap")[key(serverInfo, chInfo)]);
