@@ -35,12 +35,13 @@ namespace MineLia.Tests
                 waitUntil(() => ServerManager.mainForm != null && ServerManager.mainForm.IsHandleCreated);
                 main = ServerManager.mainForm;
                 // Mono は終了時に通信スレッドを中断させ、その例外処理が止まった UI スレッドへ
-                // Invoke して終わらなくなるので、先に全接続を切断済みにしておく
+                // Invoke して終わらなくなるので、先に全接続を切断済みにし、転送画面への出力も止めておく
                 AppDomain.CurrentDomain.ProcessExit += (s, e) =>
                 {
                     var map = (System.Collections.IDictionary)typeof(ServerManager)
                         .GetField("serverConnectMap", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
                     foreach (object c in map.Values) c.GetType().GetField("isConnected").SetValue(c, false);
+                    typeof(FormTransfer).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 };
                 Form dlg = waitForm<FormServerEdit>();
                 startDialogOpened = true;
