@@ -19,11 +19,13 @@ namespace MineLia
         /// </summary>
         public static void proc(Form owner, string timeStr, string pattern, string message1, string message2, int matchIdx)
         {
-            FormCalling f = new FormCalling(timeStr, pattern, message1, message2, matchIdx);
+            FormCalling f = new FormCalling();
             f.StartPosition = FormStartPosition.Manual;
             Rectangle area = Screen.PrimaryScreen.WorkingArea;
             f.Location = new Point(area.Right - f.Width, area.Bottom - f.Height);
             f.Show();
+            // 色付けは表示後に行う
+            f.writeMessage(timeStr, pattern, message1, message2, matchIdx);
 
             string wav = AppCommon.setting.callingSoundFilePath;
             if (!string.IsNullOrEmpty(wav) && File.Exists(wav))
@@ -40,9 +42,13 @@ namespace MineLia
             }
         }
 
-        private FormCalling(string timeStr, string pattern, string message1, string message2, int matchIdx)
+        private FormCalling()
         {
             InitializeComponent();
+        }
+
+        private void writeMessage(string timeStr, string pattern, string message1, string message2, int matchIdx)
+        {
             this.Text = "呼出 " + message1;
 
             textBoxMessage.SelectionColor = AppCommon.setting.colorInfo.colorTime;
@@ -73,8 +79,8 @@ namespace MineLia
             this.textBoxMessage.BackColor = AppCommon.setting.colorInfo.colorBackground;
             this.textBoxMessage.Dock = DockStyle.Fill;
             this.textBoxMessage.Font = AppCommon.setting.txtFont;
+            this.textBoxMessage.ForeColor = AppCommon.setting.colorInfo.colorNormalMsg;
             this.textBoxMessage.Name = "textBoxMessage";
-            this.textBoxMessage.ReadOnly = true;
             // 
             // FormCalling
             // 

@@ -21,8 +21,13 @@ namespace MineLia
         // Ctrl+V、Shift+Insert
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            if ((keyData == (Keys.Control | Keys.V) || keyData == (Keys.Shift | Keys.Insert)) && pasteMultiLine())
+            if (keyData == (Keys.Control | Keys.V) || keyData == (Keys.Shift | Keys.Insert))
             {
+                // クリップボードは一度だけ読み、1行ならここで貼り付ける
+                if (!pasteMultiLine())
+                {
+                    this.SelectedText = lastClipboardText;
+                }
                 return true;
             }
             return base.ProcessCmdKey(ref msg, keyData);
@@ -38,13 +43,16 @@ namespace MineLia
             base.WndProc(ref m);
         }
 
+        private string lastClipboardText = "";
+
         /// <summary>
         /// クリップボードが改行を含むなら pasteProc に渡して true を返す
         /// </summary>
         private bool pasteMultiLine()
         {
             string text = Clipboard.GetText();
-            if (pasteProc == null || text == null || text.IndexOfAny(new char[] { '\r', '\n' }) < 0)
+            lastClipboardText = text;
+            if (pasteProc == null || text.IndexOfAny(new char[] { '\r', '\n' }) < 0)
             {
                 return false;
             }
