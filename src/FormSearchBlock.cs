@@ -71,10 +71,12 @@ namespace MineLia
 
         private void FormSearchBlock_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // 手で閉じられた時も中断扱い
+            // 手で閉じられた時も中断扱い（閉じる処理中なので Close は呼ばない）
             if (!closed)
             {
-                closeBlock(true);
+                closed = true;
+                timerWatch.Stop();
+                FormSearch.unlockProc(true);
             }
         }
 

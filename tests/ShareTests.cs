@@ -131,6 +131,7 @@ namespace MineLia.Tests
         public void ShareListIsSentAtLoginAndUpdateSendsTheChanges()
         {
             Assert.Equal(filesOnDisk(), sharedCount(peer, me.user));
+            byte[] gamma = File.ReadAllBytes(Path.Combine(shareDir, "gamma.bin"));
             File.Delete(Path.Combine(shareDir, "gamma.bin"));
             makeFile("delta.bin", 1000);
             makeFile("epsilon.bin", 1000);
@@ -139,7 +140,7 @@ namespace MineLia.Tests
             Ui.waitUntil(() => sharedCount(peer, me.user) == filesOnDisk());
             File.Delete(Path.Combine(shareDir, "delta.bin"));
             File.Delete(Path.Combine(shareDir, "epsilon.bin"));
-            makeFile("gamma.bin", 400000);
+            File.WriteAllBytes(Path.Combine(shareDir, "gamma.bin"), gamma);
             Ui.waitUntil(() => (bool)upload("isRefleshOk"));
             Ui.run(() => Ui.call(Ui.main, "tsMenuItemUpdateShareList_Click", null, EventArgs.Empty));
             Ui.waitUntil(() => sharedCount(peer, me.user) == filesOnDisk());
@@ -173,11 +174,19 @@ namespace MineLia.Tests
                     && lv.Items.Cast<ListViewItem>().All(i => i.Text != "alpha song.bin")));
                 Assert.Contains("alpha song.bin", File.ReadAllText(AppCommon.EXCLUDE_FILE));
 
-                // 検索中窓のキャンセルで全窓のロックが外れる
-                Ui.clickButton(search, "buttonSearchExec");
-                FormSearchBlock block = Ui.waitForm<FormSearchBlock>();
-                Ui.clickButton(block, "buttonCancel");
-                Ui.waitUntil(() => Ui.findForm<FormSearchBlock>() == null && Ui.run(() => Ui.field<Button>(search, "buttonSearchExec").Enabled));
+                // 検索中窓のキャンセル、あるいは手で閉じると全窓のロックが外れる
+                // （結果の到着より先に操作するため、検索開始と同じ UI 処理の中で行う）
+                foreach (bool byHand in new[] { false, true })
+                {
+                    Ui.run(() =>
+                    {
+                        Ui.field<Button>(search, "buttonSearchExec").PerformClick();
+                        FormSearchBlock block = Application.OpenForms.OfType<FormSearchBlock>().Single();
+                        if (byHand) block.Close(); else Ui.field<Button>(block, "buttonCancel").PerformClick();
+                    });
+                    Ui.waitUntil(() => Ui.findForm<FormSearchBlock>() == null && Ui.run(() => Ui.field<Button>(search, "buttonSearchExec").Enabled));
+                    Assert.Contains("中断しました", Ui.run(() => Ui.field<RichTextBox>(search, "textBoxConsole").Text));
+                }
             }
             finally
             {
