@@ -24,9 +24,10 @@ namespace MineLia
             if (keyData == (Keys.Control | Keys.V) || keyData == (Keys.Shift | Keys.Insert))
             {
                 // クリップボードは一度だけ読み、1行ならここで貼り付ける
-                if (!pasteMultiLine())
+                string text = Clipboard.GetText();
+                if (!pasteMultiLine(text))
                 {
-                    this.SelectedText = lastClipboardText;
+                    this.SelectedText = text;
                 }
                 return true;
             }
@@ -36,22 +37,18 @@ namespace MineLia
         // 貼り付けメッセージ
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == WM_PASTE && pasteMultiLine())
+            if (m.Msg == WM_PASTE && pasteMultiLine(Clipboard.GetText()))
             {
                 return;
             }
             base.WndProc(ref m);
         }
 
-        private string lastClipboardText = "";
-
         /// <summary>
-        /// クリップボードが改行を含むなら pasteProc に渡して true を返す
+        /// 改行を含むなら pasteProc に渡して true を返す
         /// </summary>
-        private bool pasteMultiLine()
+        private bool pasteMultiLine(string text)
         {
-            string text = Clipboard.GetText();
-            lastClipboardText = text;
             if (pasteProc == null || text.IndexOfAny(new char[] { '\r', '\n' }) < 0)
             {
                 return false;

@@ -12,11 +12,6 @@ namespace MineLia.Tests
     {
         public AppTests() { Ui.start(); }
 
-        static string settingXml()
-        {
-            return File.ReadAllText(Path.Combine(Application.StartupPath, AppCommon.SETTING_FILE));
-        }
-
         [Fact]
         public void StartLoadsSettingsAndOpensServerDialogWhenNoServerIsSet()
         {
@@ -40,23 +35,22 @@ namespace MineLia.Tests
             Ui.setText(dlg, "textBoxName", "srvA");
             Ui.clickButton(dlg, "buttonOK");
             Ui.waitUntil(() => Ui.findForm<FormServerEdit>() == null);
-            Assert.Contains("<name>srvA</name>", settingXml());
-            Assert.Contains("<port>7777</port>", settingXml());
+            Assert.Contains("<name>srvA</name>", Ui.settingXml());
+            Assert.Contains("<port>7777</port>", Ui.settingXml());
 
             ServerInfo info = AppCommon.setting.infos.Single(i => i.name == "srvA");
-            Ui.run(() => Ui.call(Ui.main, "selectTreeView", Ui.main.GetType().GetNestedType("ServerInfoTag", System.Reflection.BindingFlags.NonPublic)
-                .GetConstructors()[0].Invoke(new object[] { info, null })));
+            Ui.select(info, null);
             Ui.click(Ui.main, "tsMenuItemServerEdit_Click");
             dlg = Ui.waitForm<FormServerEdit>();
             Ui.setText(dlg, "textBoxName", "srvB");
             Ui.clickButton(dlg, "buttonOK");
             Ui.waitUntil(() => Ui.findForm<FormServerEdit>() == null);
-            Assert.Contains("<name>srvB</name>", settingXml());
+            Assert.Contains("<name>srvB</name>", Ui.settingXml());
 
             Ui.click(Ui.main, "tsMenuItemServerDel_Click");
             Ui.answerMessageBox("Yes");
             Ui.waitUntil(() => AppCommon.setting.infos.All(i => i.name != "srvB"));
-            Assert.DoesNotContain("srvB", settingXml());
+            Assert.DoesNotContain("srvB", Ui.settingXml());
         }
     
         [Fact]
@@ -74,8 +68,8 @@ namespace MineLia.Tests
             Ui.waitUntil(() => Ui.findForm<FormConfig>() == null);
             Assert.True(Ui.run(() => Ui.main.TopMost));
             Assert.Equal(0.8, Ui.run(() => Ui.main.Opacity), 2);
-            Assert.Contains("<topMost>true</topMost>", settingXml());
-            Assert.Contains("<transVolume>80</transVolume>", settingXml());
+            Assert.Contains("<topMost>true</topMost>", Ui.settingXml());
+            Assert.Contains("<transVolume>80</transVolume>", Ui.settingXml());
         }
 
         [Fact]

@@ -162,7 +162,7 @@ namespace MineLia.Tests
                 Ui.click(Ui.main, "tsMenuItemUserIgnore_Click");
                 Ui.answerMessageBox("Yes");
                 Ui.waitPanel(me, myCh, peer.user + "を無視リストに追加しました");
-                Assert.Contains("<string>" + peer.user + "</string>", File.ReadAllText(Path.Combine(Application.StartupPath, AppCommon.SETTING_FILE)));
+                Assert.Contains("<string>" + peer.user + "</string>", Ui.settingXml());
                 Assert.Equal(1, Ui.run(() => Ui.userList(me, myCh).Items.Count));
 
                 Ui.say(peer, peerCh, "ignored line");
@@ -225,10 +225,7 @@ namespace MineLia.Tests
         [Fact]
         public void WebViewReadsLogSwitchesChannelAndPostsAfterBasicAuth()
         {
-            var l = new TcpListener(System.Net.IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            int port = Ui.freePort();
             // 設定画面で簡易HTTPを有効にする
             Ui.click(Ui.main, "configToolStripMenuItem_Click");
             var dlg = Ui.waitForm<FormConfig>();

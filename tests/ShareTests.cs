@@ -35,7 +35,7 @@ namespace MineLia.Tests
             makeFile("alpha song.bin", 300000);
             makeFile("beta.bin", 2000000);
             makeFile("gamma.bin", 400000);
-            dataPort = freePort();
+            dataPort = Ui.freePort();
 
             // 設定画面で共有を有効にする（フォルダ走査とアップロード待受が始まる）
             Ui.click(Ui.main, "configToolStripMenuItem_Click");
@@ -66,15 +66,6 @@ namespace MineLia.Tests
             byte[] b = new byte[size];
             rnd.NextBytes(b);
             File.WriteAllBytes(Path.Combine(shareDir, name), b);
-        }
-
-        static int freePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         static object upload(string method, params object[] args)

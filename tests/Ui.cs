@@ -145,6 +145,20 @@ namespace MineLia.Tests
             });
         }
 
+        public static string settingXml()
+        {
+            return File.ReadAllText(Path.Combine(Application.StartupPath, AppCommon.SETTING_FILE));
+        }
+
+        public static int freePort()
+        {
+            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
         public static void run(Action a) { main.Invoke(a); }
         public static T run<T>(Func<T> f) { return (T)main.Invoke(f); }
         /// <summary>モーダルを開く操作など、戻らない操作を UI スレッドに投げる</summary>
