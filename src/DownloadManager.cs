@@ -422,6 +422,7 @@ namespace MineLia
             task.state = DownloadTaskState.DEAD;
             task.errorString = "エラー";
             FormTransfer.addConsoleMessage("エラー発生。中断します：" + task.logInfo() + "\n" + ex.Message + "\n" + ex.StackTrace);
+            FormTransfer.refleshDownloadListViewItem(task);
           }
         } finally {
           task.downloading=false;

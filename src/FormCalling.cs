@@ -81,6 +81,7 @@ namespace MineLia
             this.textBoxMessage.Font = AppCommon.setting.txtFont;
             this.textBoxMessage.ForeColor = AppCommon.setting.colorInfo.colorNormalMsg;
             this.textBoxMessage.Name = "textBoxMessage";
+            this.textBoxMessage.ReadOnly = true;
             // 
             // FormCalling
             // 

@@ -366,6 +366,10 @@ namespace MineLia {
 					if (isShareFileListUpdate) {
 						UploadManager.initSharedFileInfo();
 					}
+					// 待受ポートが変わったら、新しいポートで待ち受け直す（古い待受は止まる）
+					if (this.oldSharePort != AppCommon.setting.shareWaitPort) {
+						UploadManager.startUploadServer();
+					}
 					// Port and link-type changes are pushed to each logged-in server separately.
 					// These run after any file-list refresh.
 					foreach (ServerInfo serverInfo in loginedServerInfoList) {
@@ -1272,7 +1276,7 @@ namespace MineLia {
 			this.textBoxIgnore.Location = new Point(3, 3);
 			this.textBoxIgnore.Margin = new Padding(3, 0, 0, 0);
 			this.textBoxIgnore.Name = "textBoxIgnore";
-			this.textBoxIgnore.Size = new Size(79, 19);
+			this.textBoxIgnore.Size = new Size(75, 19);
 			this.textBoxIgnore.TabIndex = 34;
 			// 
 			// buttonIgnoreAdd

@@ -886,7 +886,11 @@ namespace MineLia {
                     DownloadTaskInfo task = (DownloadTaskInfo)this.donwloadCtxViewItem.Tag;
                     //完了してたら、ファイルを開く
                     if (task.state == DownloadTaskState.COMPLETE && task.localTrueFilePath != null) {
-                        Process.Start(task.localTrueFilePath);
+                        try {
+                            Process.Start(task.localTrueFilePath);
+                        } catch (Exception ex) {
+                            writeConsoleMessage("ファイルオープンに失敗:" + ex.Message);
+                        }
                     }
                 }
             }

@@ -87,9 +87,9 @@ namespace MineLia
             SharedFileInfo fileInfo = new SharedFileInfo(new System.IO.FileInfo(filePath));
             lock (sharedInfoMap)
             {
-                // Dictionary.Add throws when the same path is added twice; the key and size lists,
-                // however, accept duplicates.
-                sharedInfoMap.Add(filePath, fileInfo);
+                // A path that is still in the map (a file downloaded again after it was deleted)
+                // replaces its entry; the key and size lists accept duplicates.
+                sharedInfoMap[filePath] = fileInfo;
                 sharedFileKeyList.Add(fileInfo.getConflictKey());
                 sharedFileSizeList.Add(fileInfo.fileSize);
             }
@@ -313,6 +313,12 @@ namespace MineLia
                 }
                 else
                 {
+                    // An accepted request uses up a pending want-queue command as well, so that it
+                    // is not left for a later request of this user.
+                    if (wantQueueCommandStack.ContainsKey(nick) && wantQueueCommandStack[nick] > 0)
+                    {
+                        wantQueueCommandStack[nick]--;
+                    }
                     UploadTaskInfo task = new UploadTaskInfo(serverInfo, nick, filePath, speed);
 
                     task.state = UploadTaskState.WAIT;
@@ -368,7 +374,7 @@ namespace MineLia
 
         /// <summary>
         /// Counts want-queue commands per user name, not per server, that have not yet been used by
-        /// an over-limit upload request.
+        /// an upload request.
         /// </summary>
         static Dictionary<string, int> wantQueueCommandStack = new Dictionary<string, int>();
 
@@ -528,6 +534,8 @@ namespace MineLia
                         }
                     }
                     catch (Exception) { }
+                    // 空いた枠を待機中のアップロードに回す
+                    startQueuedTask();
                 }
             });
         }

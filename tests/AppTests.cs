@@ -56,6 +56,7 @@ namespace MineLia.Tests
         [Fact]
         public void SettingsDialogIsSavedAndApplied()
         {
+            AppCommon.setting.ignoreList.Add("spammer");
             Ui.click(Ui.main, "configToolStripMenuItem_Click");
             var dlg = Ui.waitForm<FormConfig>();
             Ui.run(() =>
@@ -63,13 +64,18 @@ namespace MineLia.Tests
                 ((CheckBox)Ui.field(dlg, "checkBoxTopMost")).Checked = true;
                 ((CheckBox)Ui.field(dlg, "checkBoxTrams")).Checked = true;
                 ((NumericUpDown)Ui.field(dlg, "transVolume")).Value = 80;
+                ((ListBox)Ui.field(dlg, "listBoxIgnore")).SelectedIndex = 0;
             });
+            // 無視リストの削除ボタンは折り返されず、追加ボタンと同じ行に見えている
+            Ui.run(() => Assert.Equal(Ui.field<Button>(dlg, "buttonIgnoreAdd").Top, Ui.field<Button>(dlg, "buttonIgnoreDel").Top));
+            Ui.clickButton(dlg, "buttonIgnoreDel");
             Ui.clickButton(dlg, "button1");
             Ui.waitUntil(() => Ui.findForm<FormConfig>() == null);
             Assert.True(Ui.run(() => Ui.main.TopMost));
             Assert.Equal(0.8, Ui.run(() => Ui.main.Opacity), 2);
             Assert.Contains("<topMost>true</topMost>", Ui.settingXml());
             Assert.Contains("<transVolume>80</transVolume>", Ui.settingXml());
+            Assert.Empty(AppCommon.setting.ignoreList);
         }
 
         [Fact]

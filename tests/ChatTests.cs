@@ -60,7 +60,8 @@ namespace MineLia.Tests
         [Fact]
         public void ServerDropIsNoticedAtOnceAndReconnectsUnlessCancelled()
         {
-            var drop = new NapServer(0, new[] { "lobby" });
+            string[] channels = { "lobby", "tea" };
+            var drop = new NapServer(0, channels);
             drop.Start();
             AppCommon.setting.autoRetry = true;
             try
@@ -68,12 +69,14 @@ namespace MineLia.Tests
                 int port = drop.Port;
                 ServerInfo info = Ui.addServer("drop", port, "dropUser");
                 Ui.connect(info);
+                // 次のチャンネルがあるチャンネルを表示していても、切断を処理する
+                Ui.join(info, "lobby");
                 drop.Stop();
                 Ui.waitPanel(info, null, "再接続予約します");
                 Assert.False(ServerManager.checkServerIsConnected(info));
 
                 // 予約通りに再接続する
-                drop = new NapServer(port, new[] { "lobby" });
+                drop = new NapServer(port, channels);
                 drop.Start();
                 Ui.waitUntil(() => ServerManager.checkServerIsConnected(info), 45000);
                 Ui.waitUntil(() => Ui.panelText(info).Split('\n').Count(l => l.Contains("ログインしました")) == 2);
@@ -147,18 +150,19 @@ namespace MineLia.Tests
         }
 
         [Fact]
-        public void IgnoredUserIsDroppedAndOwnNameNeverIgnoresAnother()
+        public void IgnoredUserIsDroppedAndOwnNameCannotBeIgnored()
         {
             var (me, peer, myCh, peerCh) = twoInChannel();
             try
             {
-                // 相手を右クリックした後で自分を右クリックしても、無視の対象は自分
+                // 相手を右クリックした後で自分を右クリックしても、操作の対象は自分で、無視はできない
                 Ui.rightClickUser(me, myCh, peer.user);
                 Ui.rightClickUser(me, myCh, me.user);
-                Ui.click(Ui.main, "tsMenuItemUserIgnore_Click");
-                Assert.Contains(me.user, Ui.closeMessageBox());
+                Assert.Equal(me.user, Ui.field<UserInfo>(Ui.main, "rightClickMenuUserInfo").name);
+                Assert.False(Ui.run(() => Ui.field<ToolStripMenuItem>(Ui.main, "tsMenuItemUserIgnore").Enabled));
 
                 Ui.rightClickUser(me, myCh, peer.user);
+                Assert.True(Ui.run(() => Ui.field<ToolStripMenuItem>(Ui.main, "tsMenuItemUserIgnore").Enabled));
                 Ui.click(Ui.main, "tsMenuItemUserIgnore_Click");
                 Ui.answerMessageBox("Yes");
                 Ui.waitPanel(me, myCh, peer.user + "を無視リストに追加しました");
@@ -183,11 +187,16 @@ namespace MineLia.Tests
             Ui.say(peer, peerCh, "hey " + me.user.ToUpper() + " see http://example.com/x");
             FormCalling call = Ui.waitForm<FormCalling>();
             Assert.Contains("see http://example.com/x", Ui.run(() => Ui.field<RichTextBox>(call, "textBoxMessage").Text));
+            Assert.True(Ui.run(() => Ui.field<RichTextBox>(call, "textBoxMessage").ReadOnly));
             Ui.run(() => call.Close());
             var callHistory = Ui.run(() => Ui.field<ToolStripMenuItem>(Ui.main, "tsMenuItemHistoryCall").DropDownItems[0].Text);
             Assert.Contains(me.user.ToUpper(), callHistory);
-            var urlHistory = Ui.run(() => (string)Ui.field<ToolStripMenuItem>(Ui.main, "tsMenuItemHistoryURL").DropDownItems[0].Tag);
-            Assert.Equal("http://example.com/x", urlHistory);
+            var urlHistory = Ui.run(() => Ui.field<ToolStripMenuItem>(Ui.main, "tsMenuItemHistoryURL").DropDownItems[0]);
+            Assert.Equal("http://example.com/x", (string)urlHistory.Tag);
+            // URL履歴から開く。開けなくてもプログラムは止まらず、表示中のパネルに出る
+            Ui.select(me, myCh);
+            Ui.run(() => Ui.call(Ui.main, "tsMenuItemHistoryURL_Click", urlHistory, EventArgs.Empty));
+            Ui.waitPanel(me, myCh, "URLオープンに失敗");
         }
 
         [Fact]

@@ -215,60 +215,221 @@ namespace MineLia.Tests
             return f;
         }
 
-        static string[] consoleMessages()
+
+        /// <summary>転送画面のダウンロード一覧で、そのタスクの行を右クリックする</summary>
+        static void rightClickDownload(DownloadTaskInfo task)
         {
-            var list = (System.Collections.Generic.List<string>)typeof(FormTransfer).GetField("messageList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            lock (list) return list.ToArray();
+            FormTransfer tw = transfer();
+            ListView lv = Ui.field<ListView>(tw, "listViewDownload");
+            Ui.waitUntil(() => Ui.run(() => lv.Items.Cast<ListViewItem>().Any(i => i.Tag == task)));
+            Ui.run(() =>
+            {
+                ListViewItem row = lv.Items.Cast<ListViewItem>().First(i => i.Tag == task);
+                foreach (ListViewItem i in lv.Items) i.Selected = i == row;
+                var p = row.Bounds.Location;
+                Ui.call(tw, "listViewDownload_MouseClick", lv, new MouseEventArgs(MouseButtons.Right, 1, p.X + 2, p.Y + 2, 0));
+                Ui.field<ContextMenuStrip>(tw, "ctxMenuDownLoadList").Close();
+            });
+        }
+
+        /// <summary>相手のファイル一覧で選んだファイルをまとめてダウンロードする</summary>
+        static void requestAll(string nick, params string[] names)
+        {
+            FormPersonalBrowse f = browse(me, nick);
+            Ui.run(() =>
+            {
+                foreach (ListViewItem i in Ui.field<ListView>(f, "listViewResult").Items) i.Selected = names.Contains(i.Text);
+                Ui.call(f, "toolStripMenuItemDownload_Click", null, EventArgs.Empty);
+            });
+            Ui.run(() => f.Close());
+        }
+
+        /// <summary>まとめてダウンロードし、完了したタスクを返す</summary>
+        static DownloadTaskInfo[] downloadAll(string nick, params string[] names)
+        {
+            DownloadTaskInfo[] before = DownloadManager.getTaskAry();
+            requestAll(nick, names);
+            DownloadTaskInfo[] done = null;
+            Ui.waitUntil(() => (done = DownloadManager.getTaskAry().Where(t => !before.Contains(t) && t.state == DownloadTaskState.COMPLETE && !t.downloading).ToArray()).Length == names.Length, 60000);
+            return done;
         }
 
         [Fact]
         public void OverTheUploadLimitTheDownloaderIsQueuedRemotelyAndStillGetsBothFiles()
         {
-            int before = DownloadManager.getTaskAry().Count(t => t.state == DownloadTaskState.COMPLETE);
             AppCommon.setting.maxUploadNum = 1;
+            AppCommon.setting.remoteQueueAuto = false;
             try
             {
-                FormPersonalBrowse f = browse(me, peer.user);
-                Ui.run(() =>
-                {
-                    foreach (ListViewItem i in Ui.field<ListView>(f, "listViewResult").Items) i.Selected = i.Text == "gamma.bin" || i.Text == "alpha song.bin";
-                    Ui.call(f, "toolStripMenuItemDownload_Click", null, EventArgs.Empty);
-                });
-                Ui.waitUntil(() => consoleMessages().Any(m => m.StartsWith("エラー：キュー限界")));
-                Ui.waitUntil(() => DownloadManager.getTaskAry().Any(t => t.remoteQueueflg));
-                Ui.waitUntil(() => DownloadManager.getTaskAry().Count(t => t.state == DownloadTaskState.COMPLETE) == before + 2, 60000);
-                DownloadTaskInfo queued = DownloadManager.getTaskAry().Last(t => t.remoteQueueflg);
-                assertSameFile(queued.searchResult.filename, queued.localTrueFilePath);
-                Ui.run(() => f.Close());
+                // 上限を超えた要求はキュー限界で止まり、転送画面のリモートキューで取り直せる
+                requestAll(peer.user, "gamma.bin", "alpha song.bin");
+                DownloadTaskInfo busy = null;
+                Ui.waitUntil(() => (busy = DownloadManager.getTaskAry().LastOrDefault(t => t.queueLimitFlg && t.state == DownloadTaskState.DEAD)) != null);
+                Ui.waitUntil(() => ((UploadTaskInfo[])upload("getTaskAry")).All(u => u.state != UploadTaskState.WAIT && u.state != UploadTaskState.UPLOADING));
+                rightClickDownload(busy);
+                Ui.run(() => Ui.call(transfer(), "menuItemDLRemoteQueue_Click", null, EventArgs.Empty));
+                DownloadTaskInfo queued = null;
+                Ui.waitUntil(() => (queued = DownloadManager.getTaskAry().LastOrDefault(t => t.searchResult == busy.searchResult && t.state == DownloadTaskState.COMPLETE)) != null);
+                assertSameFile(busy.searchResult.filename, queued.localTrueFilePath);
+
+                // 自動リモートキューでは、上限を超えた分も待って受け取れる
+                AppCommon.setting.remoteQueueAuto = true;
+                DownloadTaskInfo[] both = downloadAll(peer.user, "gamma.bin", "alpha song.bin");
+                Assert.Contains(both, t => t.remoteQueueflg);
+                // アップロード枠が空いたままで、次の要求も受け付けられる
+                assertSameFile("alpha song.bin", downloadAll(peer.user, "alpha song.bin").Single().localTrueFilePath);
             }
             finally
             {
                 AppCommon.setting.maxUploadNum = AppCommon.DEFAULT_MAX_UL;
+                AppCommon.setting.remoteQueueAuto = true;
             }
         }
 
-        [Fact]
-        public void AUserWhoseDataPortIsZeroIsDownloadedFromThroughTheAlternateRequest()
+        /// <summary>別のユーザとしてログインし、待受ポートとして port をサーバに知らせる</summary>
+        static ServerInfo loginAnnouncing(string name, int port)
         {
-            ServerInfo zero = Ui.addServer("shareZero", server.Port, "shareZero");
-            AppCommon.setting.shareWaitPort = 0;
+            ServerInfo info = Ui.addServer(name, server.Port, name);
+            AppCommon.setting.shareWaitPort = port;
             try
             {
-                Ui.connect(zero);
+                Ui.connect(info);
             }
             finally
             {
                 AppCommon.setting.shareWaitPort = dataPort;
             }
-            Ui.join(zero, "lobby");
-            Ui.waitUntil(() => sharedCount(me, zero.user) == filesOnDisk());
-            FormPersonalBrowse f = browse(me, zero.user);
-            doubleClickRow(f, "listViewResult", "listViewResult_MouseDoubleClick", i => i.Text == "gamma.bin");
-            DownloadTaskInfo done = null;
-            Ui.waitUntil(() => (done = DownloadManager.getTaskAry().LastOrDefault(t => t.searchResult.nick == zero.user && t.state == DownloadTaskState.COMPLETE)) != null, 30000);
+            Ui.join(info, "lobby");
+            Ui.waitUntil(() => sharedCount(me, info.user) == filesOnDisk());
+            return info;
+        }
+
+        /// <summary>代用サーバにプロトコルで直接つなぐ、ダウンロードする側のクライアント</summary>
+        class RawClient : IDisposable
+        {
+            readonly TcpClient tcp;
+            readonly NetworkStream s;
+
+            public RawClient(string nick, int dataPort)
+            {
+                tcp = new TcpClient("127.0.0.1", server.Port);
+                s = tcp.GetStream();
+                s.ReadTimeout = 20000;
+                send(2, nick + " pw " + dataPort + " \"raw\" 0");
+                waitFor(3);
+            }
+
+            public void send(int type, string body)
+            {
+                byte[] b = AppCommon.ENC_SJIS.GetBytes(body);
+                s.Write(new byte[] { (byte)b.Length, (byte)(b.Length >> 8), (byte)type, (byte)(type >> 8) }, 0, 4);
+                s.Write(b, 0, b.Length);
+            }
+
+            /// <summary>その種類のメッセージが来るまで読み、本文を返す</summary>
+            public string waitFor(int type)
+            {
+                while (true)
+                {
+                    byte[] h = readFully(4);
+                    string body = AppCommon.ENC_SJIS.GetString(readFully(h[0] | h[1] << 8));
+                    if ((h[2] | h[3] << 8) == type) return body;
+                }
+            }
+
+            byte[] readFully(int n)
+            {
+                byte[] b = new byte[n];
+                for (int p = 0, r; p < n; p += r) Assert.True((r = s.Read(b, p, n - p)) > 0);
+                return b;
+            }
+
+            public void Dispose() { tcp.Close(); }
+        }
+
+        [Fact]
+        public void AUserWhoseDataPortIsZeroIsDownloadedFromThroughTheAlternateRequest()
+        {
+            ServerInfo zero = loginAnnouncing("shareZero", 0);
+            DownloadTaskInfo done = downloadAll(zero.user, "gamma.bin").Single();
             Assert.True(done.portZeroDownloadFlg);
             assertSameFile("gamma.bin", done.localTrueFilePath);
-            Ui.run(() => f.Close());
+
+            // 別プロセスの相手へポート０でアップロードしている間に来たキュー登録要求は、
+            // 上限1でも、そのアップロードが終われば始まる
+            AppCommon.setting.maxUploadNum = 1;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                using (var raw = new RawClient("rawDownloader", ((IPEndPoint)listener.LocalEndpoint).Port))
+                {
+                    string gamma = " \"" + Path.Combine(shareDir, "gamma.bin") + "\"", alpha = " \"" + Path.Combine(shareDir, "alpha song.bin") + "\"";
+                    Action<string, Action> receive = (path, whileSending) =>
+                    {
+                        raw.send(500, zero.user + path);
+                        using (TcpClient up = listener.AcceptTcpClient())
+                        {
+                            NetworkStream us = up.GetStream();
+                            us.WriteByte((byte)'1');
+                            whileSending();
+                            us.Write(new[] { (byte)'0' }, 0, 1);
+                            us.CopyTo(Stream.Null);
+                        }
+                    };
+                    raw.send(203, zero.user + gamma);
+                    raw.waitFor(204);
+                    receive(gamma, () =>
+                    {
+                        raw.send(205, zero.user + " //WantQueue");
+                        raw.send(203, zero.user + alpha);
+                        Assert.EndsWith(" 1", raw.waitFor(620));
+                    });
+                    Assert.Contains(alpha, raw.waitFor(204));
+                    receive(alpha, () => { });
+                }
+            }
+            finally
+            {
+                listener.Stop();
+                AppCommon.setting.maxUploadNum = AppCommon.DEFAULT_MAX_UL;
+            }
+        }
+
+        [Fact]
+        public void AFailedDownloadIsShownAtOnceAndAChangedDataPortIsListenedOn()
+        {
+            // 誰も待ち受けていないポートを知らせたユーザからのダウンロードは、エラーとしてすぐ描き直される
+            ServerInfo ghost = loginAnnouncing("shareGhost", Ui.freePort());
+            FormPersonalBrowse f = browse(me, ghost.user);
+            ListView lv = Ui.field<ListView>(transfer(), "listViewDownload");
+            bool drawnAsError = false;
+            DrawListViewSubItemEventHandler onDraw = (s, e) =>
+                drawnAsError |= ((DownloadTaskInfo)e.Item.Tag).searchResult.nick == ghost.user && ((DownloadTaskInfo)e.Item.Tag).state == DownloadTaskState.DEAD;
+            Ui.run(() => lv.DrawSubItem += onDraw);
+            try
+            {
+                doubleClickRow(f, "listViewResult", "listViewResult_MouseDoubleClick", i => i.Text == "gamma.bin");
+                DownloadTaskInfo failed = null;
+                Ui.waitUntil(() => (failed = DownloadManager.getTaskAry().FirstOrDefault(t => t.searchResult.nick == ghost.user && t.errorString == "エラー")) != null);
+                // 後のダウンロードがリジュームを尋ねないよう、途中ファイルは消しておく
+                File.Delete(failed.localWorkFilePath);
+                Ui.waitUntil(() => drawnAsError);
+            }
+            finally
+            {
+                Ui.run(() => { lv.DrawSubItem -= onDraw; f.Close(); });
+            }
+
+            // 設定画面で待受ポートを変えると、新しいポートで待ち受ける
+            int newPort = Ui.freePort();
+            Ui.click(Ui.main, "configToolStripMenuItem_Click");
+            var dlg = Ui.waitForm<FormConfig>();
+            Ui.setText(dlg, "textBoxSharedPort", newPort.ToString());
+            Ui.clickButton(dlg, "button1");
+            Ui.waitUntil(() => Ui.findForm<FormConfig>() == null);
+            dataPort = newPort;
+            assertSameFile("gamma.bin", downloadAll(peer.user, "gamma.bin").Single().localTrueFilePath);
         }
 
         [Fact]
@@ -283,20 +444,14 @@ namespace MineLia.Tests
                 u => u.user == me.user && u.state == UploadTaskState.COMPLETE);
 
             ListView lv = Ui.field<ListView>(tw, "listViewDownload");
-            Action rightClick = () =>
+            rightClickDownload(done);
+            // 完了した行のダブルクリックで開く。開けなくてもプログラムは止まらず、コンソールに出る
+            Ui.run(() =>
             {
-                Ui.waitUntil(() => Ui.run(() => lv.Items.Cast<ListViewItem>().Any(i => i.Tag == done)));
-                Ui.run(() =>
-                {
-                    ListViewItem row = lv.Items.Cast<ListViewItem>().First(i => i.Tag == done);
-                    foreach (ListViewItem i in lv.Items) i.Selected = i == row;
-                    var p = row.Bounds.Location;
-                    Ui.call(tw, "listViewDownload_MouseClick", lv, new MouseEventArgs(MouseButtons.Right, 1, p.X + 2, p.Y + 2, 0));
-                    Ui.field<ContextMenuStrip>(tw, "ctxMenuDownLoadList").Close();
-                });
-            };
-
-            rightClick();
+                var p = lv.Items.Cast<ListViewItem>().First(i => i.Tag == done).Bounds.Location;
+                Ui.call(tw, "listViewDownload_MouseDoubleClick", lv, new MouseEventArgs(MouseButtons.Left, 2, p.X + 2, p.Y + 2, 0));
+            });
+            Assert.Contains("ファイルオープンに失敗", Ui.run(() => Ui.field<RichTextBox>(tw, "textBoxConsole").Text));
             Ui.run(() => Ui.call(tw, "tsMenuItemDownListUserInfo_Click", null, EventArgs.Empty));
             FormUserInfo info = Ui.waitForm<FormUserInfo>();
             Assert.Equal(peer.user, Ui.run(() => Ui.field<ListView>(info, "listViewInfo").Items[0].SubItems[1].Text));
@@ -313,13 +468,15 @@ namespace MineLia.Tests
             assertSameFile("gamma.bin", again.localTrueFilePath);
             Assert.DoesNotContain(DownloadManager.getTaskAry(), t => t == done);
 
-            done = again;
-            rightClick();
+            rightClickDownload(again);
             Ui.click(tw, "menuItemDLDeleteFile_Click");
             Ui.answerMessageBox("Yes");
-            Ui.waitUntil(() => !File.Exists(done.localTrueFilePath));
+            Ui.waitUntil(() => !File.Exists(again.localTrueFilePath));
             Ui.run(() => Ui.call(tw, "menuItemDLClear_Click", null, EventArgs.Empty));
-            Ui.waitUntil(() => Ui.run(() => lv.Items.Cast<ListViewItem>().All(i => i.Tag != done)));
+            Ui.waitUntil(() => Ui.run(() => lv.Items.Cast<ListViewItem>().All(i => i.Tag != again)));
+
+            // 削除したファイルは同じ名前で取り直せる
+            Assert.Equal(again.localTrueFilePath, downloadAll(peer.user, "gamma.bin").Single().localTrueFilePath);
         }
 
         [Fact]
