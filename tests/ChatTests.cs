@@ -80,6 +80,8 @@ namespace MineLia.Tests
                 drop.Start();
                 Ui.waitUntil(() => ServerManager.checkServerIsConnected(info), 45000);
                 Ui.waitUntil(() => Ui.panelText(info).Split('\n').Count(l => l.Contains("ログインしました")) == 2);
+                // 保存したチャンネルへの再入室が済んでから落とす（送信中に落ちるとエラー表示になる）
+                Ui.waitUntil(() => Ui.channel(info, "lobby")?.joined == true);
 
                 // 取り消した予約は実行されない
                 drop.Stop();
