@@ -262,6 +262,14 @@ namespace MineLia
                     }
                 }
 
+                // Every request, accepted or not, uses up one pending want-queue command of this
+                // user, so that none is left over for a later request.
+                bool wantQueue = wantQueueCommandStack.ContainsKey(nick) && wantQueueCommandStack[nick] > 0;
+                if (wantQueue)
+                {
+                    wantQueueCommandStack[nick]--;
+                }
+
                 // The request is over the limit when either the total active count reaches
                 // maxUploadNum or this user's active count on this server reaches
                 // maxUploadNumAtUser.
@@ -286,11 +294,9 @@ namespace MineLia
                     queueNum += queueStartNum;
 
                     // A local queue entry is created only when this user has sent a want-queue
-                    // command earlier; each such command is used up by one request. Otherwise the
-                    // reply "0" leaves the waiting to the server.
-                    if (wantQueueCommandStack.ContainsKey(nick) && wantQueueCommandStack[nick] > 0)
+                    // command earlier. Otherwise the reply "0" leaves the waiting to the server.
+                    if (wantQueue)
                     {
-                        wantQueueCommandStack[nick]--;
                         ServerManager.uploadQueueLimit(serverInfo, nick, filePath, (queueNum + 1).ToString());
                         
                         UploadTaskInfo task = new UploadTaskInfo(serverInfo, nick, filePath, speed);
@@ -313,12 +319,6 @@ namespace MineLia
                 }
                 else
                 {
-                    // An accepted request uses up a pending want-queue command as well, so that it
-                    // is not left for a later request of this user.
-                    if (wantQueueCommandStack.ContainsKey(nick) && wantQueueCommandStack[nick] > 0)
-                    {
-                        wantQueueCommandStack[nick]--;
-                    }
                     UploadTaskInfo task = new UploadTaskInfo(serverInfo, nick, filePath, speed);
 
                     task.state = UploadTaskState.WAIT;
