@@ -393,14 +393,14 @@ namespace MineLia
           int recvSizeMaxCtr = task.searchResult.sizeNum.ToString().Length;
           int recvSizeCtr = 0;
           string recvSizeStr = "";
-          byte firstByte = 0;
+          int firstByte = -1;
           while (task.downloading) {
             int c = stream.ReadByte();
             if (('0' <= c && c <= '9') && recvSizeCtr < recvSizeMaxCtr) {
               recvSizeStr += (char)c;
               recvSizeCtr++;
             } else {
-              firstByte = (byte)(0xFF & c);
+              firstByte = c;
               break;
             }
           }
@@ -410,9 +410,11 @@ namespace MineLia
           task.searchResult.sizeStr = task.searchResult.sizeNum.ToString("###,###,###,##0");
 
           // The byte that ended the size digits belongs to the file, so it is written and counted
-          // before the main loop.
-          fsLocal.WriteByte(firstByte);
-          task.completeSize++;
+          // before the main loop; a stream that ended after the size (-1) has no such byte.
+          if (firstByte >= 0) {
+            fsLocal.WriteByte((byte)firstByte);
+            task.completeSize++;
+          }
 
           normalDownloadBody(task, stream, fsLocal);
 

@@ -366,8 +366,9 @@ namespace MineLia {
 					if (isShareFileListUpdate) {
 						UploadManager.initSharedFileInfo();
 					}
-					// 待受ポートが変わったら、新しいポートで待ち受け直す（古い待受は止まる）
+					// 待受ポートが変わったら、共有を止めた時と同じく古い待受とアップロードを止め、新しいポートで待ち受け直す
 					if (this.oldSharePort != AppCommon.setting.shareWaitPort) {
+						UploadManager.stopUploadServer();
 						UploadManager.startUploadServer();
 					}
 					// Port and link-type changes are pushed to each logged-in server separately.

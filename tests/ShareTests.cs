@@ -33,7 +33,7 @@ namespace MineLia.Tests
             dlDir = Path.Combine(root, "dl");
             Directory.CreateDirectory(shareDir);
             makeFile("alpha song.bin", 300000);
-            makeFile("beta.bin", 2000000);
+            makeFile("beta.bin", 8000000);
             makeFile("gamma.bin", 400000);
             dataPort = Ui.freePort();
 
@@ -199,6 +199,19 @@ namespace MineLia.Tests
             Ui.run(() => FormPersonalBrowse.startNew(me, peer.user));
             FormPersonalBrowse browse = Ui.waitForm<FormPersonalBrowse>();
             Ui.waitUntil(() => Ui.run(() => Ui.field<Label>(browse, "labelStatus").Text).StartsWith("取得完了"));
+            // 共有元のファイルが消えていると、サイズだけ送られて切れる。途中ファイルには何も足されない
+            string source = Path.Combine(shareDir, "beta.bin"), moved = source + ".away";
+            File.Move(source, moved);
+            try
+            {
+                doubleClickRow(browse, "listViewResult", "listViewResult_MouseDoubleClick", i => i.Text == "beta.bin");
+                Ui.answerMessageBox("Yes");
+                waitDownload("beta.bin", DownloadTaskState.DEAD);
+            }
+            finally
+            {
+                File.Move(moved, source);
+            }
             doubleClickRow(browse, "listViewResult", "listViewResult_MouseDoubleClick", i => i.Text == "beta.bin");
             Ui.answerMessageBox("Yes");
             DownloadTaskInfo done = waitDownload("beta.bin", DownloadTaskState.COMPLETE);
@@ -421,14 +434,33 @@ namespace MineLia.Tests
                 Ui.run(() => { lv.DrawSubItem -= onDraw; f.Close(); });
             }
 
-            // 設定画面で待受ポートを変えると、新しいポートで待ち受ける
-            int newPort = Ui.freePort();
-            Ui.click(Ui.main, "configToolStripMenuItem_Click");
-            var dlg = Ui.waitForm<FormConfig>();
-            Ui.setText(dlg, "textBoxSharedPort", newPort.ToString());
-            Ui.clickButton(dlg, "button1");
-            Ui.waitUntil(() => Ui.findForm<FormConfig>() == null);
-            dataPort = newPort;
+            // 設定画面で待受ポートを変えると、新しいポートで待ち受ける。読まずに止まった別プロセスの
+            // 相手へのアップロード中に変えても、その行はアップロード中のまま枠を塞がない
+            using (var raw = new RawClient("rawStalled", Ui.freePort()))
+            using (var data = new TcpClient())
+            {
+                string beta = "\"" + Path.Combine(shareDir, "beta.bin") + "\"";
+                data.ReceiveBufferSize = 4096;
+                raw.send(203, peer.user + " " + beta);
+                raw.waitFor(204);
+                data.Connect(IPAddress.Loopback, dataPort);
+                NetworkStream ds = data.GetStream();
+                ds.ReadByte();
+                ds.Write(AppCommon.DOWNLOAD_GET_BYTES, 0, 3);
+                byte[] line = AppCommon.ENC_SJIS.GetBytes("rawStalled " + beta + " 0");
+                ds.Write(line, 0, line.Length);
+                Func<bool> stalled = () => ((UploadTaskInfo[])upload("getTaskAry")).Any(u => u.user == "rawStalled" && u.state == UploadTaskState.UPLOADING);
+                Ui.waitUntil(stalled);
+
+                int newPort = Ui.freePort();
+                Ui.click(Ui.main, "configToolStripMenuItem_Click");
+                var dlg = Ui.waitForm<FormConfig>();
+                Ui.setText(dlg, "textBoxSharedPort", newPort.ToString());
+                Ui.clickButton(dlg, "button1");
+                Ui.waitUntil(() => Ui.findForm<FormConfig>() == null);
+                dataPort = newPort;
+                Assert.False(stalled());
+            }
             assertSameFile("gamma.bin", downloadAll(peer.user, "gamma.bin").Single().localTrueFilePath);
         }
 
