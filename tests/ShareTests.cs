@@ -192,32 +192,33 @@ namespace MineLia.Tests
         {
             // 途中まで落としたファイルがある
             Directory.CreateDirectory(dlDir);
-            byte[] whole = File.ReadAllBytes(Path.Combine(shareDir, "beta.bin"));
+            string source = Path.Combine(shareDir, "beta.bin"), moved = source + ".away";
+            byte[] whole = File.ReadAllBytes(source);
             File.WriteAllBytes(Path.Combine(dlDir, "beta.bin.download"), whole.Take(700000).ToArray());
             DownloadManager.addResumeInfo("beta.bin", whole.Length, "beta.bin.download");
 
-            Ui.run(() => FormPersonalBrowse.startNew(me, peer.user));
-            FormPersonalBrowse browse = Ui.waitForm<FormPersonalBrowse>();
-            Ui.waitUntil(() => Ui.run(() => Ui.field<Label>(browse, "labelStatus").Text).StartsWith("取得完了"));
+            FormPersonalBrowse list = browse(me, peer.user);
+            Action resume = () =>
+            {
+                doubleClickRow(list, "listViewResult", "listViewResult_MouseDoubleClick", i => i.Text == "beta.bin");
+                Ui.answerMessageBox("Yes");
+            };
             // 共有元のファイルが消えていると、サイズだけ送られて切れる。途中ファイルには何も足されない
-            string source = Path.Combine(shareDir, "beta.bin"), moved = source + ".away";
             File.Move(source, moved);
             try
             {
-                doubleClickRow(browse, "listViewResult", "listViewResult_MouseDoubleClick", i => i.Text == "beta.bin");
-                Ui.answerMessageBox("Yes");
+                resume();
                 waitDownload("beta.bin", DownloadTaskState.DEAD);
             }
             finally
             {
                 File.Move(moved, source);
             }
-            doubleClickRow(browse, "listViewResult", "listViewResult_MouseDoubleClick", i => i.Text == "beta.bin");
-            Ui.answerMessageBox("Yes");
+            resume();
             DownloadTaskInfo done = waitDownload("beta.bin", DownloadTaskState.COMPLETE);
             Assert.True(done.isResume);
             assertSameFile("beta.bin", done.localTrueFilePath);
-            Ui.run(() => browse.Close());
+            Ui.run(() => list.Close());
         }
     
         static FormPersonalBrowse browse(ServerInfo from, string nick)
