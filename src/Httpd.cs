@@ -274,7 +274,8 @@ namespace MineLia
                         resSize = ns.Read(resBytes, 0, resBytes.Length);
                         //受信したデータを蓄積する
                         ms.Write(resBytes, 0, resSize);
-                    } while (ns.DataAvailable);
+                        // ヘッダとContent-Length分のボディが揃うまで、後から届く分も待つ
+                    } while (resSize > 0 && (ns.DataAvailable || !isRequestComplete(ms.ToArray())));
                     //受信したデータを文字列に変換
                     string resMsg = AppCommon.ENC_SJIS.GetString(ms.ToArray());
                     ms.Close();
@@ -294,7 +295,7 @@ namespace MineLia
                         res = "auth ng 2";
                         if (basicAuthStr.IndexOf(":") > 0)
                         {
-                            string[] basicStrAry = basicAuthStr.Split(':');
+                            string[] basicStrAry = basicAuthStr.Split(new char[] { ':' }, 2);
                             if (basicStrAry.Length >= 2)
                             {
                                 if (AppCommon.setting.httpdUserName.CompareTo(basicStrAry[0]) == 0
@@ -325,8 +326,11 @@ namespace MineLia
                                                     if (serverInfo != null && chInfo != null)
                                                     {
                                                         HttpSessionKey httpSessionKey = new HttpSessionKey(svrIndex, chIndex, serverInfo, chInfo);
-                                                        sessionKeyMap.Remove(ipAddr);
-                                                        sessionKeyMap.Add(ipAddr, httpSessionKey);
+                                                        lock (sessionKeyMap)
+                                                        {
+                                                            sessionKeyMap.Remove(ipAddr);
+                                                            sessionKeyMap.Add(ipAddr, httpSessionKey);
+                                                        }
 
                                                         isChgChRequested = true;
                                                     }
@@ -347,17 +351,21 @@ namespace MineLia
                                                 else
                                                 {
                                                     // メッセージ内容がPOSTされていた
-                                                    if (sessionKeyMap.ContainsKey(ipAddr))
+                                                    // セッション表は同時に処理される他のリクエストと共有する
+                                                    lock (sessionKeyMap)
                                                     {
-                                                        HttpSessionKey httpSessionKey = sessionKeyMap[ipAddr];
-                                                        ServerManager.c2sPublicMessage(httpSessionKey.serverInfo, httpSessionKey.chInfo, msg);
+                                                        if (sessionKeyMap.ContainsKey(ipAddr))
+                                                        {
+                                                            HttpSessionKey httpSessionKey = sessionKeyMap[ipAddr];
+                                                            ServerManager.c2sPublicMessage(httpSessionKey.serverInfo, httpSessionKey.chInfo, msg);
 
-                                                        // チャンネル書き込み規制が入るので、ここで１秒待つ
-                                                        System.Threading.Thread.Sleep(1000);
-                                                    }
-                                                    else
-                                                    {
-                                                        Console.WriteLine("ipAddrに対応するセッションがない:" + ipAddr);
+                                                            // チャンネル書き込み規制が入るので、ここで１秒待つ
+                                                            System.Threading.Thread.Sleep(1000);
+                                                        }
+                                                        else
+                                                        {
+                                                            Console.WriteLine("ipAddrに対応するセッションがない:" + ipAddr);
+                                                        }
                                                     }
                                                 }
                                             }
@@ -375,13 +383,16 @@ namespace MineLia
                                             try
                                             {
                                                 row = int.Parse(rowStr);
-                                                if (sessionKeyMap.ContainsKey(ipAddr))
+                                                lock (sessionKeyMap)
                                                 {
-                                                    HttpSessionKey httpSessionKey = sessionKeyMap[ipAddr];
-                                                    httpSessionKey.reloadNum = row;
+                                                    if (sessionKeyMap.ContainsKey(ipAddr))
+                                                    {
+                                                        HttpSessionKey httpSessionKey = sessionKeyMap[ipAddr];
+                                                        httpSessionKey.reloadNum = row;
+                                                    }
                                                 }
                                             }
-                                            catch (FormatException)
+                                            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
                                             {
                                                 Console.WriteLine("rowStr設定値不正:" + rowStr);
                                             }
@@ -433,10 +444,31 @@ namespace MineLia
                     {
                         Console.WriteLine("HTTPD：クライアントスレッドで例外が発生しました [" + e.Message + "]");
                     }
+                    tcpClient.Close();
                 }
 
             });
 
+        }
+
+        // 受信済みのバイト列に、ヘッダの終わりとContent-Length分のボディが揃っているか
+        private static bool isRequestComplete(byte[] received)
+        {
+            // ASCIIなら1バイトが1文字になるので、文字位置がそのままバイト位置になる
+            string str = Encoding.ASCII.GetString(received);
+            int headerEnd = str.IndexOf("\r\n\r\n");
+            int sepLen = 4;
+            if (headerEnd < 0)
+            {
+                headerEnd = str.IndexOf("\n\n");
+                sepLen = 2;
+            }
+            if (headerEnd < 0)
+            {
+                return false;
+            }
+            Match m = Regex.Match(str.Substring(0, headerEnd), @"^Content-Length:\s*(\d+)", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+            return !m.Success || received.Length >= headerEnd + sepLen + long.Parse(m.Groups[1].Value);
         }
 
         private string getProcess(RequestData reqData, string ipAddr)
@@ -450,14 +482,18 @@ namespace MineLia
             }
 
             HttpSessionKey sessionKey = null;
-            if (sessionKeyMap.ContainsKey(ipAddr))
+            // 同じアドレスからのフレームは並行して読み込まれるので、確認と追加をまとめて行う
+            lock (sessionKeyMap)
             {
-                sessionKey = sessionKeyMap[ipAddr];
-            }
-            else
-            {
-                sessionKey = sessionKeyList[0];
-                sessionKeyMap.Add(ipAddr, sessionKey);
+                if (sessionKeyMap.ContainsKey(ipAddr))
+                {
+                    sessionKey = sessionKeyMap[ipAddr];
+                }
+                else
+                {
+                    sessionKey = sessionKeyList[0];
+                    sessionKeyMap.Add(ipAddr, sessionKey);
+                }
             }
 
 
@@ -565,7 +601,7 @@ namespace MineLia
                         string btnName = CHGCH_KEY + sessionKeyItem.svrIndex + CHGCH_SPLIT + sessionKeyItem.chIndex;
 
                         // 動的ボタンラベル
-                        string btnValue = sessionKeyItem.serverInfo.name + "/" + sessionKeyItem.chInfo.name;
+                        string btnValue = SecurityElement.Escape(sessionKeyItem.serverInfo.name + "/" + sessionKeyItem.chInfo.name);
 
                         res += "<input class=\"submit_changech\" type=\"submit\" name=\"" + btnName + "\" value=\"" + btnValue + "\">\n";
                     }
@@ -582,7 +618,7 @@ namespace MineLia
             res += "</form>\n";
             res += "<script type=\"text/javascript\">\n";
             res += "<!--\n";
-            res += "document.chatinput.send_txt.focus();\n";
+            res += "document.chatinput.SEND_TXT.focus();\n";
             res += "// -->\n";
             res += "</script>\n";
             res += "</body>\n";
@@ -606,12 +642,12 @@ namespace MineLia
                 }
                 else
                 {
-                    return "対象のチャンネルログがありません " + session.chInfo.name;
+                    return "対象のチャンネルログがありません " + SecurityElement.Escape(session.chInfo.name);
                 }
             }
             else
             {
-                return "対象のチャンネルログがありません " + session.serverInfo.name;
+                return "対象のチャンネルログがありません " + SecurityElement.Escape(session.serverInfo.name);
             }
 
             // HTML返却値
@@ -701,6 +737,11 @@ namespace MineLia
             {
                 // <a class="msg_link" href="http://google.com/">google.com</a>
                 string anchorTag = "<a class=\"msg_link\" target=\"_blank\" href=\"" + match.Value + "\">" + match.Value + "</a>";
+                // 同じリンクは最初の置換で全て置き換え済み
+                if (res.Contains(anchorTag))
+                {
+                    continue;
+                }
 
                 res = res.Replace(match.Value, anchorTag);
             }

@@ -221,13 +221,16 @@ namespace MineLia.Tests
             }
         }
 
-        static string http(int port, string method, string path, string user, string pass, string body = "")
+        /// <summary>ブラウザと同じく Content-Length を付けて送る。bodyLater ならボディを後の送信に分ける</summary>
+        static string http(int port, string method, string path, string user, string pass, string body = "", bool bodyLater = false)
         {
             using (var tcp = new TcpClient("localhost", port))
             {
                 string auth = Convert.ToBase64String(AppCommon.ENC_SJIS.GetBytes(user + ":" + pass));
-                string req = method + " " + path + " HTTP/1.0\r\nAuthorization: Basic " + auth + "\r\n\r\n" + body;
-                byte[] b = AppCommon.ENC_SJIS.GetBytes(req);
+                byte[] b = AppCommon.ENC_SJIS.GetBytes(body);
+                byte[] head = AppCommon.ENC_SJIS.GetBytes(method + " " + path + " HTTP/1.0\r\nAuthorization: Basic " + auth + "\r\nContent-Length: " + b.Length + "\r\n\r\n");
+                tcp.GetStream().Write(head, 0, head.Length);
+                if (bodyLater) System.Threading.Thread.Sleep(500);
                 tcp.GetStream().Write(b, 0, b.Length);
                 return new StreamReader(tcp.GetStream(), AppCommon.ENC_SJIS).ReadToEnd();
             }
@@ -262,7 +265,14 @@ namespace MineLia.Tests
                 http(port, "POST", "/", "web", "pass", key + "=go");
                 Assert.Contains("seen on the web", http(port, "GET", "/CHAT", "web", "pass"));
 
-                http(port, "POST", "/", "web", "pass", "SEND_TXT=" + Uri.EscapeDataString("from the web"));
+                // 記号を含むチャンネル名は、切替ボタンの値としてエスケープされる
+                string amp = "#tom&jerry" + seq;
+                ServerManager.joinCh(me, amp);
+                Ui.waitUntil(() => Ui.channel(me, amp)?.joined == true);
+                Assert.Contains("value=\"" + me.name + "/" + amp.Replace("&", "&amp;") + "\"", http(port, "GET", "/INPUT", "web", "pass"));
+
+                // ヘッダの後から届いたボディも読む
+                http(port, "POST", "/", "web", "pass", "SEND_TXT=" + Uri.EscapeDataString("from the web"), true);
                 Ui.waitPanel(peer, peerCh, me.user + " > from the web");
             }
             finally
