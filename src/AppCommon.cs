@@ -344,14 +344,15 @@ namespace MineLia
                 if (File.Exists(settingFilePath))
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(SettingInfo));
-                    // If Deserialize throws, the stream is not closed and the file handle stays
-                    // open until finalisation.
-                    FileStream fs = new FileStream(settingFilePath, FileMode.Open);
-                    // Deserialization fills setting before sanitising; if anything after this
-                    // throws, setting remains non-null and the loaded values are used without the
-                    // remaining checks.
-                    setting = (SettingInfo)serializer.Deserialize(fs);
-                    fs.Close();
+                    // The stream is closed even when Deserialize throws.
+                    using (FileStream fs = new FileStream(settingFilePath, FileMode.Open))
+                    {
+                        // Deserialization fills setting before sanitising; if anything after this
+                        // throws, setting remains non-null and the loaded values are used without the
+                        // remaining checks.
+                        setting = (SettingInfo)serializer.Deserialize(fs);
+                        fs.Close();
+                    }
                     // 読み込み値のサニタイズ
                     safingSettings();
                     Console.WriteLine(DateTime.Now + "設定ロードok");
@@ -445,16 +446,17 @@ namespace MineLia
             try
             {
 
-                // This path is relative to the current directory, unlike setting.xml which is
-                // anchored to Application.StartupPath; both save and load of the exclude list use
-                // this same relative path.
-                String excludeFilePath = EXCLUDE_FILE;
+                // Like setting.xml, the exclude list lies beside the exe, so save and load find
+                // it whatever the current directory is.
+                String excludeFilePath = Application.StartupPath + "\\" + EXCLUDE_FILE;
                 if (File.Exists(excludeFilePath))
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(ExcludeFileList));
-                    FileStream fs = new FileStream(excludeFilePath, FileMode.Open);
-                    excludeFileList = (ExcludeFileList)serializer.Deserialize(fs);
-                    fs.Close();
+                    using (FileStream fs = new FileStream(excludeFilePath, FileMode.Open))
+                    {
+                        excludeFileList = (ExcludeFileList)serializer.Deserialize(fs);
+                        fs.Close();
+                    }
                 }
 
             }
@@ -614,7 +616,7 @@ namespace MineLia
                 XmlSerializer serializer = new XmlSerializer(typeof(ExcludeFileList));
                 // FileMode.Create truncates the existing file, so the whole in-memory list is
                 // rewritten each time; duplicate names are appended without checks.
-                FileStream fs = new FileStream(EXCLUDE_FILE, FileMode.Create);
+                FileStream fs = new FileStream(Application.StartupPath + "\\" + EXCLUDE_FILE, FileMode.Create);
                 serializer.Serialize(fs, excludeFileList);
                 fs.Close();
 
@@ -805,10 +807,10 @@ namespace MineLia
                 {
                     // "で始まっている事に対する処理
                     int startChIndex = message.IndexOf('"', 1);
-                    // The index must exceed 1, so an empty quoted item "\"\"" (closing quote at 1)
-                    // is treated the same as a missing closing quote, and the whole remainder
-                    // becomes one element with its quotes kept.
-                    if (startChIndex > 1)
+                    // An empty quoted item "\"\"" (closing quote at 1) gives an empty element; only a
+                    // missing closing quote makes the whole remainder one element with its quotes
+                    // kept.
+                    if (startChIndex > 0)
                     {
                         // れっきとした "始まり"
                         String item = message.Substring(0, startChIndex + 1);

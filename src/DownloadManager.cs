@@ -89,8 +89,8 @@ namespace MineLia
     /// </summary>
     public static void startDownloadIfAble(bool relativeTask)
     {
-      // Counts slots from a snapshot; two threads calling at once can both see the same free
-      // slots.
+      // Counts slots from a snapshot; a waiting task is taken under the queue lock, so two
+      // threads calling at once never start the same task.
       int activeTaskCount = 0;
       Dictionary<string, int> nickCountTable = new Dictionary<string, int>();
       DownloadTaskInfo[] qlist = getTaskAry();
@@ -135,9 +135,13 @@ namespace MineLia
             if (task.remoteQueueflg) msg = "リモートキュー登録要求します：";
             FormTransfer.addConsoleMessage(msg + task.logInfo());
             // downloading and REQUESTING are set before the request is sent, so an ack arriving
-            // immediately is matched by checkAckWaitTask.
-            task.downloading = true;
-            task.state = DownloadTaskState.REQUESTING;
+            // immediately is matched by checkAckWaitTask. A task another thread has started in
+            // the meantime is left to it.
+            lock (taskQueue) {
+              if (!isWaitingTask(task)) continue;
+              task.downloading = true;
+              task.state = DownloadTaskState.REQUESTING;
+            }
             if (task.remoteQueueflg) ServerManager.wantQueueRequest(task);
             ServerManager.donwloadRequest (task);
 
@@ -153,6 +157,12 @@ namespace MineLia
             // Remote-queue requests can wait indefinitely for the server, so they get no request
             // timeout.
             if (!task.remoteQueueflg) downloadTimeOutCheck(task);
+
+            // 開始したタスクも同時ダウンロード数に数え、最大に達したらそれ以上は開始しない
+            activeTaskCount++;
+            if (activeTaskCount >= AppCommon.setting.maxDownloadNum) {
+              return;
+            }
           }
         }
       }
@@ -551,12 +561,13 @@ namespace MineLia
     /// </summary>
     public static void initResumeInfo()
     {
-      if (File.Exists("resume.xml")) {
+      if (File.Exists(Application.StartupPath + "\\" + AppCommon.RESUME_FILE)) {
         try {
           XmlSerializer serializer = new XmlSerializer(typeof(ResumeInfo));
-          FileStream fs = new FileStream("resume.xml", FileMode.Open);
-          resumeInfo = (ResumeInfo)serializer.Deserialize(fs);
-          fs.Close();
+          using (FileStream fs = new FileStream(Application.StartupPath + "\\" + AppCommon.RESUME_FILE, FileMode.Open)) {
+            resumeInfo = (ResumeInfo)serializer.Deserialize(fs);
+            fs.Close();
+          }
         } catch (Exception ex) {
           MessageBox.Show("リジューム情報読み込みに失敗しました：" + ex.Message, "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
@@ -579,7 +590,7 @@ namespace MineLia
     {
       try {
         XmlSerializer serializer = new XmlSerializer(typeof(ResumeInfo));
-        FileStream fs = new FileStream("resume.xml", FileMode.Create);
+        FileStream fs = new FileStream(Application.StartupPath + "\\" + AppCommon.RESUME_FILE, FileMode.Create);
         serializer.Serialize(fs, resumeInfo);
         fs.Close();
       } catch (Exception ex) {

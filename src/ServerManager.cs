@@ -464,11 +464,11 @@ namespace MineLia
         /// <param name="info"></param>
         public static void searchRequest(SearchKeyInfo info)
         {
-            // The request goes to every registered server, not only those in info.targetServers.
-            // Servers that are not logged in drop it inside sendMessage.
-            foreach (string svrIndex in serverConnectMap.Keys)
+            // The request goes only to the servers in info.targetServers. A server that is no
+            // longer logged in drops it inside sendMessage.
+            foreach (ServerInfo target in info.targetServers)
             {
-                serverConnectMap[svrIndex].sendMessage(MsgType.SEARCH_REQUEST, info.toRequestString());
+                serverConnectMap[target.index].sendMessage(MsgType.SEARCH_REQUEST, info.toRequestString());
             }
         }
 
@@ -760,17 +760,19 @@ namespace MineLia
                 this.sendMessage(MsgType.LOGIN_REQ, msg, true);
 
                 this.keepaliveThreadCts = new CancellationTokenSource();
+                CancellationToken keepaliveToken = this.keepaliveThreadCts.Token;
                 Task.Factory.StartNew(() =>
                 {
                     try
                     {
-                        while (this.isConnected)
+                        while (this.isConnected && !keepaliveToken.IsCancellationRequested)
                         {
                             // Every 60 seconds, once logged in, this sends a status and
                             // channel-list request that also serves as a keepalive. The loop
-                            // notices a disconnect only after its sleep ends.
+                            // notices a disconnect only after its sleep ends; the token set by
+                            // disConnect ends it even when a new connection is up by then.
                             Thread.Sleep(60000);
-                            if (this.isLogined)
+                            if (this.isLogined && !keepaliveToken.IsCancellationRequested)
                             {
                                 this.sendMessage(MsgType.SERVER_STATUS, "");
                                 this.sendMessage(MsgType.LIST_CHANNEL, ""); //キーアライブを兼ねて、一覧要求する

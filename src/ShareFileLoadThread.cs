@@ -23,9 +23,10 @@ namespace MineLia{
 		}
 
 		public void start(){
+			// Set before the task runs, so a kill() right after start() is not undone.
+			alive = true;
 			Task.Factory.StartNew (() => {
 				try {
-					alive = true;
 					FormTransfer.addConsoleMessage ("共有ファイル情報を初期化します");
 					loadDirInfo (AppCommon.setting.shareFolderList);
 					loadDirInfo (new string[]{ AppCommon.setting.downloadFolder});

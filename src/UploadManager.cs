@@ -13,6 +13,8 @@ namespace MineLia
         static Dictionary<string, SharedFileInfo> sharedInfoMap = new Dictionary<string, SharedFileInfo>();
         static List<string> sharedFileKeyList = new List<string>();
         static List<long> sharedFileSizeList = new List<long>();
+        // 上の3つは読み込み完了で差し替わるので、差し替わらないこのオブジェクトでロックする
+        static object sharedInfoMapLock = new object();
         static List<ShareFileSendThread> sendingThreadList = new List<ShareFileSendThread>();
         static ShareFileLoadThread loadingThread = new ShareFileLoadThread();
 
@@ -63,7 +65,7 @@ namespace MineLia
                 flist.Add(loadedSharedInfoMap[key].getConflictKey());
                 flength.Add(loadedSharedInfoMap[key].fileSize);
             }
-            lock (sharedInfoMap)
+            lock (sharedInfoMapLock)
             {
                 oldMap = sharedInfoMap;
                 sharedInfoMap = loadedSharedInfoMap;
@@ -85,7 +87,7 @@ namespace MineLia
         public static void addShareLocalFilePath(string filePath)
         {
             SharedFileInfo fileInfo = new SharedFileInfo(new System.IO.FileInfo(filePath));
-            lock (sharedInfoMap)
+            lock (sharedInfoMapLock)
             {
                 // A path that is still in the map (a file downloaded again after it was deleted)
                 // replaces its entry; the key and size lists accept duplicates.
@@ -103,7 +105,10 @@ namespace MineLia
         public static bool checkShared(string fileName, long fileSize)
         {
             string key = SharedFileInfo.makeConflistKey(fileName, fileSize);
-            return sharedFileKeyList.Contains(key);
+            lock (sharedInfoMapLock)
+            {
+                return sharedFileKeyList.Contains(key);
+            }
         }
 
         /// <summary>
@@ -112,7 +117,10 @@ namespace MineLia
         /// </summary>
         public static bool checkSharedOnlySize(long fileSize)
         {
-            return sharedFileSizeList.Contains(fileSize);
+            lock (sharedInfoMapLock)
+            {
+                return sharedFileSizeList.Contains(fileSize);
+            }
         }
 
         /// <summary>
@@ -138,7 +146,7 @@ namespace MineLia
         public static List<SharedFileInfo> getSharedFileList()
         {
             List<SharedFileInfo> result = new List<SharedFileInfo>();
-            lock (sharedInfoMap)
+            lock (sharedInfoMapLock)
             {
                 foreach (string key in sharedInfoMap.Keys)
                 {
@@ -364,12 +372,12 @@ namespace MineLia
 
         public static void unshareALL()
         {
-            lock (sharedInfoMap)
+            lock (sharedInfoMapLock)
             {
                 sharedInfoMap.Clear();
+                sharedFileKeyList.Clear();
+                sharedFileSizeList.Clear();
             }
-            sharedFileKeyList.Clear();
-            sharedFileSizeList.Clear();
         }
 
         /// <summary>
@@ -629,6 +637,10 @@ namespace MineLia
                                     clThreadList.Add(cl);
                                     cl.start();
                                 }
+                                else
+                                {
+                                    cl.stop();
+                                }
                             }
                         }
                     }
@@ -700,9 +712,14 @@ namespace MineLia
                         //①最初にIDの代わりに３バイトコマンドが来る。
                         byte[] comandByte = new byte[3];
                         int len = -1;
-                        // One Read must return all 3 command bytes; a shorter read drops the
-                        // connection.
-                        len = clientStream.Read(comandByte, 0, comandByte.Length);
+                        // The 3 command bytes may come in several reads; a connection that ends
+                        // before all 3 arrive is dropped.
+                        len = 0;
+                        int readLen;
+                        while (len < comandByte.Length && (readLen = clientStream.Read(comandByte, len, comandByte.Length - len)) > 0)
+                        {
+                            len += readLen;
+                        }
                         if (len != comandByte.Length)
                         {
                             return;
@@ -912,9 +929,12 @@ namespace MineLia
                 }
                 catch (Exception ex)
                 {
-                    // nowTask is not checked for null here, so a failure before a match is found
-                    // throws again from inside the catch.
-                    if (running && nowTask.downloading)
+                    // A failure before a matching task is found is reported as it is.
+                    if (running && nowTask == null)
+                    {
+                        FormTransfer.addConsoleMessage("ポート０ダウンロードエラー：" + ex.Message + "\n" + ex.StackTrace);
+                    }
+                    else if (running && nowTask.downloading)
                     {
                         nowTask.state = DownloadTaskState.DEAD;
                         nowTask.errorString = "エラー";
@@ -957,7 +977,7 @@ namespace MineLia
             {
                 fs = new FileStream(task.filePath, FileMode.Open, FileAccess.Read);
                 // Sending starts at the resume offset given by the receiver, and completeSize
-                // starts there too, so the speed figure counts the resumed bytes as sent.
+                // starts there too; the speed figure counts only the bytes sent now.
                 fs.Seek(uploadStartPos, SeekOrigin.Begin);
                 task.completeSize = uploadStartPos;
                 task.fileSize = fileInfo.fileSize;
@@ -997,12 +1017,10 @@ namespace MineLia
                     //１秒毎に転送速度を更新
                     if ((checktime - checktight) > 10000000)
                     {
-                        // The division is done in long arithmetic before conversion, so elapsed
-                        // time is whole seconds; ToFileTime ticks are 100 ns, so 10000000 is one
-                        // second. Example: 25,000,000 ticks gives secs 2, and 3,000,000 bytes sent
-                        // gives 1500.00.
-                        float secs = (checktime - checkStart) / 10000000;
-                        float kbps = (task.completeSize / secs) / 1000;
+                        // ToFileTime ticks are 100 ns, so 10000000 is one second. Example:
+                        // 25,000,000 ticks gives secs 2.5, and 3,000,000 bytes sent gives 1200.00.
+                        float secs = (checktime - checkStart) / 10000000f;
+                        float kbps = ((task.completeSize - uploadStartPos) / secs) / 1000;
                         task.ulSpeed = kbps.ToString("0.00");
                         task.compPct = (float)task.completeSize / (float)task.fileSize;
                         task.compPctString = ((int)(task.compPct * 100)).ToString() + "%";

@@ -36,10 +36,10 @@ namespace MineLia.Tests
             Ui.connect(me);
             Ui.connect(peer);
             ServerManager.joinCh(me, "#room" + n);
-            Ui.waitUntil(() => Ui.channel(me, "#room" + n).joined);
+            Ui.waitUntil(() => Ui.channel(me, "#room" + n)?.joined == true);
             ServerManager.joinCh(peer, "#room" + n);
+            Ui.waitUntil(() => Ui.channel(peer, "#room" + n)?.joined == true);
             ChannelInfo peerCh = Ui.channel(peer, "#room" + n);
-            Ui.waitUntil(() => peerCh.joined);
             return (me, peer, Ui.channel(me, "#room" + n), peerCh);
         }
 

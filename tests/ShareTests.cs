@@ -90,10 +90,11 @@ namespace MineLia.Tests
             return (FormTransfer)typeof(FormTransfer).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
 
-        static DownloadTaskInfo waitDownload(string fileName, DownloadTaskState state, int timeoutMs = 30000)
+        /// <summary>before（操作前のタスク一覧）に無い、そのファイルのタスクがその状態になるのを待つ</summary>
+        static DownloadTaskInfo waitDownload(DownloadTaskInfo[] before, string fileName, DownloadTaskState state, int timeoutMs = 30000)
         {
             DownloadTaskInfo t = null;
-            Ui.waitUntil(() => (t = DownloadManager.getTaskAry().LastOrDefault(x => x.searchResult.filename == fileName && x.state == state)) != null, timeoutMs);
+            Ui.waitUntil(() => (t = DownloadManager.getTaskAry().LastOrDefault(x => !before.Contains(x) && x.searchResult.filename == fileName && x.state == state)) != null, timeoutMs);
             return t;
         }
 
@@ -152,18 +153,28 @@ namespace MineLia.Tests
                 Ui.waitUntil(() => Ui.run(() => lv.Items.Cast<ListViewItem>().Any(i => i.Text == "alpha song.bin" && i.SubItems[2].Text == peer.user)));
                 Ui.waitUntil(() => Ui.findForm<FormSearchBlock>() == null);
 
+                DownloadTaskInfo[] before = DownloadManager.getTaskAry();
                 doubleClickRow(search, "listViewSearchResult", "listViewSearchResult_MouseDoubleClick", i => i.SubItems[2].Text == peer.user);
-                DownloadTaskInfo done = waitDownload("alpha song.bin", DownloadTaskState.COMPLETE);
+                DownloadTaskInfo done = waitDownload(before, "alpha song.bin", DownloadTaskState.COMPLETE);
                 assertSameFile("alpha song.bin", done.localTrueFilePath);
                 Assert.Contains(upload("getTaskAry") as UploadTaskInfo[], u => u.user == me.user && u.state == UploadTaskState.COMPLETE);
 
-                // 除外リストに入れた名前は一覧から消える
+                // 除外リストに入れた名前は一覧から消える。カレントフォルダが違っても、リストは exe の横に保存される
                 Ui.run(() => { foreach (ListViewItem i in lv.Items) i.Selected = i.Text == "alpha song.bin"; });
-                Ui.click(search, "toolStripMenuItemExclude_Click");
-                Ui.closeMessageBox();
-                Ui.waitUntil(() => Ui.run(() => Ui.field<Button>(search, "buttonSearchExec").Enabled
-                    && lv.Items.Cast<ListViewItem>().All(i => i.Text != "alpha song.bin")));
-                Assert.Contains("alpha song.bin", File.ReadAllText(AppCommon.EXCLUDE_FILE));
+                string cwd = Directory.GetCurrentDirectory();
+                Directory.SetCurrentDirectory(Path.GetTempPath());
+                try
+                {
+                    Ui.click(search, "toolStripMenuItemExclude_Click");
+                    Ui.closeMessageBox();
+                    Ui.waitUntil(() => Ui.run(() => Ui.field<Button>(search, "buttonSearchExec").Enabled
+                        && lv.Items.Cast<ListViewItem>().All(i => i.Text != "alpha song.bin")));
+                }
+                finally
+                {
+                    Directory.SetCurrentDirectory(cwd);
+                }
+                Assert.Contains("alpha song.bin", File.ReadAllText(Path.Combine(Application.StartupPath, AppCommon.EXCLUDE_FILE)));
 
                 // 検索中窓のキャンセル、あるいは手で閉じると全窓のロックが外れる
                 // （結果の到着より先に操作するため、検索開始と同じ UI 処理の中で行う）
@@ -198,6 +209,7 @@ namespace MineLia.Tests
             DownloadManager.addResumeInfo("beta.bin", whole.Length, "beta.bin.download");
 
             FormPersonalBrowse list = browse(me, peer.user);
+            DownloadTaskInfo[] before = DownloadManager.getTaskAry();
             Action resume = () =>
             {
                 doubleClickRow(list, "listViewResult", "listViewResult_MouseDoubleClick", i => i.Text == "beta.bin");
@@ -208,14 +220,14 @@ namespace MineLia.Tests
             try
             {
                 resume();
-                waitDownload("beta.bin", DownloadTaskState.DEAD);
+                waitDownload(before, "beta.bin", DownloadTaskState.DEAD);
             }
             finally
             {
                 File.Move(moved, source);
             }
             resume();
-            DownloadTaskInfo done = waitDownload("beta.bin", DownloadTaskState.COMPLETE);
+            DownloadTaskInfo done = waitDownload(before, "beta.bin", DownloadTaskState.COMPLETE);
             Assert.True(done.isResume);
             assertSameFile("beta.bin", done.localTrueFilePath);
             Ui.run(() => list.Close());
@@ -297,6 +309,34 @@ namespace MineLia.Tests
             {
                 AppCommon.setting.maxUploadNum = AppCommon.DEFAULT_MAX_UL;
                 AppCommon.setting.remoteQueueAuto = true;
+            }
+
+            // 同時ダウンロード数の上限には、待っていた別々のユーザのタスクを始めた分も数える
+            string[] nicks = { "rawSlowA", "rawSlowB", "rawSlowC" };
+            var raws = nicks.Select(n => new RawClient(n, Ui.freePort())).ToList();
+            AppCommon.setting.maxDownloadNum = DownloadManager.getTaskAry().Count(DownloadManager.isActiveTask) + 1;
+            try
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    raws[i].send(100, "\"C:\\slow\\slow" + i + ".bin\" 0 1000 128 44100 60");
+                    // 統計の応答が来れば、代用サーバは共有の登録を済ませている
+                    raws[i].send(214, "");
+                    raws[i].waitFor(214);
+                }
+                for (int i = 0; i < 3; i++) requestAll(nicks[i], "slow" + i + ".bin");
+                Func<int, DownloadTaskState> state = i => DownloadManager.getTaskAry().Last(t => t.searchResult.nick == nicks[i]).state;
+                Assert.Equal(new[] { DownloadTaskState.REQUESTING, DownloadTaskState.WAIT, DownloadTaskState.WAIT }, new[] { state(0), state(1), state(2) });
+                // 答えの来ない要求を転送画面で取り消すと、待っていたうち一つだけが始まる
+                rightClickDownload(DownloadManager.getTaskAry().Last(t => t.searchResult.nick == nicks[0]));
+                Ui.run(() => Ui.call(transfer(), "menuItemDLCancel_Click", null, EventArgs.Empty));
+                Assert.Equal(new[] { DownloadTaskState.REQUESTING, DownloadTaskState.WAIT }, new[] { state(1), state(2) });
+            }
+            finally
+            {
+                DownloadManager.removeDownloadTasks(DownloadManager.getTaskAry().Where(t => nicks.Contains(t.searchResult.nick)).ToArray(), true);
+                foreach (RawClient r in raws) r.Dispose();
+                AppCommon.setting.maxDownloadNum = AppCommon.DEFAULT_MAX_DL;
             }
         }
 
@@ -469,9 +509,10 @@ namespace MineLia.Tests
         public void TransferWindowRowsGiveUserInfoFileListRetryDeleteAndClear()
         {
             FormPersonalBrowse f = browse(me, peer.user);
+            DownloadTaskInfo[] before = DownloadManager.getTaskAry();
             doubleClickRow(f, "listViewResult", "listViewResult_MouseDoubleClick", i => i.Text == "gamma.bin");
             Ui.run(() => f.Close());
-            DownloadTaskInfo done = waitDownload("gamma.bin", DownloadTaskState.COMPLETE);
+            DownloadTaskInfo done = waitDownload(before, "gamma.bin", DownloadTaskState.COMPLETE);
             FormTransfer tw = transfer();
             Assert.Contains(Ui.run(() => Ui.field<ListView>(tw, "listViewUpload").Items.Cast<ListViewItem>().Select(i => (UploadTaskInfo)i.Tag).ToList()),
                 u => u.user == me.user && u.state == UploadTaskState.COMPLETE);

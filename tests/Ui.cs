@@ -101,15 +101,17 @@ namespace MineLia.Tests
 
         public static ChannelInfo channel(ServerInfo info, string name)
         {
+            // getChannel は無ければ作るので、受信スレッドと同時に呼ぶと同じキーを二重に追加しうる。表を見るだけにする
             var map = (System.Collections.IDictionary)typeof(ServerManager)
                 .GetField("serverConnectMap", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            return (ChannelInfo)call(map[info.index], "getChannel", name);
+            var channels = field<System.Collections.Generic.Dictionary<string, ChannelInfo>>(map[info.index], "publicChannels");
+            return channels.TryGetValue(name, out ChannelInfo ch) ? ch : null;
         }
 
         /// <summary>チャンネルツリーのダブルクリックで入室し、入室を待つ</summary>
         public static ChannelInfo join(ServerInfo info, string name)
         {
-            waitUntil(() => run(() => field<System.Collections.Generic.Dictionary<string, RichTextBox>>(main, "textBoxMap")
+            waitUntil(() => channel(info, name) != null && run(() => field<System.Collections.Generic.Dictionary<string, RichTextBox>>(main, "textBoxMap")
                 .ContainsKey(key(info, channel(info, name)))));
             ChannelInfo ch = channel(info, name);
             select(info, ch);
