@@ -54,10 +54,9 @@ namespace MineLia {
 			this.checkBoxAutoRetry.Checked = setting.autoRetry;
 			this.checkBoxSaveWindow.Checked = setting.saveWindowPos;
 			this.checkBoxTrams.Checked = setting.enableTrans;
-			// The bounds are strict, so only values from 11 to 99 are loaded, given the designer's
-			// Minimum of 10 and default Maximum of 100. A stored 10, 100 or anything outside that
-			// range leaves the control at its designer value of 100.
-			if ((decimal)this.transVolume.Minimum < setting.transVolume && setting.transVolume < (decimal)this.transVolume.Maximum) {
+			// Values from the designer's Minimum of 10 to its default Maximum of 100 are loaded.
+			// Anything outside that range leaves the control at its designer value of 100.
+			if ((decimal)this.transVolume.Minimum <= setting.transVolume && setting.transVolume <= (decimal)this.transVolume.Maximum) {
                 this.transVolume.Value = setting.transVolume;
             }
 			// Setting Checked raises CheckedChanged only when the value actually changes, so the
@@ -185,7 +184,7 @@ namespace MineLia {
 			// value blocks saving even when the feature is off.
 			try {
 				httpPort = int.Parse(textBoxHttpdPort.Text);
-			} catch (FormatException) {
+			} catch (Exception ex) when (ex is FormatException || ex is OverflowException) {
 				MessageBox.Show("httpdポートの設定値が不正です。",
 					"エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return;
@@ -195,7 +194,7 @@ namespace MineLia {
 			// port is open, so an empty box is rejected rather than treated as 0.
 			try {
 				shareport = int.Parse(textBoxSharedPort.Text);
-			} catch (FormatException) {
+			} catch (Exception ex) when (ex is FormatException || ex is OverflowException) {
 				MessageBox.Show("共有ポートの設定値が不正です。",
 					"エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return;
@@ -428,6 +427,7 @@ namespace MineLia {
 				buttonFont.Font = fontDialog.Font;
 				this.colorChanged = true;
 			}
+			fontDialog.Dispose();
 		}
 
 		/// <summary>
@@ -497,7 +497,7 @@ namespace MineLia {
 		/// </summary>
 		private void buttonColorSet2_Click(object sender, EventArgs e) {
 			// The white-background button applies the SET1 palette and the blackboard button
-			// applies SET2. Each preset writes all nine buttons but does not set colorChanged.
+			// applies SET2. Each preset writes all nine buttons and sets colorChanged.
 			buttonColor1.ForeColor = ColorSetting.SET1colorNormalMsg;
 			buttonColor2.ForeColor = ColorSetting.SET1colorNormalMsg;
 			buttonColor3.ForeColor = ColorSetting.SET1colorTime;
@@ -516,6 +516,7 @@ namespace MineLia {
 			buttonColor7.BackColor = ColorSetting.SET1colorBackground;
 			buttonColor8.BackColor = ColorSetting.SET1colorFocusChBack;
 			buttonColor9.BackColor = ColorSetting.SET1colorFocusChBack;
+			this.colorChanged = true;
 		}
 		/// <summary>
 		/// 黒板色セット クリックイベント
@@ -539,6 +540,7 @@ namespace MineLia {
 			buttonColor7.BackColor = ColorSetting.SET2colorBackground;
 			buttonColor8.BackColor = ColorSetting.SET2colorFocusChBack;
 			buttonColor9.BackColor = ColorSetting.SET2colorFocusChBack;
+			this.colorChanged = true;
 		}
 		#endregion 
 
@@ -708,6 +710,7 @@ namespace MineLia {
 				// The path is only shown in the text box; it is stored in settings when saving.
 				this.textBoxDownLoadFolder.Text = folderBrowserDialog.SelectedPath;
 			}
+			folderBrowserDialog.Dispose();
 		}
 
 		/// <summary>
@@ -728,6 +731,7 @@ namespace MineLia {
 				// Duplicate folders are not filtered, and no folder is checked for existence.
 				this.listBoxShareDirList.Items.Add(folderBrowserDialog.SelectedPath);
 			}
+			folderBrowserDialog.Dispose();
 		}
 
 		/// <summary>

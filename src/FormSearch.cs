@@ -495,7 +495,7 @@ namespace MineLia
     }
     private void refleshFilter() {
       // refleshFilter takes the same window-wide lock as a search; buttons stay disabled until
-      // filterThread re-enables every window.
+      // filterThread, or during a search the search's end, re-enables every window.
       target = true;
       lock (instanceList) {
         foreach (var o in FormSearch.instanceList) {
@@ -519,8 +519,12 @@ namespace MineLia
           }
         }
         lock (instanceList) {
-          foreach (var o in FormSearch.instanceList) {
-            o.setEnableInvoke(true);
+          // While a search runs, its end (unlockProc) re-enables every window and shows this
+          // window's filtered results too, so the searching window keeps its target flag.
+          if (searchingForm == null) {
+            foreach (var o in FormSearch.instanceList) {
+              o.setEnableInvoke(true);
+            }
           }
         }
         return;
@@ -563,16 +567,17 @@ namespace MineLia
       saveFileDialog.CheckPathExists = true;
       if (saveFileDialog.ShowDialog() == DialogResult.OK) {
         try {
-          StreamWriter sw = new StreamWriter(saveFileDialog.FileName , false , AppCommon.ENC_SJIS);
-          // Only visible rows are exported, one "filename,nick" line each, written in Shift_JIS
-          // through AppCommon.ENC_SJIS.
-          foreach (ListViewItem lvi in listViewSearchResult.Items) {
-            // ファイル名とユーザー名を1行ずつ出力します。
-            SearchResult sr = (SearchResult)lvi.Tag;
-            string text = (sr.filename + "," + sr.nick);
-            sw.WriteLine(text);
+          using (StreamWriter sw = new StreamWriter(saveFileDialog.FileName , false , AppCommon.ENC_SJIS)) {
+            // Only visible rows are exported, one "filename,nick" line each, written in Shift_JIS
+            // through AppCommon.ENC_SJIS.
+            foreach (ListViewItem lvi in listViewSearchResult.Items) {
+              // ファイル名とユーザー名を1行ずつ出力します。
+              SearchResult sr = (SearchResult)lvi.Tag;
+              string text = (sr.filename + "," + sr.nick);
+              sw.WriteLine(text);
+            }
+            sw.Close();
           }
-          sw.Close();
           MessageBox.Show(this , "検索結果ファイル出力しました" , "" , MessageBoxButtons.OK , MessageBoxIcon.Information);
         }
         catch (Exception exp) {

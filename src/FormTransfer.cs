@@ -165,8 +165,11 @@ namespace MineLia {
 
             // This replays the stored messages so a reopened window shows the recent log. Each
             // replayed line gets the current time, not the time it was first logged.
-            foreach (String msg in FormTransfer.messageList) {
-                this.writeConsoleMessage(msg);
+            // Worker threads add to the list under the same lock.
+            lock (FormTransfer.messageList) {
+                foreach (String msg in FormTransfer.messageList) {
+                    this.writeConsoleMessage(msg);
+                }
             }
         }
 
@@ -402,10 +405,12 @@ namespace MineLia {
             // This may be called from any thread. The stored list is updated first, so the message
             // survives even when no window is open.
             Console.WriteLine("FormTransfer.addConsoleMessage:" + msg);
-            messageList.Add(msg);
-            // The list is capped at 100 entries. The 101st message drops the oldest one.
-            if (messageList.Count > 100) {
-                messageList.RemoveAt(0);
+            lock (messageList) {
+                messageList.Add(msg);
+                // The list is capped at 100 entries. The 101st message drops the oldest one.
+                if (messageList.Count > 100) {
+                    messageList.RemoveAt(0);
+                }
             }
             if (FormTransfer.instance != null) {
                 // Exceptions from writing to the pane are ignored. The message is still kept in

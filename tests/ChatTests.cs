@@ -199,6 +199,13 @@ namespace MineLia.Tests
             Ui.select(me, myCh);
             Ui.run(() => Ui.call(Ui.main, "tsMenuItemHistoryURL_Click", urlHistory, EventArgs.Empty));
             Ui.waitPanel(me, myCh, "URLオープンに失敗");
+            // 発言中のリンクは、ウェブのものだけを開こうとする
+            Ui.run(() =>
+            {
+                Ui.call(Ui.main, "textBox_linkclick", null, new LinkClickedEventArgs("file:///etc/hosts"));
+                Ui.call(Ui.main, "textBox_linkclick", null, new LinkClickedEventArgs("http://example.com/y"));
+            });
+            Assert.Equal(2, Ui.panelText(me, myCh).Split('\n').Count(l => l.Contains("URLオープンに失敗")));
         }
 
         [Fact]

@@ -176,6 +176,19 @@ namespace MineLia.Tests
                 }
                 Assert.Contains("alpha song.bin", File.ReadAllText(Path.Combine(Application.StartupPath, AppCommon.EXCLUDE_FILE)));
 
+                // 検索中に別の窓で除外しても、検索中の窓は結果を受け取る（代用サーバは除外の絞込みが済むまで答えない）
+                Ui.setText(search, "textBoxSearchWord", "GAMMA");
+                FormSearch other = Ui.run(() => FormSearch.openNew(Ui.main));
+                lock (Ui.field(server, "stateLock"))
+                {
+                    Ui.run(() => Ui.field<Button>(search, "buttonSearchExec").PerformClick());
+                    Ui.run(() => Ui.call(other, "toolStripMenuItemExclude_Click", null, EventArgs.Empty));
+                    System.Threading.Thread.Sleep(1500);
+                }
+                Ui.waitUntil(() => Ui.findForm<FormSearchBlock>() == null && Ui.run(() => Ui.field<Button>(search, "buttonSearchExec").Enabled));
+                Assert.Contains(Ui.run(() => lv.Items.Cast<ListViewItem>().Select(i => i.Text).ToList()), n => n == "gamma.bin");
+                Ui.run(() => other.Close());
+
                 // 検索中窓のキャンセル、あるいは手で閉じると全窓のロックが外れる
                 // （結果の到着より先に操作するため、検索開始と同じ UI 処理の中で行う）
                 foreach (bool byHand in new[] { false, true })
