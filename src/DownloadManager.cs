@@ -561,10 +561,11 @@ namespace MineLia
     /// </summary>
     public static void initResumeInfo()
     {
-      if (File.Exists(Application.StartupPath + "\\" + AppCommon.RESUME_FILE)) {
+      string resumeFilePath = Application.StartupPath + "\\" + AppCommon.RESUME_FILE;
+      if (File.Exists(resumeFilePath)) {
         try {
           XmlSerializer serializer = new XmlSerializer(typeof(ResumeInfo));
-          using (FileStream fs = new FileStream(Application.StartupPath + "\\" + AppCommon.RESUME_FILE, FileMode.Open)) {
+          using (FileStream fs = new FileStream(resumeFilePath, FileMode.Open)) {
             resumeInfo = (ResumeInfo)serializer.Deserialize(fs);
             fs.Close();
           }

@@ -711,10 +711,9 @@ namespace MineLia
                         clientStream.Flush();
                         //①最初にIDの代わりに３バイトコマンドが来る。
                         byte[] comandByte = new byte[3];
-                        int len = -1;
+                        int len = 0;
                         // The 3 command bytes may come in several reads; a connection that ends
                         // before all 3 arrive is dropped.
-                        len = 0;
                         int readLen;
                         while (len < comandByte.Length && (readLen = clientStream.Read(comandByte, len, comandByte.Length - len)) > 0)
                         {

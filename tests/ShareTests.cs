@@ -184,10 +184,11 @@ namespace MineLia.Tests
                     Ui.run(() => Ui.field<Button>(search, "buttonSearchExec").PerformClick());
                     Ui.run(() => Ui.call(other, "toolStripMenuItemExclude_Click", null, EventArgs.Empty));
                     System.Threading.Thread.Sleep(1500);
+                    // 絞込みは済んだので、結果の表示に重ならないよう閉じておく
+                    Ui.run(() => other.Close());
                 }
                 Ui.waitUntil(() => Ui.findForm<FormSearchBlock>() == null && Ui.run(() => Ui.field<Button>(search, "buttonSearchExec").Enabled));
                 Assert.Contains(Ui.run(() => lv.Items.Cast<ListViewItem>().Select(i => i.Text).ToList()), n => n == "gamma.bin");
-                Ui.run(() => other.Close());
 
                 // 検索中窓のキャンセル、あるいは手で閉じると全窓のロックが外れる
                 // （結果の到着より先に操作するため、検索開始と同じ UI 処理の中で行う）
