@@ -76,12 +76,12 @@ namespace MineLia
             // ログ行数
             public int reloadNum = 30;
 
-            public HttpSessionKey(string svrIndex, string chIndex, ServerInfo svrName, ChannelInfo chName)
+            public HttpSessionKey(string svrIndex, string chIndex, ServerInfo serverInfo, ChannelInfo chInfo)
             {
                 this.svrIndex = svrIndex;
                 this.chIndex = chIndex;
-                this.serverInfo = svrName;
-                this.chInfo = chName;
+                this.serverInfo = serverInfo;
+                this.chInfo = chInfo;
             }
         }
 
@@ -110,11 +110,11 @@ namespace MineLia
                 {
                     if (rows[0].IndexOf(" ") > 0)
                     {
-                        string[] tmp = rows[0].Split(' ');
-                        if (tmp.Length > 1)
+                        string[] requestLine = rows[0].Split(' ');
+                        if (requestLine.Length > 1)
                         {
-                            command = tmp[0].ToUpper();
-                            requrl = tmp[1].ToUpper();
+                            command = requestLine[0].ToUpper();
+                            requrl = requestLine[1].ToUpper();
                             Console.WriteLine("(" + command + ")(" + requrl + ")");
                         }
                     }
@@ -139,8 +139,8 @@ namespace MineLia
                             {
                                 val = val.Substring(6);
                             }
-                            byte[] outstr = Convert.FromBase64String(val);
-                            val = AppCommon.ENC_SJIS.GetString(outstr);
+                            byte[] decoded = Convert.FromBase64String(val);
+                            val = AppCommon.ENC_SJIS.GetString(decoded);
                         }
                         Console.WriteLine("p[" + key + "=" + (key.CompareTo(AUTH_KEY) == 0 ? "****" : val) + "]");
                         paramMap.Add(key, val);
@@ -208,8 +208,8 @@ namespace MineLia
                         while (this.alive)
                         {
                             //TcpClientが接続要求をしてくるまで待機
-                            TcpClient me = listener.AcceptTcpClient();
-                            this.procClient(me);
+                            TcpClient client = listener.AcceptTcpClient();
+                            this.procClient(client);
                         }
 
                         listener.Stop();
@@ -283,11 +283,10 @@ namespace MineLia
                     RequestData rcvRequestData = new RequestData(resMsg);
 
                     string res = null;
-                    string responseHeader = "";
 
                     //送信メッセージ・レスポンスヘッダ
                     //応答用HTTPメッセージを取得
-                    responseHeader = "HTTP/1.0 401 Autorization Required\nWWW-Authenticate: Basic realm=auth\n";
+                    string responseHeader = "HTTP/1.0 401 Autorization Required\nWWW-Authenticate: Basic realm=auth\n";
 
                     if (rcvRequestData.paramMap.ContainsKey(AUTH_KEY))
                     {
@@ -379,10 +378,9 @@ namespace MineLia
                                         if (rcvRequestData.postDataMap.ContainsKey(VIEW_ROW))
                                         {
                                             string rowStr = rcvRequestData.postDataMap[VIEW_ROW];
-                                            int row = 5;
                                             try
                                             {
-                                                row = int.Parse(rowStr);
+                                                int row = int.Parse(rowStr);
                                                 lock (sessionKeyMap)
                                                 {
                                                     if (sessionKeyMap.ContainsKey(ipAddr))
@@ -417,14 +415,13 @@ namespace MineLia
                         res = "auth ng 1";
                     }
 
-                    byte[] resBytes2 = AppCommon.ENC_SJIS.GetBytes(res);
+                    byte[] resBodyBytes = AppCommon.ENC_SJIS.GetBytes(res);
 
                     // コンテンツ長をヘッダに追加
-                    string responseHeader2 = responseHeader + "Content-Length:" + resBytes2.Length + "\n\n";
-                    byte[] resHeaderBytes = AppCommon.ENC_SJIS.GetBytes(responseHeader2);
+                    byte[] resHeaderBytes = AppCommon.ENC_SJIS.GetBytes(responseHeader + "Content-Length:" + resBodyBytes.Length + "\n\n");
 
                     ns.Write(resHeaderBytes, 0, resHeaderBytes.Length);
-                    ns.Write(resBytes2, 0, resBytes2.Length);
+                    ns.Write(resBodyBytes, 0, resBodyBytes.Length);
                     ns.Flush();
 
                     // 「Content-Length を指定した場合、アプリケーションはそれと正確に等しいバイト数をクライアントに送信するように注意する必要があります。」
@@ -803,7 +800,7 @@ namespace MineLia
             string colorPartProp = ColorTranslator.ToHtml(AppCommon.setting.colorInfo.colorPartMsg);
 
             // 時刻色
-            string colorTImeProp = ColorTranslator.ToHtml(AppCommon.setting.colorInfo.colorTime);
+            string colorTimeProp = ColorTranslator.ToHtml(AppCommon.setting.colorInfo.colorTime);
 
             // システムメッセージ色
             string colorSysMsgProp = ColorTranslator.ToHtml(AppCommon.setting.colorInfo.colorSysMsg);
@@ -868,7 +865,7 @@ namespace MineLia
             // 時刻表示
             CSSText += "/* ログ：時刻 */\r\n";
             CSSText += ".msg_time{\r\n";
-            CSSText += "\tcolor: " + colorTImeProp + ";\r\n";
+            CSSText += "\tcolor: " + colorTimeProp + ";\r\n";
             CSSText += "}\r\n";
             CSSText += "\r\n";
 
