@@ -121,11 +121,11 @@ namespace MineLia
         /// <summary>
         /// チャットログが無制限に増えストアするとメモリを食いすぎちゃうので１万行超えた時点で1千行落とす
         /// </summary>
-        public const int PANEL_LOG_DOROP_LIMIT = 10000;
+        public const int PANEL_LOG_DROP_LIMIT = 10000;
         /// <summary>
         /// Drop 1,000 lines once the log exceeds 10,000.
         /// </summary>
-        public const int PANEL_LOG_DOROP_STEP = 1000;
+        public const int PANEL_LOG_DROP_STEP = 1000;
 
         /// <summary>
         /// HTTPログサーバーの上限ログ数。stringに対して参照1個分のリスト領域しか消費しないはずなので大目に。
@@ -135,7 +135,7 @@ namespace MineLia
         /// <summary>
         /// HTTPログサーバ用のキー
         /// </summary>
-        public const string HTTP_LOGSTORE_KEY_CHANNNEL = "HTTP_LOGSTORE_KEY_CHANNNEL";
+        public const string HTTP_LOGSTORE_KEY_CHANNEL = "HTTP_LOGSTORE_KEY_CHANNNEL";
 
         // ファイル転送
         /// <summary>
@@ -166,7 +166,7 @@ namespace MineLia
         /// <summary>
         /// ファイルサイズに付与する3桁区切り文字列
         /// </summary>
-        public const string FILE_SITE_FOMMAT = "###,###,###,##0";
+        public const string FILE_SIZE_FORMAT = "###,###,###,##0";
 
         /// <summary>
         /// ソケット上のタイムアウトデフォルト秒数
@@ -201,7 +201,7 @@ namespace MineLia
         /// <summary>
         /// ダウンロード状態を再描画間隔
         /// </summary>
-        public const int DL_REFLESH_RATE_NS = 10000000; // 0.01sec
+        public const int DL_REFLESH_RATE_NS = 10000000; // 1sec (ToFileTime ticks)
 
         /// <summary>
         /// 検索タイムアウト
@@ -354,7 +354,7 @@ namespace MineLia
                         fs.Close();
                     }
                     // 読み込み値のサニタイズ
-                    safingSettings();
+                    sanitizeSettings();
                     Console.WriteLine(DateTime.Now + "設定ロードok");
                 }
 
@@ -469,7 +469,7 @@ namespace MineLia
         /// <summary>
         /// 設定値の無効値を弾く
         /// </summary>
-        private static void safingSettings()
+        private static void sanitizeSettings()
         {
             // 鯖設定サニタイズチェック
             foreach (ServerInfo info in setting.infos)
@@ -656,7 +656,7 @@ namespace MineLia
         /// ダウンロード先の末尾にセパレータを付与して返す
         /// </summary>
         /// <returns>ダウンロード先フォルダ文字列</returns>
-        public static string getDownloadDirWithSceparator()
+        public static string getDownloadDirWithSeparator()
         {
             string dlDir = setting.downloadFolder;
             // Both separators are accepted as already terminated; downloadFolder must not be null.
@@ -806,16 +806,16 @@ namespace MineLia
                 if ('"' == message[0])
                 {
                     // "で始まっている事に対する処理
-                    int startChIndex = message.IndexOf('"', 1);
+                    int closeQuoteIndex = message.IndexOf('"', 1);
                     // An empty quoted item "\"\"" (closing quote at 1) gives an empty element; only a
                     // missing closing quote makes the whole remainder one element with its quotes
                     // kept.
-                    if (startChIndex > 0)
+                    if (closeQuoteIndex > 0)
                     {
                         // れっきとした "始まり"
-                        String item = message.Substring(0, startChIndex + 1);
+                        String item = message.Substring(0, closeQuoteIndex + 1);
                         // 切った分を文字列の残りとして保存
-                        message = message.Substring(startChIndex + 1);
+                        message = message.Substring(closeQuoteIndex + 1);
                         // 残りの"間"を落とす
                         if (message.Length > 0 && ' ' == message[0])
                         {

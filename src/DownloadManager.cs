@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using System.Threading;
 using System.IO;
@@ -27,11 +25,9 @@ namespace MineLia
     /// </summary>
     public  static DownloadTaskInfo[] getTaskAry()
     {
-      DownloadTaskInfo[] ary = null;
       lock (taskQueue) {
-        ary = taskQueue.ToArray();
+        return taskQueue.ToArray();
       }
-      return (ary);
     }
 
     public static void addDownloadTaskFromSearchWindow(ServerInfo serverInfo, SearchResult result)
@@ -128,7 +124,7 @@ namespace MineLia
             if (relativeTask) {
               int sleepsec = 3; 
               FormTransfer.addConsoleMessage("次処理待機中(" + sleepsec + "秒) ");
-              Thread.Sleep(sleepsec * 1000);
+              Thread.Sleep(sleepsec * AppCommon.SEC_TO_MILLSEC_RATE);
             }
 
             string msg = "ダウンロード要求します：";
@@ -143,7 +139,7 @@ namespace MineLia
               task.state = DownloadTaskState.REQUESTING;
             }
             if (task.remoteQueueflg) ServerManager.wantQueueRequest(task);
-            ServerManager.donwloadRequest (task);
+            ServerManager.downloadRequest (task);
 
             // The new task is counted at once so later waiting tasks from the same nick in this
             // loop respect the per-user limit.
@@ -176,7 +172,7 @@ namespace MineLia
     {
       Task.Factory.StartNew(() => {
         // ダウンロード開始するまで一定時間待機
-        System.Threading.Thread.Sleep(AppCommon.setting.requestTimeoutSec * 1000);
+        System.Threading.Thread.Sleep(AppCommon.setting.requestTimeoutSec * AppCommon.SEC_TO_MILLSEC_RATE);
 
         // A task that was cancelled or has started transferring in the meantime is left alone.
         if (!task.downloading) return;
@@ -206,8 +202,8 @@ namespace MineLia
     {
       Task.Factory.StartNew(() => {
         task.autoRetrySleeping = true;
-        int sleepMSec = 120000;
-        FormTransfer.addConsoleMessage("リトライ待機(" + (sleepMSec / 1000) + "秒)：" + task.logInfo());
+        int sleepMSec = AppCommon.DL_AUTO_RETRY_SLEEP * AppCommon.SEC_TO_MILLSEC_RATE;
+        FormTransfer.addConsoleMessage("リトライ待機(" + AppCommon.DL_AUTO_RETRY_SLEEP + "秒)：" + task.logInfo());
         FormTransfer.refleshDownloadListViewItem(task);
 
         System.Threading.Thread.Sleep(sleepMSec);
@@ -340,9 +336,9 @@ namespace MineLia
         FileStream fsLocal = null;
 
         try {
-          ServerManager.donwloadStart(task);
+          ServerManager.downloadStart(task);
 
-          task.state = DownloadTaskState.DONWLOADING;
+          task.state = DownloadTaskState.DOWNLOADING;
           if (task.isResume)
           {
             // Resume appends to the existing work file; completeSize starts at resumeLength so
@@ -364,8 +360,8 @@ namespace MineLia
           string ipStr = AppCommon.ipStr2hostStr(ackInfo.ip);
 
           TcpClient tcp = new TcpClient(ipStr, ackInfo.portNum);
-          tcp.SendTimeout    = AppCommon.setting.sockTimeoutSec * 1000;
-          tcp.ReceiveTimeout = AppCommon.setting.sockTimeoutSec * 1000;
+          tcp.SendTimeout    = AppCommon.setting.sockTimeoutSec * AppCommon.SEC_TO_MILLSEC_RATE;
+          tcp.ReceiveTimeout = AppCommon.setting.sockTimeoutSec * AppCommon.SEC_TO_MILLSEC_RATE;
 
           stream = tcp.GetStream();
           int recvChar = stream.ReadByte();
@@ -378,26 +374,21 @@ namespace MineLia
             return;
           }
 
-          {
-            // GET送信
-            byte[] getStr = AppCommon.DOWNLOAD_GET_BYTES;
-            stream.Write(getStr, 0, getStr.Length);
-            stream.Flush();
-          }
+          // GET送信
+          stream.Write(AppCommon.DOWNLOAD_GET_BYTES, 0, AppCommon.DOWNLOAD_GET_BYTES.Length);
+          stream.Flush();
 
-          {
-            // パス送信
-            string filePathLine = serverInfo.user + " \"" + task.searchResult.filepath + "\" ";
+          // パス送信
+          string filePathLine = serverInfo.user + " \"" + task.searchResult.filepath + "\" ";
 
-            if (task.isResume) {
-              filePathLine += task.resumeLength.ToString();
-            } else {
-              filePathLine += "0";
-            }
-            byte[] filePathStr = AppCommon.ENC_SJIS.GetBytes(filePathLine);
-            stream.Write(filePathStr, 0, filePathStr.Length);
-            stream.Flush();
+          if (task.isResume) {
+            filePathLine += task.resumeLength.ToString();
+          } else {
+            filePathLine += "0";
           }
+          byte[] filePathBytes = AppCommon.ENC_SJIS.GetBytes(filePathLine);
+          stream.Write(filePathBytes, 0, filePathBytes.Length);
+          stream.Flush();
 
           // サイズ(数値)は正確な値ではないらしく，真の値を取得し直す
           int recvSizeMaxCtr = task.searchResult.sizeNum.ToString().Length;
@@ -417,7 +408,7 @@ namespace MineLia
           // long.Parse throws if no digit was received, which ends the task through the catch
           // block.
           task.searchResult.sizeNum= long.Parse(recvSizeStr);
-          task.searchResult.sizeStr = task.searchResult.sizeNum.ToString("###,###,###,##0");
+          task.searchResult.sizeStr = task.searchResult.sizeNum.ToString(AppCommon.FILE_SIZE_FORMAT);
 
           // The byte that ended the size digits belongs to the file, so it is written and counted
           // before the main loop; a stream that ended after the size (-1) has no such byte.
@@ -451,7 +442,7 @@ namespace MineLia
             }
           } catch (Exception) { }
 
-          ServerManager.donwloadComplete(task);
+          ServerManager.downloadComplete(task);
           startDownloadIfAble(true);
         }
       });
@@ -463,14 +454,14 @@ namespace MineLia
     /// </summary>
     public static void normalDownloadBody(DownloadTaskInfo task, NetworkStream stream, FileStream fsLocal)
     {
-      byte[] buf = new byte[200 * 1024];
+      byte[] buf = new byte[AppCommon.DL_BUFFER_SIZE];
       bool completeFlag = false;
       int bytesRead = -1;
 
-      // ToFileTime is in 100 ns ticks, so 1000 * 10000 ticks is one second.
-      long procStimMSecNow = DateTime.Now.ToFileTime();
-      long procStimMSecBase = procStimMSecNow;
-      long refleshStimMSec = procStimMSecNow;
+      // ToFileTime is in 100 ns ticks, so DL_REFLESH_RATE_NS (10000000 ticks) is one second.
+      long nowTicks = DateTime.Now.ToFileTime();
+      long startTicks = nowTicks;
+      long lastRefreshTicks = nowTicks;
 
       while (task.downloading) {
         bytesRead = stream.Read(buf, 0, buf.Length);
@@ -483,7 +474,7 @@ namespace MineLia
         fsLocal.Flush();
         task.completeSize += bytesRead;
 
-        procStimMSecNow = DateTime.Now.ToFileTime();
+        nowTicks = DateTime.Now.ToFileTime();
 
         if (task.completeSize >= task.searchResult.sizeNum) {
           completeFlag = true;
@@ -491,24 +482,24 @@ namespace MineLia
         }
 
         // 1秒ごとに再描画する
-        if (procStimMSecNow - refleshStimMSec > 1000 * 10000) {
+        if (nowTicks - lastRefreshTicks > AppCommon.DL_REFLESH_RATE_NS) {
           // Integer division truncates to whole seconds; in the first second sec is 0 and speed
           // becomes infinity. Speed is in kB/s.
-          float sec = (procStimMSecNow - procStimMSecBase) / 10000000;
+          float sec = (nowTicks - startTicks) / 10000000;
           float speed = task.completeSize / sec / 1000;
           task.dlSpeed = speed.ToString("0.00");
           task.compPct = (float)task.completeSize / (float)task.searchResult.sizeNum;
           task.compPctString = ((int)(task.compPct * 100)).ToString() + "%";
           FormTransfer.refleshDownloadListViewItem(task);
 
-          refleshStimMSec = procStimMSecNow;
+          lastRefreshTicks = nowTicks;
         }
       }
 
       if (completeFlag) {
         //ダウンロード完了
-        long mSec = DateTime.Now.ToFileTime() - procStimMSecBase;
-        float stime = mSec / 10000000;
+        long elapsedTicks = DateTime.Now.ToFileTime() - startTicks;
+        float stime = elapsedTicks / 10000000;
         // Forces at least 1 second so a short transfer does not divide by zero.
         if (stime < 1) stime = 1;
 
@@ -537,12 +528,12 @@ namespace MineLia
     }
 
     /// <summary>
-    /// REQUESTING and DONWLOADING both take up a download slot.
+    /// REQUESTING and DOWNLOADING both take up a download slot.
     /// </summary>
     public static bool isActiveTask(DownloadTaskInfo qt)
     {
       return (qt.state == DownloadTaskState.REQUESTING
-               || qt.state == DownloadTaskState.DONWLOADING);
+               || qt.state == DownloadTaskState.DOWNLOADING);
     }
 
     public static bool isWaitingTask(DownloadTaskInfo qt)
@@ -573,7 +564,7 @@ namespace MineLia
           MessageBox.Show("リジューム情報読み込みに失敗しました：" + ex.Message, "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
-        string dldir = AppCommon.getDownloadDirWithSceparator();
+        string dldir = AppCommon.getDownloadDirWithSeparator();
         List<ResumeTaskInfo> list = new List<ResumeTaskInfo>();
         foreach (var t in resumeInfo.tasks) {
           if (File.Exists(dldir + t.workFileName)) {

@@ -325,7 +325,7 @@ namespace MineLia {
 					// Each logged-in server is told to drop the shared files before the local
 					// transfers and the upload server are stopped.
 					foreach (ServerInfo serverInfo in loginedServerInfoList) {
-						ServerManager.unShareAllFiles_(serverInfo);
+						ServerManager.unShareAllFiles(serverInfo);
 					}
 					FormTransfer.stopALL();
 					UploadManager.stopUploadServer();

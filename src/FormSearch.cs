@@ -46,7 +46,7 @@ namespace MineLia
     static int lastWindowPosX = 0;
     static int lastWindowPosY = 0;
 
-    static int indexcounter = 20;
+    static int indexCounter = 20;
 
     // 前面になる仕組みで使っているので、他から使わないように
     public static long lastActivateTime = 0;
@@ -359,7 +359,7 @@ namespace MineLia
       this.parent = parent;
       // Each window gets an increasing number starting at 20, which gives it a distinct
       // indexedName.
-      index = indexcounter++;
+      index = indexCounter++;
       indexedName = "FormSearch" + index;
       listViewSearchResult.ListViewItemSorter = new SearchListViewColumnSorter();
       // カラーの適用

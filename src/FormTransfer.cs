@@ -230,7 +230,7 @@ namespace MineLia {
             DownloadTaskInfo taskInfo = new DownloadTaskInfo(serverInfo, result);
 
             //保存フォルダ決める
-            String dldir = AppCommon.getDownloadDirWithSceparator();
+            String dldir = AppCommon.getDownloadDirWithSeparator();
             // The download folder is created on demand. If that fails, the error goes to the
             // console pane and the method returns null.
             if (!Directory.Exists(dldir)) {
@@ -560,7 +560,7 @@ namespace MineLia {
                 case DownloadTaskState.REQUESTING:
                     taskBrush = taskBrushReady;
                     break;
-                case DownloadTaskState.DONWLOADING:
+                case DownloadTaskState.DOWNLOADING:
                     taskBrush = taskBrushActive;
                     break;
                 case DownloadTaskState.COMPLETE:
@@ -617,7 +617,7 @@ namespace MineLia {
                             e.Graphics.DrawString("ダウンロード要求中", e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
                         }
                         break;
-                    case DownloadTaskState.DONWLOADING:
+                    case DownloadTaskState.DOWNLOADING:
                         // compPct is the fraction done. In a 200-pixel cell, 0.35 fills (int)(200
                         // * 0.35) = 70 pixels from the left edge.
                         int wid = (int)(e.Bounds.Width * task.compPct);
@@ -931,7 +931,7 @@ namespace MineLia {
                             break;
                         case DownloadTaskState.WAIT:
                         case DownloadTaskState.REQUESTING:
-                        case DownloadTaskState.DONWLOADING:
+                        case DownloadTaskState.DOWNLOADING:
                             this.menuItemDLCancel.Enabled = true;
                             break;
                     }
@@ -959,7 +959,7 @@ namespace MineLia {
                         this.releshDownloadItem(task);
                         break;
                     case DownloadTaskState.WAIT:
-                    case DownloadTaskState.DONWLOADING:
+                    case DownloadTaskState.DOWNLOADING:
                         task.cancel();//即時に終わるのでidentifyとかしない
                         this.releshDownloadItem(task);
                         break;

@@ -1,7 +1,7 @@
 namespace MineLia
 {
     public enum DownloadTaskState {
-        DEAD, CANCELED, WAIT, REQUESTING, DONWLOADING, COMPLETE
+        DEAD, CANCELED, WAIT, REQUESTING, DOWNLOADING, COMPLETE
     }
 
     public enum HttpdAddMsgType {
@@ -38,13 +38,13 @@ namespace MineLia
         /// 共有ファイルを通知
         /// ※ファイルでも、ディレクトリでも使用する
         /// </summary>
-        NOTIFY_SHARED_FILE_ = 100,
+        NOTIFY_SHARED_FILE = 100,
 
         /// <summary>
         /// 共有ファイルを削除
         /// ※ファイルでも、ディレクトリでも使用する
         /// </summary>
-        REMOVE_SHARED_FILE_ = 102,
+        REMOVE_SHARED_FILE = 102,
 
         /// <summary>
         /// 全ての共有ファイルを削除
@@ -63,7 +63,7 @@ namespace MineLia
         /// <summary>
         /// 検索結果
         /// </summary>
-        SEARCH_RESPONCE = 201,
+        SEARCH_RESPONSE = 201,
 
         /// <summary>
         /// 検索完了
@@ -294,7 +294,7 @@ namespace MineLia
         /// <summary>
         /// サーバにログインを要求する
         /// </summary>
-        LOGIN_ATTENPT = 748,
+        LOGIN_ATTEMPT = 748,
 
         /// <summary>
         /// PONG応答

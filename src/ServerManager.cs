@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Drawing.Drawing2D;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
@@ -140,7 +138,7 @@ namespace MineLia
                             mainForm.addServerMmessageInvoke(serverInfo, "ERROR:" + msg);
                             break;
                         }
-                    case MsgType.LOGIN_ATTENPT:
+                    case MsgType.LOGIN_ATTEMPT:
                         {
                             mainForm.addServerMmessageInvoke(serverInfo, "ログイン状態が割り込まれました");
                             break;
@@ -162,7 +160,7 @@ namespace MineLia
                             // A private message whose text is //WantQueue, in any case, is a queue
                             // request rather than chat and is never shown. wantQueueRequest sends
                             // the same marker.
-                            if ("//WantQueue".ToUpper() == splitStr[1].ToUpper())
+                            if (AppCommon.UL_QUEUE_MSG.ToUpper() == splitStr[1].ToUpper())
                             {
                                 UploadManager.wantQueueRecv(splitStr[0]);
                                 break;
@@ -178,7 +176,7 @@ namespace MineLia
                             mainForm.showUserInfoInvoke(splitStr);
                             break;
                         }
-                    case MsgType.SEARCH_RESPONCE:   //検索結果を受け取る
+                    case MsgType.SEARCH_RESPONSE:   //検索結果を受け取る
                         {
                             string[] spStr = AppCommon.splitMessageToString(msg, 10);
                             // Fields 0, 2, 6 and 8 of the 10-field response are the path, size,
@@ -282,18 +280,18 @@ namespace MineLia
             // This splits off the first num-1 space-separated fields, and the rest, spaces
             // included, becomes the last field. If there are too few spaces, earlier entries stay
             // null. Example: "ch 5 hello world" with num 3 gives "ch", "5" and "hello world".
-            string[] rnt = new string[num];
+            string[] res = new string[num];
             for (int i = 0; i < num - 1; i++)
             {
                 int idx = str.IndexOf(' ');
                 if (idx >= 0)
                 {
-                    rnt[i] = str.Substring(0, idx);
+                    res[i] = str.Substring(0, idx);
                     str = str.Substring(idx + 1);
                 }
             }
-            rnt[num - 1] = str;
-            return rnt;
+            res[num - 1] = str;
+            return res;
         }
 
         public static void c2sPublicMessage(ServerInfo serverInfo, ChannelInfo chInfo, string message)
@@ -368,7 +366,7 @@ namespace MineLia
             mainForm.disconnectInvoke(serverInfo);
         }
 
-        public static void removeSertverInfo(ServerInfo serverInfo)
+        public static void removeServerInfo(ServerInfo serverInfo)
         {
             if (serverInfo.reconnectReserveKey != null)
             {
@@ -386,7 +384,7 @@ namespace MineLia
             }
         }
 
-        public static void addSertverInfo(ServerInfo serverInfo)
+        public static void addServerInfo(ServerInfo serverInfo)
         {
             Console.WriteLine("鯖情報追加 [" + serverInfo.name + "]");
             // Add throws if the same index is registered twice.
@@ -440,22 +438,22 @@ namespace MineLia
         {
             if (serverConnectMap.ContainsKey(serverIndex))
             {
-                return serverConnectMap[serverIndex].getChannelIndex(chIndex);
+                return serverConnectMap[serverIndex].getChannelByIndex(chIndex);
             }
             return null;
         }
 
         public static ServerInfo[] getLoginedServerInfoList()
         {
-            List<ServerInfo> rntSvrInfoList = new List<ServerInfo>();
+            List<ServerInfo> loginedServerInfoList = new List<ServerInfo>();
             foreach (string svrIndex in serverConnectMap.Keys)
             {
                 if (serverConnectMap[svrIndex].isLogined)
                 {
-                    rntSvrInfoList.Add(serverConnectMap[svrIndex].serverInfo);
+                    loginedServerInfoList.Add(serverConnectMap[svrIndex].serverInfo);
                 }
             }
-            return rntSvrInfoList.ToArray();
+            return loginedServerInfoList.ToArray();
         }
 
         /// <summary>
@@ -475,30 +473,27 @@ namespace MineLia
         /// <summary>
         /// ダウンロード要求
         /// </summary>
-        public static void donwloadRequest(DownloadTaskInfo task)
+        public static void downloadRequest(DownloadTaskInfo task)
         {
-            ServerInfo sv = task.serverInfo;
-            ServerConnection s = serverConnectMap[sv.index];
+            ServerConnection s = serverConnectMap[task.serverInfo.index];
             s.sendMessage(MsgType.DOWNLOAD_REQUEST, task.searchResult.nick + " \"" + task.searchResult.filepath + "\"");
         }
 
         /// <summary>
         /// ダウンロード受理後、ポート確立したので、ダウンロード開始
         /// </summary>
-        public static void donwloadStart(DownloadTaskInfo task)
+        public static void downloadStart(DownloadTaskInfo task)
         {
-            ServerInfo sv = task.serverInfo;
-            ServerConnection s = serverConnectMap[sv.index];
+            ServerConnection s = serverConnectMap[task.serverInfo.index];
             s.sendMessage(MsgType.DOWNLOAD_START, "");
         }
 
         /// <summary>
         /// ダウンロード完了
         /// </summary>
-        public static void donwloadComplete(DownloadTaskInfo task)
+        public static void downloadComplete(DownloadTaskInfo task)
         {
-            ServerInfo sv = task.serverInfo;
-            ServerConnection s = serverConnectMap[sv.index];
+            ServerConnection s = serverConnectMap[task.serverInfo.index];
             s.sendMessage(MsgType.DOWNLOAD_COMPLETE, "");
         }
 
@@ -510,9 +505,9 @@ namespace MineLia
             ServerConnection s = serverConnectMap[serverInfo.index];
             // The share announcement sends a 32-zero placeholder hash and fixed trailing fields
             // along with the quoted path and size.
-            String msg = "\"" + filePath + "\" 00000000000000000000000000000000 " + fileSize + " 24 16000 600";
+            String msg = "\"" + filePath + "\" " + AppCommon.DUMMY_MD5 + " " + fileSize + " 24 16000 600";
 
-            s.sendMessage(MsgType.NOTIFY_SHARED_FILE_, msg);
+            s.sendMessage(MsgType.NOTIFY_SHARED_FILE, msg);
         }
 
         /// <summary>
@@ -521,13 +516,13 @@ namespace MineLia
         public static void removeFile(ServerInfo serverInfo, String filePath)
         {
             ServerConnection s = serverConnectMap[serverInfo.index];
-            s.sendMessage(MsgType.REMOVE_SHARED_FILE_, "\"" + filePath + "\"");
+            s.sendMessage(MsgType.REMOVE_SHARED_FILE, "\"" + filePath + "\"");
         }
 
         /// <summary>
         /// 全ての共有ファイルの削除要求
         /// </summary>
-        public static void unShareAllFiles_(ServerInfo serverInfo)
+        public static void unShareAllFiles(ServerInfo serverInfo)
         {
             ServerConnection s = serverConnectMap[serverInfo.index];
             s.sendMessage(MsgType.UNSHARE_ALL_FILES, "");
@@ -564,9 +559,8 @@ namespace MineLia
         /// </summary>
         public static void wantQueueRequest(DownloadTaskInfo task)
         {
-            ServerInfo sv = task.serverInfo;
-            ServerConnection s = serverConnectMap[sv.index];
-            s.sendMessage(MsgType.PRIVATE_MESSAGE, task.searchResult.nick + " //WantQueue");
+            ServerConnection s = serverConnectMap[task.serverInfo.index];
+            s.sendMessage(MsgType.PRIVATE_MESSAGE, task.searchResult.nick + " " + AppCommon.UL_QUEUE_MSG);
         }
 
         /// <summary>
@@ -574,8 +568,7 @@ namespace MineLia
         /// </summary>
         public static void acceptUploadRequest(UploadTaskInfo task)
         {
-            ServerInfo sv = task.serverInfo;
-            ServerConnection s = serverConnectMap[sv.index];
+            ServerConnection s = serverConnectMap[task.serverInfo.index];
             s.sendMessage(MsgType.UPLOAD_REQUEST_ACK, task.user + " \"" + task.filePath + "\"");
         }
 
@@ -584,8 +577,7 @@ namespace MineLia
         /// </summary>
         public static void uploadingStart(UploadTaskInfo task)
         {
-            ServerInfo sv = task.serverInfo;
-            ServerConnection s = serverConnectMap[sv.index];
+            ServerConnection s = serverConnectMap[task.serverInfo.index];
             s.sendMessage(MsgType.UPLOAD_START, "");
         }
 
@@ -594,8 +586,7 @@ namespace MineLia
         /// </summary>
         public static void uploadComplete(UploadTaskInfo task)
         {
-            ServerInfo sv = task.serverInfo;
-            ServerConnection s = serverConnectMap[sv.index];
+            ServerConnection s = serverConnectMap[task.serverInfo.index];
             s.sendMessage(MsgType.UPLOAD_COMPLETE, "");
         }
 
@@ -657,7 +648,7 @@ namespace MineLia
             return publicChannels[chName];
         }
 
-        public ChannelInfo getChannelIndex(string index)
+        public ChannelInfo getChannelByIndex(string index)
         {
             foreach (string chName in publicChannels.Keys)
             {
@@ -771,7 +762,7 @@ namespace MineLia
                             // channel-list request that also serves as a keepalive. The loop
                             // notices a disconnect only after its sleep ends; the token set by
                             // disConnect ends it even when a new connection is up by then.
-                            Thread.Sleep(60000);
+                            Thread.Sleep(AppCommon.KEEP_ALIVE_INTERVAL);
                             if (this.isLogined && !keepaliveToken.IsCancellationRequested)
                             {
                                 this.sendMessage(MsgType.SERVER_STATUS, "");
@@ -886,36 +877,28 @@ namespace MineLia
                 {
                     if (msgType == i)
                     {
-                        type = (MsgType)Enum.Parse(typeof(MsgType), i.ToString());
+                        type = (MsgType)i;
                     }
                 }
+                //ボディ切り出し
+                byte[] bodyBytes = new byte[bodySize];
+                this.readMemoryStream.Read(bodyBytes, 0, bodyBytes.Length);
+
+                // The handler runs synchronously on the read thread, so a slow handler delays
+                // every later frame from this server.
+                ServerManager.s2cMessage(this.serverInfo, type, bodyBytes, msgType);
+
+                //残データ付け替え
+                MemoryStream ms = new MemoryStream();
+                Byte[] tmpBytes = new Byte[1024];
+                int tmpLen = -1;
+                // Whatever follows the consumed frame is copied into a fresh
+                // stream, so that the next frame always starts at position 0.
+                while ((tmpLen = this.readMemoryStream.Read(tmpBytes, 0, tmpBytes.Length)) > 0)
                 {
-                    //ボディ切り出し
-                    byte[] sendBytes = new byte[bodySize];
-                    this.readMemoryStream.Read(sendBytes, 0, sendBytes.Length);
-
-                    // The handler runs synchronously on the read thread, so a slow handler delays
-                    // every later frame from this server.
-                    ServerManager.s2cMessage(this.serverInfo, type, sendBytes, msgType);
-
-                    {
-                        //残データ付け替え
-                        MemoryStream ms = new MemoryStream();
-                        {
-                            Byte[] tmpBytes = new Byte[1024];
-                            {
-                                int tmpLen = -1;
-                                // Whatever follows the consumed frame is copied into a fresh
-                                // stream, so that the next frame always starts at position 0.
-                                while ((tmpLen = this.readMemoryStream.Read(tmpBytes, 0, tmpBytes.Length)) > 0)
-                                {
-                                    ms.Write(tmpBytes, 0, tmpLen);
-                                }
-                                this.readMemoryStream = ms;
-                            }
-                        }
-                    }
+                    ms.Write(tmpBytes, 0, tmpLen);
                 }
+                this.readMemoryStream = ms;
             }
         }
 
@@ -1011,7 +994,7 @@ namespace MineLia
                 // If the size is not numeric, the raw text is kept and sizeNum stays 1. Example:
                 // "1234567" becomes "1,234,567".
                 this.sizeNum = long.Parse(this.sizeStr);
-                this.sizeStr = this.sizeNum.ToString("###,###,###,##0");
+                this.sizeStr = this.sizeNum.ToString(AppCommon.FILE_SIZE_FORMAT);
             }
             catch (FormatException)
             {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Forms;
 using System.IO;
-using System.Diagnostics;
 using System.Threading.Tasks;
 
 namespace MineLia{
@@ -62,7 +60,7 @@ namespace MineLia{
 					foreach(string filePath in filePathList){
 						if(! alive)return;
 						// Files ending in .download are skipped so they are never shared.
-						if(filePath.EndsWith(".download"))continue;
+						if(filePath.EndsWith(AppCommon.DL_WORK_FILE_EXP))continue;
 						SharedFileInfo info = new SharedFileInfo(new FileInfo(filePath));
 						// A path reached twice is added only once, keeping the first entry. This
 						// can happen when a folder is listed both as shared and as the download

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Forms;
-using System.Diagnostics;
 using System.Threading.Tasks;
 
 	namespace MineLia{
@@ -68,20 +66,19 @@ using System.Threading.Tasks;
 
 				List<string> commandList = new List<string>();
 				foreach(string dirPath in dirMap.Keys){
-					string args_user = "00000000000000000000000000000000";
 					List<SharedFileInfo> subFileList = dirMap[dirPath];
 					string command = "\""+dirPath+"\"";
 					foreach(SharedFileInfo info in subFileList){
-						string _args = " \""+info.fileName+"\" "+args_user+"-"+info.fileSize+" "+info.fileSize+" "+"24" +" "+"16000"+" "+"600";
+						string entry = " \""+info.fileName+"\" "+AppCommon.DUMMY_MD5+"-"+info.fileSize+" "+info.fileSize+" "+"24" +" "+"16000"+" "+"600";
 						// Each batch is capped at 1024 characters. When the next entry would go
 						// past that, the current batch is sent as is and a new one starts with the
 						// same quoted directory. One entry longer than the cap still goes out
 						// alone, over the limit.
-						if(command.Length+_args.Length>1024){
+						if(command.Length+entry.Length>1024){
 							commandList.Add(command);
 							command = "\""+dirPath+"\"";
 						}
-						command += _args;
+						command += entry;
 					}
 					commandList.Add(command);
 				}

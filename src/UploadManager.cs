@@ -58,19 +58,19 @@ namespace MineLia
             ServerInfo[] sinfos = ServerManager.getLoginedServerInfoList();
             Dictionary<string, SharedFileInfo> oldMap = null;
 
-            List<string> flist = new List<string>();
-            List<long> flength = new List<long>();
+            List<string> keyList = new List<string>();
+            List<long> sizeList = new List<long>();
             foreach (string key in loadedSharedInfoMap.Keys)
             {
-                flist.Add(loadedSharedInfoMap[key].getConflictKey());
-                flength.Add(loadedSharedInfoMap[key].fileSize);
+                keyList.Add(loadedSharedInfoMap[key].getConflictKey());
+                sizeList.Add(loadedSharedInfoMap[key].fileSize);
             }
             lock (sharedInfoMapLock)
             {
                 oldMap = sharedInfoMap;
                 sharedInfoMap = loadedSharedInfoMap;
-                sharedFileKeyList = flist;
-                sharedFileSizeList = flength;
+                sharedFileKeyList = keyList;
+                sharedFileSizeList = sizeList;
             }
             // The list is sent to every server that was logged in before the swap, with a copy
             // of the old map each (the send thread removes matched entries from it) and
@@ -104,7 +104,7 @@ namespace MineLia
         /// </summary>
         public static bool checkShared(string fileName, long fileSize)
         {
-            string key = SharedFileInfo.makeConflistKey(fileName, fileSize);
+            string key = SharedFileInfo.makeConflictKey(fileName, fileSize);
             lock (sharedInfoMapLock)
             {
                 return sharedFileKeyList.Contains(key);
@@ -194,12 +194,10 @@ namespace MineLia
         /// </summary>
         public static UploadTaskInfo[] getTaskAry()
         {
-            UploadTaskInfo[] taskAry = null;
             lock (taskQueue)
             {
-                taskAry = taskQueue.ToArray();
+                return taskQueue.ToArray();
             }
-            return taskAry;
         }
 
         /// <summary>
@@ -248,23 +246,23 @@ namespace MineLia
             if (sharedInfoMap.ContainsKey(filePath))
             {
                 int allUploadNum = 0;
-                int thatUserUploadNum = 0;
+                int userUploadNum = 0;
                 int queueStartNum = 0;
                 UploadTaskInfo[] taskAry = getTaskAry();
-                foreach (UploadTaskInfo problemTask in taskAry)
+                foreach (UploadTaskInfo t in taskAry)
                 {
                     // "Active" means UPLOADING, or WAIT without queueing (accepted but not yet
                     // connected); queued WAIT tasks are counted separately.
-                    if (problemTask.state == UploadTaskState.UPLOADING || (problemTask.state == UploadTaskState.WAIT && !problemTask.queueing))
+                    if (t.state == UploadTaskState.UPLOADING || (t.state == UploadTaskState.WAIT && !t.queueing))
                     {
                         allUploadNum++;
-                        if (serverInfo.index == problemTask.serverInfo.index && problemTask.user == nick)
+                        if (serverInfo.index == t.serverInfo.index && t.user == nick)
                         {
-                            thatUserUploadNum++;
+                            userUploadNum++;
                         }
                     }
 
-                    if (problemTask.queueing && problemTask.state == UploadTaskState.WAIT)
+                    if (t.queueing && t.state == UploadTaskState.WAIT)
                     {
                         queueStartNum++;
                     }
@@ -281,22 +279,22 @@ namespace MineLia
                 // The request is over the limit when either the total active count reaches
                 // maxUploadNum or this user's active count on this server reaches
                 // maxUploadNumAtUser.
-                if (allUploadNum >= AppCommon.setting.maxUploadNum || thatUserUploadNum >= AppCommon.setting.maxUploadNumAtUser)
+                if (allUploadNum >= AppCommon.setting.maxUploadNum || userUploadNum >= AppCommon.setting.maxUploadNumAtUser)
                 {
                     // The queue position is the larger excess over the two limits plus the number
                     // of tasks already queued. Example: 5 active with a limit of 3 and 2 queued
                     // gives 2 + 2 = 4, reported as 5.
-                    int MaxUploadNumNest = allUploadNum - AppCommon.setting.maxUploadNum;
-                    int thatMaxUploadNumNest = thatUserUploadNum - AppCommon.setting.maxUploadNumAtUser;
+                    int allUploadExcess = allUploadNum - AppCommon.setting.maxUploadNum;
+                    int userUploadExcess = userUploadNum - AppCommon.setting.maxUploadNumAtUser;
                     int queueNum = 0;
 
-                    if (MaxUploadNumNest >= thatMaxUploadNumNest)
+                    if (allUploadExcess >= userUploadExcess)
                     {
-                        queueNum = MaxUploadNumNest;
+                        queueNum = allUploadExcess;
                     }
                     else
                     {
-                        queueNum = thatMaxUploadNumNest;
+                        queueNum = userUploadExcess;
                     }
 
                     queueNum += queueStartNum;
@@ -401,17 +399,17 @@ namespace MineLia
             UploadTaskInfo[] taskAry = getTaskAry();
             Dictionary<string, int> uploadingNumMap = new Dictionary<string, int>();
             int allUploadNum = 0;
-            foreach (UploadTaskInfo problemTask in taskAry)
+            foreach (UploadTaskInfo t in taskAry)
             {
                 // Users are counted by name only here, while receiveUploadRequest also matches the
                 // server index, so the same name on two servers shares one count.
-                if (problemTask.state == UploadTaskState.WAIT && !problemTask.queueing || problemTask.state == UploadTaskState.UPLOADING)
+                if (t.state == UploadTaskState.WAIT && !t.queueing || t.state == UploadTaskState.UPLOADING)
                 {
-                    if (!uploadingNumMap.ContainsKey(problemTask.user))
+                    if (!uploadingNumMap.ContainsKey(t.user))
                     {
-                        uploadingNumMap.Add(problemTask.user, 0);
+                        uploadingNumMap.Add(t.user, 0);
                     }
-                    uploadingNumMap[problemTask.user]++;
+                    uploadingNumMap[t.user]++;
                     allUploadNum++;
                 }
             }
@@ -478,8 +476,8 @@ namespace MineLia
                     string host = AppCommon.ipStr2hostStr(ip);
                     int portNum = int.Parse(port);
                     TcpClient tcpClient = new TcpClient(host, portNum);
-                    tcpClient.SendTimeout = AppCommon.setting.sockTimeoutSec * 1000;
-                    tcpClient.ReceiveTimeout = AppCommon.setting.sockTimeoutSec * 1000;
+                    tcpClient.SendTimeout = AppCommon.setting.sockTimeoutSec * AppCommon.SEC_TO_MILLSEC_RATE;
+                    tcpClient.ReceiveTimeout = AppCommon.setting.sockTimeoutSec * AppCommon.SEC_TO_MILLSEC_RATE;
                     clientStream = tcpClient.GetStream();
 
                     //相手からIDの`1`が来る
@@ -624,8 +622,8 @@ namespace MineLia
                             // which throws here. The running flag keeps that expected exception
                             // out of the error log.
                             TcpClient tcpClient = listener.AcceptTcpClient();
-                            tcpClient.SendTimeout = AppCommon.setting.sockTimeoutSec * 1000;
-                            tcpClient.ReceiveTimeout = AppCommon.setting.sockTimeoutSec * 1000;
+                            tcpClient.SendTimeout = AppCommon.setting.sockTimeoutSec * AppCommon.SEC_TO_MILLSEC_RATE;
+                            tcpClient.ReceiveTimeout = AppCommon.setting.sockTimeoutSec * AppCommon.SEC_TO_MILLSEC_RATE;
                             UploadClientThread cl = new UploadClientThread(this, tcpClient);
                             lock (clThreadList)
                             {
@@ -710,44 +708,42 @@ namespace MineLia
                         clientStream.WriteByte((byte)'1');
                         clientStream.Flush();
                         //①最初にIDの代わりに３バイトコマンドが来る。
-                        byte[] comandByte = new byte[3];
+                        byte[] commandBytes = new byte[3];
                         int len = 0;
                         // The 3 command bytes may come in several reads; a connection that ends
                         // before all 3 arrive is dropped.
                         int readLen;
-                        while (len < comandByte.Length && (readLen = clientStream.Read(comandByte, len, comandByte.Length - len)) > 0)
+                        while (len < commandBytes.Length && (readLen = clientStream.Read(commandBytes, len, commandBytes.Length - len)) > 0)
                         {
                             len += readLen;
                         }
-                        if (len != comandByte.Length)
+                        if (len != commandBytes.Length)
                         {
                             return;
                         }
 
                         //２．←ptn2 Port0Download モードならコマンド"SND"、通常モードなら"GET"が来る。
-                        byte[] GET_BYTES = AppCommon.DOWNLOAD_GET_BYTES;
-                        byte[] SND_BYTES = AppCommon.DOWNLOAD_SEND_BYTES;
 
                         //(ptn1)
                         //NomalUpload_ptn1.txt 送信順 44 ～ 111行
-                        bool isNomalUpload = false;
-                        if (comandByte[0] == GET_BYTES[0] && comandByte[1] == GET_BYTES[1] && comandByte[2] == GET_BYTES[2])
+                        bool isNormalUpload = false;
+                        if (commandBytes[0] == AppCommon.DOWNLOAD_GET_BYTES[0] && commandBytes[1] == AppCommon.DOWNLOAD_GET_BYTES[1] && commandBytes[2] == AppCommon.DOWNLOAD_GET_BYTES[2])
                         {
-                            isNomalUpload = true;
+                            isNormalUpload = true;
                             Console.WriteLine("GETリクエスト");
                         }
                         //(ptn2)
                         //Port0Download_ptn2.txt 送信順 31 ～ 43行
-                        else if (comandByte[0] == SND_BYTES[0] && comandByte[1] == SND_BYTES[1] && comandByte[2] == SND_BYTES[2])
+                        else if (commandBytes[0] == AppCommon.DOWNLOAD_SEND_BYTES[0] && commandBytes[1] == AppCommon.DOWNLOAD_SEND_BYTES[1] && commandBytes[2] == AppCommon.DOWNLOAD_SEND_BYTES[2])
                         {
                             //最後のデータ１バイトを捨てるだけ。
                             clientStream.ReadByte();
-                            isNomalUpload = false;
+                            isNormalUpload = false;
                             Console.WriteLine("SENDリクエスト");
                         }
                         else
                         {
-                            FormTransfer.addConsoleMessage("ファイルアップロードでエラー(不明な接続):[" + AppCommon.ENC_SJIS.GetString(comandByte) + "]");
+                            FormTransfer.addConsoleMessage("ファイルアップロードでエラー(不明な接続):[" + AppCommon.ENC_SJIS.GetString(commandBytes) + "]");
                             return;
                         }
 
@@ -763,7 +759,7 @@ namespace MineLia
                         string commandLine = AppCommon.ENC_SJIS.GetString(linestream.ToArray());
 
                         //ptn1
-                        if (isNomalUpload)
+                        if (isNormalUpload)
                         {
                             normalUpload(clientStream, commandLine);
                         }
@@ -807,11 +803,11 @@ namespace MineLia
                 try
                 {
                     //procID(4 or 5) ユーザー名"(or 文字)ファイルパス"(or 文字)ファイルのサイズ
-                    string[] recv_comand = AppCommon.splitMessageToString(commandLine, 3);
+                    string[] recvCommand = AppCommon.splitMessageToString(commandLine, 3);
                     UploadTaskInfo[] taskAry = UploadManager.getTaskAry();
                     foreach (UploadTaskInfo currentTask in taskAry)
                     {
-                        if (currentTask.state == UploadTaskState.WAIT && currentTask.user == recv_comand[0] && currentTask.filePath == recv_comand[1])
+                        if (currentTask.state == UploadTaskState.WAIT && currentTask.user == recvCommand[0] && currentTask.filePath == recvCommand[1])
                         {
                             nowTask = currentTask;
                         }
@@ -829,7 +825,7 @@ namespace MineLia
                         return;
                     }
 
-                    long resumePos = long.Parse(recv_comand[2]);
+                    long resumePos = long.Parse(recvCommand[2]);
                     if (!sharedInfoMap.ContainsKey(nowTask.filePath))
                     {
                         FormTransfer.addConsoleMessage("ファイルアップロードでエラー(ファイルが共有対象ではない):" + commandLine);
@@ -884,11 +880,11 @@ namespace MineLia
                     //NomalUpload_ptn1.txt 送信順 70 ～ 64行 逆順
                     //ファイルサイズ（０の場合はファイルが移っていないのでダウンロードキャンセル
                     //あるいはエラー
-                    string[] recv_comand = AppCommon.splitMessageToString(commandLine, 3);
+                    string[] recvCommand = AppCommon.splitMessageToString(commandLine, 3);
                     DownloadTaskInfo[] taskAry = DownloadManager.getTaskAry();
                     foreach (DownloadTaskInfo currentTask in taskAry)
                     {
-                        if (currentTask.portZeroDownloadFlg && recv_comand[0] == currentTask.searchResult.nick && recv_comand[1] == currentTask.searchResult.filepath)
+                        if (currentTask.portZeroDownloadFlg && recvCommand[0] == currentTask.searchResult.nick && recvCommand[1] == currentTask.searchResult.filepath)
                         {
                             nowTask = currentTask;
                         }
@@ -899,8 +895,8 @@ namespace MineLia
                         return;
                     }
                     //この瞬間に再ダウンロード処理自体はスタートする。
-                    ServerManager.donwloadStart(nowTask);
-                    nowTask.state = DownloadTaskState.DONWLOADING;
+                    ServerManager.downloadStart(nowTask);
+                    nowTask.state = DownloadTaskState.DOWNLOADING;
 
                     //NomalUpload_ptn1.txt 送信順 54～56行
                     if (nowTask.isResume)
@@ -959,7 +955,7 @@ namespace MineLia
                     }
                     //以下の２つは、nowTaskがnullでもきちんと動くよう設計されているので
                     //try finallyで囲う必要はない。
-                    ServerManager.donwloadComplete(nowTask);
+                    ServerManager.downloadComplete(nowTask);
                     DownloadManager.startDownloadIfAble(true);
                 }
             }
@@ -987,12 +983,11 @@ namespace MineLia
                 FormTransfer.refleshUploadListViewItem(task);
                 // Each read and write moves up to 204800 bytes; completeSize grows by the count
                 // actually read, not by the buffer size.
-                const int packetSize = 204800;
-                byte[] readbyte = new byte[packetSize];
+                byte[] readbyte = new byte[AppCommon.UL_BUFFER_SIZE];
                 int readlen = -1;
 
                 long checkStart = DateTime.Now.ToFileTime();
-                long checktight = checkStart;
+                long lastRefreshTime = checkStart;
 
                 bool successComplete = false;
 
@@ -1014,7 +1009,7 @@ namespace MineLia
                     long checktime = DateTime.Now.ToFileTime();
                     task.completeSize += readlen;
                     //１秒毎に転送速度を更新
-                    if ((checktime - checktight) > 10000000)
+                    if ((checktime - lastRefreshTime) > 10000000)
                     {
                         // ToFileTime ticks are 100 ns, so 10000000 is one second. Example:
                         // 25,000,000 ticks gives secs 2.5, and 3,000,000 bytes sent gives 1200.00.
@@ -1026,7 +1021,7 @@ namespace MineLia
 
                         FormTransfer.refleshUploadListViewItem(task);
 
-                        checktight = checktime;
+                        lastRefreshTime = checktime;
                     }
                 }
                 if (successComplete)
@@ -1085,10 +1080,10 @@ namespace MineLia
 
         public string getConflictKey()
         {
-            return makeConflistKey(fileName, fileSize);
+            return makeConflictKey(fileName, fileSize);
         }
 
-        public static string makeConflistKey(string fileName, long fileSize)
+        public static string makeConflictKey(string fileName, long fileSize)
         {
             // The conflict key is size and upper-cased name, for example 1024:A.TXT, so files with
             // the same name and size in different folders give the same key.

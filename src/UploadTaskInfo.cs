@@ -1,5 +1,3 @@
-using System.Windows.Forms;
-
 	namespace MineLia {
 
 		public class UploadTaskInfo{
@@ -47,7 +45,7 @@ using System.Windows.Forms;
 			/// <summary>
 			/// The counter is static and shared by every instance. The first task gets index 41.
 			/// </summary>
-			private static int indexcounter = 40;
+			private static int indexCounter = 40;
 
 			public UploadTaskInfo (ServerInfo serverInfo, string nick, string filePath, string speed){
 				this.filePath = filePath;
@@ -59,8 +57,8 @@ using System.Windows.Forms;
 				this.state = UploadTaskState.DEAD;
 				// The increment and the read are separate and not synchronized, so tasks created
 				// at the same moment on different threads could get the same index.
-				UploadTaskInfo.indexcounter++;
-				this.index = UploadTaskInfo.indexcounter;
+				UploadTaskInfo.indexCounter++;
+				this.index = UploadTaskInfo.indexCounter;
 			}
 
 			/// <summary>
