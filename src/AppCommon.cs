@@ -186,12 +186,12 @@ namespace MineLia
         /// <summary>
         /// 状況の生表示を再描画する間隔（ミリ共有）
         /// </summary>
-        public const int SEARCH_REFLESH_RATE_MS = 300;
+        public const int SEARCH_REFRESH_RATE_MS = 300;
 
         /// <summary>
         /// 検索結果の再描画間隔（ナノ秒）
         /// </summary>
-        public static int SEARCH_REFLESH_RATE_NS = 3000000;
+        public static int SEARCH_REFRESH_RATE_NS = 3000000;
 
         /// <summary>
         /// ダウンロードバッファ
@@ -201,7 +201,7 @@ namespace MineLia
         /// <summary>
         /// ダウンロード状態を再描画間隔
         /// </summary>
-        public const int DL_REFLESH_RATE_NS = 10000000; // 1sec (ToFileTime ticks)
+        public const int DL_REFRESH_RATE_NS = 10000000; // 1sec (ToFileTime ticks)
 
         /// <summary>
         /// 検索タイムアウト
@@ -216,7 +216,7 @@ namespace MineLia
         /// <summary>
         /// 何件受けたら絞込みに更新を通知するか
         /// </summary> 
-        public const int SEARCH_FILTER_REFLESH_STEP = 500;
+        public const int SEARCH_FILTER_REFRESH_STEP = 500;
 
         /// <summary>
         /// タイムアウト時のダウンロードリトライ間隔（ミリ秒）

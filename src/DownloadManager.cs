@@ -51,20 +51,20 @@ namespace MineLia
         taskQueue.Add(task);
       }
 
-      FormTransfer.refleshDownloadListALL();
+      FormTransfer.refreshDownloadListALL();
 
       startDownloadIfAble(false);
     }
 
-    public static void removeDownloadTasks(DownloadTaskInfo removeTask, bool reflesh)
+    public static void removeDownloadTasks(DownloadTaskInfo removeTask, bool refresh)
     {
-      removeDownloadTasks(new DownloadTaskInfo[] { removeTask }, reflesh);
+      removeDownloadTasks(new DownloadTaskInfo[] { removeTask }, refresh);
     }
 
     /// <summary>
     /// ダウンロードキューからダウンロードタスクを削除する
     /// </summary>
-    public static void removeDownloadTasks(DownloadTaskInfo[] removeTaskAry, bool reflesh)
+    public static void removeDownloadTasks(DownloadTaskInfo[] removeTaskAry, bool refresh)
     {
       // Each task is cancelled before removal so a running download thread sees downloading=false
       // and stops its read loop.
@@ -75,8 +75,8 @@ namespace MineLia
         }
       }
 
-      if (reflesh) {
-        FormTransfer.refleshDownloadListALL();
+      if (refresh) {
+        FormTransfer.refreshDownloadListALL();
       }
     }
 
@@ -148,7 +148,7 @@ namespace MineLia
             } else {
               nickCountTable.Add(task.searchResult.nick, 1);
             }
-            FormTransfer.refleshDownloadListViewItem(task);
+            FormTransfer.refreshDownloadListViewItem(task);
 
             // Remote-queue requests can wait indefinitely for the server, so they get no request
             // timeout.
@@ -188,7 +188,7 @@ namespace MineLia
         task.errorString = "タイムアウト";
 
         FormTransfer.addConsoleMessage("タイムアウトしました：" + task.logInfo());
-        FormTransfer.refleshDownloadListViewItem(task);
+        FormTransfer.refreshDownloadListViewItem(task);
 
         startDownloadIfAble(false);
       });
@@ -204,7 +204,7 @@ namespace MineLia
         task.autoRetrySleeping = true;
         int sleepMSec = AppCommon.DL_AUTO_RETRY_SLEEP * AppCommon.SEC_TO_MILLSEC_RATE;
         FormTransfer.addConsoleMessage("リトライ待機(" + AppCommon.DL_AUTO_RETRY_SLEEP + "秒)：" + task.logInfo());
-        FormTransfer.refleshDownloadListViewItem(task);
+        FormTransfer.refreshDownloadListViewItem(task);
 
         System.Threading.Thread.Sleep(sleepMSec);
 
@@ -271,7 +271,7 @@ namespace MineLia
       // position.
       if (task.remoteQueueflg) { // リモートキューに入ることは続行する事前提
         task.remoteQueueSize = digit;
-        FormTransfer.refleshDownloadListViewItem(task);
+        FormTransfer.refreshDownloadListViewItem(task);
 
         return;
       }
@@ -294,7 +294,7 @@ namespace MineLia
         task.state = DownloadTaskState.DEAD;
         task.errorString = "キュー限界(Server Busy)";
         task.queueLimitFlg = true;
-        FormTransfer.refleshDownloadListViewItem(task);
+        FormTransfer.refreshDownloadListViewItem(task);
       }
 
       // 現在のタスクの為に予約したダウンロード枠を解放するために再チェックする
@@ -425,7 +425,7 @@ namespace MineLia
             task.state = DownloadTaskState.DEAD;
             task.errorString = "エラー";
             FormTransfer.addConsoleMessage("エラー発生。中断します：" + task.logInfo() + "\n" + ex.Message + "\n" + ex.StackTrace);
-            FormTransfer.refleshDownloadListViewItem(task);
+            FormTransfer.refreshDownloadListViewItem(task);
           }
         } finally {
           task.downloading=false;
@@ -458,7 +458,7 @@ namespace MineLia
       bool completeFlag = false;
       int bytesRead = -1;
 
-      // ToFileTime is in 100 ns ticks, so DL_REFLESH_RATE_NS (10000000 ticks) is one second.
+      // ToFileTime is in 100 ns ticks, so DL_REFRESH_RATE_NS (10000000 ticks) is one second.
       long nowTicks = DateTime.Now.ToFileTime();
       long startTicks = nowTicks;
       long lastRefreshTicks = nowTicks;
@@ -482,7 +482,7 @@ namespace MineLia
         }
 
         // 1秒ごとに再描画する
-        if (nowTicks - lastRefreshTicks > AppCommon.DL_REFLESH_RATE_NS) {
+        if (nowTicks - lastRefreshTicks > AppCommon.DL_REFRESH_RATE_NS) {
           // Integer division truncates to whole seconds; in the first second sec is 0 and speed
           // becomes infinity. Speed is in kB/s.
           float sec = (nowTicks - startTicks) / 10000000;
@@ -490,7 +490,7 @@ namespace MineLia
           task.dlSpeed = speed.ToString("0.00");
           task.compPct = (float)task.completeSize / (float)task.searchResult.sizeNum;
           task.compPctString = ((int)(task.compPct * 100)).ToString() + "%";
-          FormTransfer.refleshDownloadListViewItem(task);
+          FormTransfer.refreshDownloadListViewItem(task);
 
           lastRefreshTicks = nowTicks;
         }
@@ -524,7 +524,7 @@ namespace MineLia
           FormTransfer.addConsoleMessage("ダウンロードが切断されました：" + task.logInfo() + " " + task.completeSize + "bytes");
         }
       }
-      FormTransfer.refleshDownloadListViewItem(task);
+      FormTransfer.refreshDownloadListViewItem(task);
     }
 
     /// <summary>

@@ -493,8 +493,8 @@ namespace MineLia
       }
       return true;
     }
-    private void refleshFilter() {
-      // refleshFilter takes the same window-wide lock as a search; buttons stay disabled until
+    private void refreshFilter() {
+      // refreshFilter takes the same window-wide lock as a search; buttons stay disabled until
       // filterThread, or during a search the search's end, re-enables every window.
       target = true;
       lock (instanceList) {
@@ -533,7 +533,7 @@ namespace MineLia
     }
 
     private void buttonFilter_Click(object sender , EventArgs e) {
-      // The dialog is modal, and the callback runs refleshFilter before ShowDialog returns.
+      // The dialog is modal, and the callback runs refreshFilter before ShowDialog returns.
       FormSearchFilter fsf = new FormSearchFilter(filterChangeCallBack , filterInfo.filterWord , filterInfo.withoutSharedFile , filterInfo.withoutSharedOnlySize , filterInfo.enableDisregardList);
       fsf.StartPosition = FormStartPosition.CenterParent;
       fsf.ShowDialog(this);
@@ -547,7 +547,7 @@ namespace MineLia
       AppCommon.setting.lastFilterEnableDisregardList = filterEnableDisregardList;
       AppCommon.save();
       // 新しいフィルター条件で絞込み直す
-      refleshFilter();
+      refreshFilter();
     }
 
     private void buttonFileDump_Click(object sender , EventArgs e) {
@@ -633,8 +633,8 @@ namespace MineLia
       // 負荷軽減のため一定間隔に一度だけ処理する
       long currentTime = DateTime.Now.ToFileTime();
       // ToFileTime counts 100-nanosecond ticks, so the progress dot is drawn at most once per
-      // SEARCH_REFLESH_RATE_NS interval in those units.
-      if (currentTime - searchOldTime > AppCommon.SEARCH_REFLESH_RATE_NS) {
+      // SEARCH_REFRESH_RATE_NS interval in those units.
+      if (currentTime - searchOldTime > AppCommon.SEARCH_REFRESH_RATE_NS) {
         int start = textBoxConsole.Text.Length;
         textBoxConsole.SelectionStart = start;
 
@@ -726,7 +726,7 @@ namespace MineLia
         list.Add(result.filename);
       }
       AppCommon.addExcludeFiles(this , list);
-      refleshFilter();
+      refreshFilter();
     }
 
     private void downloadStart(SearchResult result) {

@@ -44,7 +44,7 @@ namespace MineLia {
         public static long lastActivateTime = 0;
 
         /// <summary>
-        /// The constructor is private so that creating the window goes through openAndReflesh,
+        /// The constructor is private so that creating the window goes through openAndRefresh,
         /// which keeps a single instance.
         /// </summary>
         private FormTransfer() {
@@ -176,14 +176,14 @@ namespace MineLia {
         /**
          * 開いて強制リフレッシュ
          */
-        public static void openAndReflesh() {
+        public static void openAndRefresh() {
             // The first call builds and shows the window, and its Shown handler fills both lists.
             // Later calls only rebuild the download list and bring the window forward.
             if (instance == null) {
                 instance = new FormTransfer();
                 instance.Show();
             } else {
-                instance.refleshDownloadListInvoke(true);
+                instance.refreshDownloadListInvoke(true);
             }
         }
 
@@ -223,7 +223,7 @@ namespace MineLia {
          */
         public static DownloadTaskInfo initDownLoadTask(ServerInfo serverInfo, SearchResult result) {
             //転送状況ウィンドウ開いておく
-            FormTransfer.openAndReflesh();
+            FormTransfer.openAndRefresh();
 
             // This builds the task but does not connect. A null return means no task was made, and
             // the caller must not queue anything.
@@ -426,10 +426,10 @@ namespace MineLia {
         /**
          * DLキューの状態変化を再描画する
          */
-        public static void refleshDownloadListALL(){
+        public static void refreshDownloadListALL(){
             if (FormTransfer.instance != null) {
                 try {
-                    FormTransfer.instance.refleshDownloadListInvoke(false);
+                    FormTransfer.instance.refreshDownloadListInvoke(false);
                 } catch (Exception e) {
                     Console.WriteLine(e.Message + e.StackTrace);
                 }
@@ -438,7 +438,7 @@ namespace MineLia {
         /**
          * 一つ再描写
          */
-        public static void refleshDownloadListViewItem(DownloadTaskInfo task) {
+        public static void refreshDownloadListViewItem(DownloadTaskInfo task) {
             if (FormTransfer.instance != null) {
                 try {
                     FormTransfer.instance.releshDownloadItemInvoke(task);
@@ -451,10 +451,10 @@ namespace MineLia {
         /**
          * ULキューの状態変化を再描画する
          */
-        public static void refleshUploadListALL() {
+        public static void refreshUploadListALL() {
             if (FormTransfer.instance != null) {
                 try {
-                    FormTransfer.instance.refleshUploadListInvoke(false);
+                    FormTransfer.instance.refreshUploadListInvoke(false);
                 } catch (Exception e) {
                     Console.WriteLine(e.Message + e.StackTrace);
                 }
@@ -463,7 +463,7 @@ namespace MineLia {
         /**
          * 一つ再描写
          */
-        public static void refleshUploadListViewItem(UploadTaskInfo task) {
+        public static void refreshUploadListViewItem(UploadTaskInfo task) {
             if (FormTransfer.instance != null) {
                 try {
                     FormTransfer.instance.releshUploadItemInvoke(task);
@@ -492,23 +492,23 @@ namespace MineLia {
 
         ////////////////////////////////////////////////////////////////////////////
         /// ダウンロードリストを再描写する
-        private delegate void refleshDownloadListDelegate(bool toTopMost);
+        private delegate void refreshDownloadListDelegate(bool toTopMost);
         /// <summary>
         /// Invoke is synchronous, so a worker thread calling this waits until the UI thread has
         /// rebuilt the list.
         /// </summary>
-        public void refleshDownloadListInvoke(bool toTopMost) {
+        public void refreshDownloadListInvoke(bool toTopMost) {
             if (this.InvokeRequired) {
-                this.Invoke(new refleshDownloadListDelegate(this.refleshDownloadList), new object[] { toTopMost });
+                this.Invoke(new refreshDownloadListDelegate(this.refreshDownloadList), new object[] { toTopMost });
             } else {
-                this.refleshDownloadList(toTopMost);
+                this.refreshDownloadList(toTopMost);
             }
         }
         /// <summary>
         /// The whole list is rebuilt from the manager's task array. Each item's Tag holds its task,
         /// which the draw and click handlers cast back, so every item must carry one.
         /// </summary>
-        private void refleshDownloadList(bool toTopMost) {
+        private void refreshDownloadList(bool toTopMost) {
             this.listViewDownload.Items.Clear();
             DownloadTaskInfo[] taskAry = DownloadManager.getTaskAry();
             lock (taskAry) {
@@ -650,8 +650,8 @@ namespace MineLia {
         /// screen.
         /// </summary>
         private void FormTransfer_Shown(object sender, EventArgs e) {
-            this.refleshDownloadList(false);
-            this.refleshUploadList(false);
+            this.refreshDownloadList(false);
+            this.refreshUploadList(false);
         }
         private void FormTransfer_Activated(object sender, EventArgs e) {
             //これしないとマウス全般おかしくなる
@@ -659,25 +659,25 @@ namespace MineLia {
         }
         private void FormTransfer_FormClosing(object sender, FormClosingEventArgs e) {
             // Clearing the instance makes the static helpers skip this window from now on. The
-            // next openAndReflesh builds a fresh one.
+            // next openAndRefresh builds a fresh one.
             FormTransfer.instance = null;
         }
 
         ////////////////////////////////////////////////////////////////////////////
         /// アップロードリストを再描写する
-        private delegate void refleshUploadListDelegate(bool toTopMost);
-        public void refleshUploadListInvoke(bool toTopMost) {
+        private delegate void refreshUploadListDelegate(bool toTopMost);
+        public void refreshUploadListInvoke(bool toTopMost) {
             if (this.InvokeRequired) {
-                this.Invoke(new refleshUploadListDelegate(this.refleshUploadList), new object[] { toTopMost });
+                this.Invoke(new refreshUploadListDelegate(this.refreshUploadList), new object[] { toTopMost });
             } else {
-                this.refleshUploadList(toTopMost);
+                this.refreshUploadList(toTopMost);
             }
         }
         /// <summary>
-        /// This is the upload counterpart of refleshDownloadList. It rebuilds every row, and each
+        /// This is the upload counterpart of refreshDownloadList. It rebuilds every row, and each
         /// Tag holds an UploadTaskInfo.
         /// </summary>
-        private void refleshUploadList(bool toTopMost) {
+        private void refreshUploadList(bool toTopMost) {
             this.listViewUpload.Items.Clear();
             UploadTaskInfo[] taskAry = UploadManager.getTaskAry();
             foreach (UploadTaskInfo info in taskAry) {

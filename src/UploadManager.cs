@@ -160,7 +160,7 @@ namespace MineLia
         /// 全てのサーバープロトコルにファイルリストの送信リクエストを出してよいかどうか。
         /// falseの場合は、まだ１つ以上のファイル送信が途中である
         /// </summary>
-        public static bool isRefleshOk()
+        public static bool isRefreshOk()
         {
             //リスト作成中はだめ
             if (loadingThread.alive)
@@ -205,16 +205,16 @@ namespace MineLia
         /// アップロード一覧から対象のアップロードを除外する
         /// </summary>
         /// <param name="removeTask">除外対象のアップロードタスク</param>
-        public static void removeUploadTasks(UploadTaskInfo removeTask, bool reflesh)
+        public static void removeUploadTasks(UploadTaskInfo removeTask, bool refresh)
         {
             UploadTaskInfo[] array = { removeTask };
-            removeUploadTasks(array, reflesh);
+            removeUploadTasks(array, refresh);
         }
 
         /// <summary>
         /// Each task is cancelled before it is removed, so a running transfer sees the cancel.
         /// </summary>
-        public static void removeUploadTasks(UploadTaskInfo[] removeTaskAry, bool reflesh)
+        public static void removeUploadTasks(UploadTaskInfo[] removeTaskAry, bool refresh)
         {
             lock (taskQueue)
             {
@@ -224,9 +224,9 @@ namespace MineLia
                     taskQueue.Remove(task);
                 }
             }
-            if (reflesh)
+            if (refresh)
             {
-                FormTransfer.refleshUploadListALL();
+                FormTransfer.refreshUploadListALL();
             }
         }
 
@@ -315,7 +315,7 @@ namespace MineLia
                             taskQueue.Add(task);
                         }
                         //redrawする
-                        FormTransfer.refleshUploadListALL();
+                        FormTransfer.refreshUploadListALL();
                     }
                     else
                     {
@@ -336,7 +336,7 @@ namespace MineLia
                     ServerManager.acceptUploadRequest(task);
 
                     //redrawする→内部でサーバーに返信すると、サーバーから接続がくるので、このバラモンについてはここでredrawするとなかなかrefreshがうまくいかない。
-                    FormTransfer.refleshUploadListALL();
+                    FormTransfer.refreshUploadListALL();
                 }
             }
             else
@@ -427,7 +427,7 @@ namespace MineLia
                         // as active.
                         task.queueing = false;
                         ServerManager.acceptUploadRequest(task);
-                        FormTransfer.refleshUploadListViewItem(task);
+                        FormTransfer.refreshUploadListViewItem(task);
                         // Only one task is started per call; each later disconnect calls this
                         // again.
                         break;
@@ -471,7 +471,7 @@ namespace MineLia
                 try
                 {
                     nowTask.state = UploadTaskState.UPLOADING;
-                    FormTransfer.refleshUploadListViewItem(nowTask);
+                    FormTransfer.refreshUploadListViewItem(nowTask);
 
                     string host = AppCommon.ipStr2hostStr(ip);
                     int portNum = int.Parse(port);
@@ -523,7 +523,7 @@ namespace MineLia
                         FormTransfer.addConsoleMessage(delmsg);
                         nowTask.state = UploadTaskState.DEAD;
                         nowTask.errorString = "中断されました";
-                        FormTransfer.refleshUploadListViewItem(nowTask);
+                        FormTransfer.refreshUploadListViewItem(nowTask);
                     }
                     else
                     {
@@ -851,7 +851,7 @@ namespace MineLia
                             FormTransfer.addConsoleMessage(delmsg);
                             nowTask.state = UploadTaskState.DEAD;
                             nowTask.errorString = "中断されました";
-                            FormTransfer.refleshUploadListViewItem(nowTask);
+                            FormTransfer.refreshUploadListViewItem(nowTask);
                         }
                         else
                         {
@@ -980,7 +980,7 @@ namespace MineLia
                 ServerManager.uploadingStart(task);
                 task.state = UploadTaskState.UPLOADING;
 
-                FormTransfer.refleshUploadListViewItem(task);
+                FormTransfer.refreshUploadListViewItem(task);
                 // Each read and write moves up to 204800 bytes; completeSize grows by the count
                 // actually read, not by the buffer size.
                 byte[] readbyte = new byte[AppCommon.UL_BUFFER_SIZE];
@@ -1019,7 +1019,7 @@ namespace MineLia
                         task.compPct = (float)task.completeSize / (float)task.fileSize;
                         task.compPctString = ((int)(task.compPct * 100)).ToString() + "%";
 
-                        FormTransfer.refleshUploadListViewItem(task);
+                        FormTransfer.refreshUploadListViewItem(task);
 
                         lastRefreshTime = checktime;
                     }
@@ -1038,7 +1038,7 @@ namespace MineLia
                         FormTransfer.addConsoleMessage("アップロードが切断されました　" + task.user + "[" + task.serverInfo.name + "]：" + task.fileName);
                     }
                 }
-                FormTransfer.refleshUploadListViewItem(task);
+                FormTransfer.refreshUploadListViewItem(task);
             }
             finally
             {

@@ -49,7 +49,7 @@ namespace MineLia.Tests
             });
             Ui.clickButton(dlg, "button1");
             Ui.waitUntil(() => Ui.findForm<FormConfig>() == null);
-            Ui.waitUntil(() => (bool)upload("isRefleshOk"));
+            Ui.waitUntil(() => (bool)upload("isRefreshOk"));
 
             me = Ui.addServer("shareMe", server.Port, "shareMe");
             peer = Ui.addServer("sharePeer", server.Port, "sharePeer");
@@ -127,13 +127,13 @@ namespace MineLia.Tests
             File.Delete(Path.Combine(shareDir, "gamma.bin"));
             makeFile("delta.bin", 1000);
             makeFile("epsilon.bin", 1000);
-            Ui.waitUntil(() => (bool)upload("isRefleshOk"));
+            Ui.waitUntil(() => (bool)upload("isRefreshOk"));
             Ui.run(() => Ui.call(Ui.main, "tsMenuItemUpdateShareList_Click", null, EventArgs.Empty));
             Ui.waitUntil(() => sharedCount(peer, me.user) == filesOnDisk());
             File.Delete(Path.Combine(shareDir, "delta.bin"));
             File.Delete(Path.Combine(shareDir, "epsilon.bin"));
             File.WriteAllBytes(Path.Combine(shareDir, "gamma.bin"), gamma);
-            Ui.waitUntil(() => (bool)upload("isRefleshOk"));
+            Ui.waitUntil(() => (bool)upload("isRefreshOk"));
             Ui.run(() => Ui.call(Ui.main, "tsMenuItemUpdateShareList_Click", null, EventArgs.Empty));
             Ui.waitUntil(() => sharedCount(peer, me.user) == filesOnDisk());
         }
