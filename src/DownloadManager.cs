@@ -41,8 +41,8 @@ namespace MineLia
     /// </summary>
     public static void addDownloadTask(ServerInfo serverInfo, SearchResult result, bool enterRemoQflg=false, bool autoRetryflg=false)
     {
-      // A null task from initDownLoadTask means nothing is queued and no download is attempted.
-      DownloadTaskInfo task = FormTransfer.initDownLoadTask(serverInfo, result);
+      // A null task from initDownloadTask means nothing is queued and no download is attempted.
+      DownloadTaskInfo task = FormTransfer.initDownloadTask(serverInfo, result);
       if (task == null) return;
       task.remoteQueueflg = enterRemoQflg;
       task.autoRetryflg   = autoRetryflg;

@@ -298,7 +298,7 @@ namespace MineLia {
 				// 黒板メインウィンドウのTopMost設定
 				this.parent.TopMost = setting.topMost;
 				// 黒板メインウィンドウの透明度設定
-				this.parent.setTransParent();
+				this.parent.setTransparent();
 				// タスクトレイアイコンの表示設定
 				this.parent.setTrayIconVisible();
 				// httpd有効ならHttpサーバ起動、無効なら終了

@@ -218,20 +218,18 @@ namespace MineLia
       // The request goes out before the blocking form is shown; responses are marshalled through
       // Invoke, so they cannot be handled before this method returns on the UI thread.
       ServerManager.searchRequest(info);
-      {
-        // オーナードフォームを出力して、検索中でございますと保持しておく
-        var f = new FormSearchBlock();
-        blockForm = f;
-        parent.AddOwnedForm(f);
-        f.StartPosition = FormStartPosition.Manual;
-        // Centres the blocking form over the searching window, e.g. a 700x400 window at (100,100)
-        // with a 200x100 block gives (350,250).
-        f.Location = new Point(
-          parent.Location.X + (parent.Width - f.Width) / 2
-        , parent.Location.Y + (parent.Height - f.Height) / 2
-        );
-        f.Show();
-      }
+      // オーナードフォームを出力して、検索中でございますと保持しておく
+      var f = new FormSearchBlock();
+      blockForm = f;
+      parent.AddOwnedForm(f);
+      f.StartPosition = FormStartPosition.Manual;
+      // Centres the blocking form over the searching window, e.g. a 700x400 window at (100,100)
+      // with a 200x100 block gives (350,250).
+      f.Location = new Point(
+        parent.Location.X + (parent.Width - f.Width) / 2
+      , parent.Location.Y + (parent.Height - f.Height) / 2
+      );
+      f.Show();
     }
 
     /// <summary>
@@ -291,32 +289,29 @@ namespace MineLia
       if (AppCommon.setting.saveWindowPos) {
         // 自動位置だと位置の保存が出来ないので
         StartPosition = FormStartPosition.Manual;
-        {
-          int x = AppCommon.setting.searchWindowPosX;
-          int y = AppCommon.setting.searchWindowPosY;
-          // Every window after the first is placed 50 pixels right and down from the last window
-          // position, e.g. (200,150) then (250,200).
-          if (FormSearch.instanceList.Count > 0) {
-            // 2個目以降はずらしていく
-            x = lastWindowPosX + 50;
-            y = lastWindowPosY + 50;
-          }
-
-          AppCommon.sanitNum(ref x , 0 , Screen.PrimaryScreen.Bounds.Width , 0);
-          // The upper bound leaves 100 pixels at the bottom so that the title bar stays reachable
-          // on the primary screen.
-          AppCommon.sanitNum(ref y , 0 , Screen.PrimaryScreen.Bounds.Height - 100 , 0);
-          // ディバッグ確認用
-          Console.WriteLine("lasX:" + x + " lasY" + y);
-          Console.WriteLine("w:" + Screen.PrimaryScreen.Bounds.Width);
-          Console.WriteLine("h:" + Screen.PrimaryScreen.Bounds.Height);
-
-
-          this.Location = new Point(x , y);
-          lastWindowPosX = x;
-          lastWindowPosY = y;
-
+        int x = AppCommon.setting.searchWindowPosX;
+        int y = AppCommon.setting.searchWindowPosY;
+        // Every window after the first is placed 50 pixels right and down from the last window
+        // position, e.g. (200,150) then (250,200).
+        if (FormSearch.instanceList.Count > 0) {
+          // 2個目以降はずらしていく
+          x = lastWindowPosX + 50;
+          y = lastWindowPosY + 50;
         }
+
+        AppCommon.sanitNum(ref x , 0 , Screen.PrimaryScreen.Bounds.Width , 0);
+        // The upper bound leaves 100 pixels at the bottom so that the title bar stays reachable
+        // on the primary screen.
+        AppCommon.sanitNum(ref y , 0 , Screen.PrimaryScreen.Bounds.Height - 100 , 0);
+        // ディバッグ確認用
+        Console.WriteLine("lasX:" + x + " lasY" + y);
+        Console.WriteLine("w:" + Screen.PrimaryScreen.Bounds.Width);
+        Console.WriteLine("h:" + Screen.PrimaryScreen.Bounds.Height);
+
+
+        this.Location = new Point(x , y);
+        lastWindowPosX = x;
+        lastWindowPosY = y;
       }
       InitializeComponent();
       if (AppCommon.setting.saveWindowPos) {
@@ -552,11 +547,11 @@ namespace MineLia
 
     private void buttonFileDump_Click(object sender , EventArgs e) {
       // Produces a date stamp such as 250103, used only in the suggested file name.
-      string month = DateTime.Now.ToString("yyMMdd");
+      string dateStamp = DateTime.Now.ToString("yyMMdd");
       SaveFileDialog saveFileDialog = new SaveFileDialog();
       // ファイル名
       // 日付と検索語を付けた名前にしておく
-      saveFileDialog.FileName = "[" + month + "][検索結果][" + this.textBoxSearchWord.Text + "].csv";
+      saveFileDialog.FileName = "[" + dateStamp + "][検索結果][" + this.textBoxSearchWord.Text + "].csv";
       // 保存先のフォルダ
       saveFileDialog.InitialDirectory = @".";
       saveFileDialog.Filter = "すべてのファイル(*.*)|*.*";
@@ -573,8 +568,7 @@ namespace MineLia
             foreach (ListViewItem lvi in listViewSearchResult.Items) {
               // ファイル名とユーザー名を1行ずつ出力します。
               SearchResult sr = (SearchResult)lvi.Tag;
-              string text = (sr.filename + "," + sr.nick);
-              sw.WriteLine(text);
+              sw.WriteLine(sr.filename + "," + sr.nick);
             }
             sw.Close();
           }
@@ -672,8 +666,8 @@ namespace MineLia
       textBoxConsole.Select(start , textBoxConsole.Text.Length);
       textBoxConsole.SelectionProtected = true;
       // あふれたら古い文字から1000文字消す
-      if (textBoxConsole.Text.Length > 10000) {
-        textBoxConsole.Select(0 , 1000);
+      if (textBoxConsole.Text.Length > AppCommon.PANEL_LOG_DROP_LIMIT) {
+        textBoxConsole.Select(0 , AppCommon.PANEL_LOG_DROP_STEP);
         textBoxConsole.SelectionProtected = false;
         textBoxConsole.SelectedText = "";
       }
@@ -714,7 +708,7 @@ namespace MineLia
     private void toolStripMenuItemUserBrowse_Click(object sender , EventArgs e) {
       if (listViewSearchResult.SelectedItems.Count == 1) {
         var item = listViewSearchResult.SelectedItems[0];
-        SearchResult result = (SearchResult)((ListViewItem)item).Tag;
+        SearchResult result = (SearchResult)item.Tag;
         FormPersonalBrowse.startNew(result.serverInfo , result.nick);
       }
     }

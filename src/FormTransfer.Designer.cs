@@ -42,7 +42,7 @@ namespace MineLia {
             this.buttonTab2DelIncomp = new System.Windows.Forms.Button();
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this.textBoxConsole = new System.Windows.Forms.RichTextBox();
-            this.ctxMenuDownLoadList = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.ctxMenuDownloadList = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.menuItemDLCancel = new System.Windows.Forms.ToolStripMenuItem();
             this.menuItemDLClear = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
@@ -72,7 +72,7 @@ namespace MineLia {
             this.splitContainer1.Panel1.SuspendLayout();
             this.splitContainer1.Panel2.SuspendLayout();
             this.splitContainer1.SuspendLayout();
-            this.ctxMenuDownLoadList.SuspendLayout();
+            this.ctxMenuDownloadList.SuspendLayout();
             this.ctxMenuUploadList.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -396,9 +396,9 @@ namespace MineLia {
             this.textBoxConsole.Text = "";
             this.textBoxConsole.WordWrap = false;
             // 
-            // ctxMenuDownLoadList
+            // ctxMenuDownloadList
             // 
-            this.ctxMenuDownLoadList.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.ctxMenuDownloadList.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.menuItemDLCancel,
             this.menuItemDLClear,
             this.toolStripSeparator1,
@@ -411,8 +411,8 @@ namespace MineLia {
             this.toolStripSeparator4,
             this.tsMenuItemDownListUserInfo,
             this.tsMenuItemDownloadListFileList});
-            this.ctxMenuDownLoadList.Name = "ctxMenuDownLoadList";
-            this.ctxMenuDownLoadList.Size = new System.Drawing.Size(157, 242);
+            this.ctxMenuDownloadList.Name = "ctxMenuDownloadList";
+            this.ctxMenuDownloadList.Size = new System.Drawing.Size(157, 242);
             // 
             // menuItemDLCancel
             // 
@@ -561,7 +561,7 @@ namespace MineLia {
             this.splitContainer1.Panel2.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.splitContainer1)).EndInit();
             this.splitContainer1.ResumeLayout(false);
-            this.ctxMenuDownLoadList.ResumeLayout(false);
+            this.ctxMenuDownloadList.ResumeLayout(false);
             this.ctxMenuUploadList.ResumeLayout(false);
             this.ResumeLayout(false);
 
@@ -596,7 +596,7 @@ namespace MineLia {
         private System.Windows.Forms.RichTextBox textBoxConsole;
         private System.Windows.Forms.Button buttonTab1Cancel;
         private System.Windows.Forms.Button buttonTab2Cancel;
-        private System.Windows.Forms.ContextMenuStrip ctxMenuDownLoadList;
+        private System.Windows.Forms.ContextMenuStrip ctxMenuDownloadList;
         private System.Windows.Forms.ToolStripMenuItem menuItemDLCancel;
         private System.Windows.Forms.ToolStripMenuItem menuItemDLClear;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;

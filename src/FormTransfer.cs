@@ -13,19 +13,19 @@ namespace MineLia {
         /// it, so calls made with no window open do nothing except log.
         /// </summary>
         private static FormTransfer instance = null;
-        public const String COLNAME_DL1 = "File";
-        public const String COLNAME_DL2 = "User";
-        public const String COLNAME_DL3 = "Speed";
-        public const String COLNAME_DL4 = "Bytes";
-        public const String COLNAME_DL5 = "k/s";
-        public const String COLNAME_DL6 = "Status";
+        public const String COLNAME_DL_FILE = "File";
+        public const String COLNAME_DL_USER = "User";
+        public const String COLNAME_DL_SPEED = "Speed";
+        public const String COLNAME_DL_BYTES = "Bytes";
+        public const String COLNAME_DL_KS = "k/s";
+        public const String COLNAME_DL_STATUS = "Status";
 
-        public const String COLNAME_UL1 = "File";
-        public const String COLNAME_UL2 = "User";
-        public const String COLNAME_UL3 = "Speed";
-        public const String COLNAME_UL4 = "Bytes";
-        public const String COLNAME_UL5 = "k/s";
-        public const String COLNAME_UL6 = "Status";
+        public const String COLNAME_UL_FILE = "File";
+        public const String COLNAME_UL_USER = "User";
+        public const String COLNAME_UL_SPEED = "Speed";
+        public const String COLNAME_UL_BYTES = "Bytes";
+        public const String COLNAME_UL_KS = "k/s";
+        public const String COLNAME_UL_STATUS = "Status";
         
         /// <summary>
         /// Holds the last messages, kept static so they outlive the window. A newly built window
@@ -67,24 +67,23 @@ namespace MineLia {
                 // headers must match the COLNAME constants exactly. A header that matches none
                 // keeps its designer width and is only logged.
                 foreach (ColumnHeader col in this.listViewUpload.Columns) {
-                    String txt = col.Text;
-                    switch (txt) {
-                        case COLNAME_UL1:
+                    switch (col.Text) {
+                        case COLNAME_UL_FILE:
                             col.Width = AppCommon.setting.ulListColWidthulFile;
                             break;
-                        case COLNAME_UL2:
+                        case COLNAME_UL_USER:
                             col.Width = AppCommon.setting.ulListColWidthulUser;
                             break;
-                        case COLNAME_UL3:
+                        case COLNAME_UL_SPEED:
                             col.Width = AppCommon.setting.ulListColWidthulSpeed;
                             break;
-                        case COLNAME_UL4:
+                        case COLNAME_UL_BYTES:
                             col.Width = AppCommon.setting.ulListColWidthulBytes;
                             break;
-                        case COLNAME_UL5:
+                        case COLNAME_UL_KS:
                             col.Width = AppCommon.setting.ulListColWidthulks;
                             break;
-                        case COLNAME_UL6:
+                        case COLNAME_UL_STATUS:
                             col.Width = AppCommon.setting.ulListColWidthulStatus;
                             break;
                         default:
@@ -94,24 +93,23 @@ namespace MineLia {
                 }
 
                 foreach (ColumnHeader col in this.listViewDownload.Columns) {
-                    String txt = col.Text;
-                    switch (txt) {
-                        case COLNAME_DL1:
+                    switch (col.Text) {
+                        case COLNAME_DL_FILE:
                             col.Width = AppCommon.setting.dlListColWidthdlFile;
                             break;
-                        case COLNAME_DL2:
+                        case COLNAME_DL_USER:
                             col.Width = AppCommon.setting.dlListColWidthdlUser;
                             break;
-                        case COLNAME_DL3:
+                        case COLNAME_DL_SPEED:
                             col.Width = AppCommon.setting.dlListColWidthdlSpeed;
                             break;
-                        case COLNAME_DL4:
+                        case COLNAME_DL_BYTES:
                             col.Width = AppCommon.setting.dlListColWidthdlBytes;
                             break;
-                        case COLNAME_DL5:
+                        case COLNAME_DL_KS:
                             col.Width = AppCommon.setting.dlListColWidthdlks;
                             break;
-                        case COLNAME_DL6:
+                        case COLNAME_DL_STATUS:
                             col.Width = AppCommon.setting.dlListColWidthdlStatus;
                             break;
                         default:
@@ -121,24 +119,23 @@ namespace MineLia {
                 }
 
                 foreach (ColumnHeader col in this.listViewUpload.Columns) {
-                    String txt = col.Text;
-                    switch (txt) {
-                        case COLNAME_UL1:
+                    switch (col.Text) {
+                        case COLNAME_UL_FILE:
                             col.Width = AppCommon.setting.ulListColWidthulFile;
                             break;
-                        case COLNAME_UL2:
+                        case COLNAME_UL_USER:
                             col.Width = AppCommon.setting.ulListColWidthulUser;
                             break;
-                        case COLNAME_UL3:
+                        case COLNAME_UL_SPEED:
                             col.Width = AppCommon.setting.ulListColWidthulSpeed;
                             break;
-                        case COLNAME_UL4:
+                        case COLNAME_UL_BYTES:
                             col.Width = AppCommon.setting.ulListColWidthulBytes;
                             break;
-                        case COLNAME_UL5:
+                        case COLNAME_UL_KS:
                             col.Width = AppCommon.setting.ulListColWidthulks;
                             break;
-                        case COLNAME_UL6:
+                        case COLNAME_UL_STATUS:
                             col.Width = AppCommon.setting.ulListColWidthulStatus;
                             break;
                         default:
@@ -221,7 +218,7 @@ namespace MineLia {
          * libファイル取得できるサーバーのも含め、ダウンロードタスク、アップロードタスクを初期化する
          * サーバーとの接続などは行わない
          */
-        public static DownloadTaskInfo initDownLoadTask(ServerInfo serverInfo, SearchResult result) {
+        public static DownloadTaskInfo initDownloadTask(ServerInfo serverInfo, SearchResult result) {
             //転送状況ウィンドウ開いておく
             FormTransfer.openAndRefresh();
 
@@ -315,7 +312,7 @@ namespace MineLia {
                 String tmpTruePath = baseTruePath;
                 // A new download writes to the final name plus ".download" and keeps that as its
                 // work file.
-                String tmpWorkPath = tmpTruePath + ".download";
+                String tmpWorkPath = tmpTruePath + AppCommon.DL_WORK_FILE_EXP;
                 // Both names move on together so the work file always stays paired with its final
                 // file. The loop ends only when neither is on disk or held by a live task.
                 while (checkDownloadFilePathExists(tmpTruePath, tmpWorkPath)) {
@@ -441,7 +438,7 @@ namespace MineLia {
         public static void refreshDownloadListViewItem(DownloadTaskInfo task) {
             if (FormTransfer.instance != null) {
                 try {
-                    FormTransfer.instance.releshDownloadItemInvoke(task);
+                    FormTransfer.instance.refreshDownloadItemInvoke(task);
                 } catch (Exception e) {
                     Console.WriteLine(e.Message + e.StackTrace);
                 }
@@ -466,7 +463,7 @@ namespace MineLia {
         public static void refreshUploadListViewItem(UploadTaskInfo task) {
             if (FormTransfer.instance != null) {
                 try {
-                    FormTransfer.instance.releshUploadItemInvoke(task);
+                    FormTransfer.instance.refreshUploadItemInvoke(task);
                 } catch (Exception e) {
                     Console.WriteLine(e.Message + e.StackTrace);
                 }
@@ -515,8 +512,8 @@ namespace MineLia {
                 foreach (DownloadTaskInfo info in taskAry) {
                     // The subitem texts only give each row its cells. What is shown is painted by
                     // DrawSubItem straight from the task.
-                    String[] tmp = { info.localTrueFileName ,info.searchResult.nick + " [" + info.serverInfo.name + "]", info.searchResult.linktype, "", "", "" };
-                    ListViewItem item = new ListViewItem(tmp);
+                    String[] cells = { info.localTrueFileName ,info.searchResult.nick + " [" + info.serverInfo.name + "]", info.searchResult.linktype, "", "", "" };
+                    ListViewItem item = new ListViewItem(cells);
                     item.Tag = info;
                     this.listViewDownload.Items.Add(item);
                     // EnsureVisible on each added row leaves the list scrolled to the newest task.
@@ -572,32 +569,32 @@ namespace MineLia {
             }
 
             //ファイル
-            if (e.Header.Text == COLNAME_DL1) {
+            if (e.Header.Text == COLNAME_DL_FILE) {
                 e.Graphics.DrawString(task.localTrueFileName, e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
             } else
             //ユーザー
-            if (e.Header.Text == COLNAME_DL2) {
+            if (e.Header.Text == COLNAME_DL_USER) {
                 e.Graphics.DrawString(task.searchResult.nick + " [" + task.serverInfo.name + "]", e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
             } else
             //リンクタイプ
-            if (e.Header.Text == COLNAME_DL3) {
+            if (e.Header.Text == COLNAME_DL_SPEED) {
                 e.Graphics.DrawString(task.searchResult.linktype, e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
             } else
             //バイト
-            if (e.Header.Text == COLNAME_DL4) {
+            if (e.Header.Text == COLNAME_DL_BYTES) {
                 // The format inserts group separators and always shows at least one digit. For
                 // example, 1234567 shows as "1,234,567" and 0 shows as "0".
-                String tmp = task.completeSize.ToString("###,###,###,##0") + " of " + task.searchResult.sizeStr;
-                e.Graphics.DrawString(tmp, e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
+                String bytesText = task.completeSize.ToString(AppCommon.FILE_SIZE_FORMAT) + " of " + task.searchResult.sizeStr;
+                e.Graphics.DrawString(bytesText, e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
             } else
             //k/s
-            if (e.Header.Text == COLNAME_DL5) {
+            if (e.Header.Text == COLNAME_DL_KS) {
                 if (task.dlSpeed != null) {
                     e.Graphics.DrawString(task.dlSpeed, e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
                 }
             } else
             //ステータス
-            if (e.Header.Text == COLNAME_DL6) {
+            if (e.Header.Text == COLNAME_DL_STATUS) {
                 switch (task.state) {
                     case DownloadTaskState.CANCELED:
                         e.Graphics.DrawString("キャンセルしました", e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
@@ -612,7 +609,7 @@ namespace MineLia {
                             e.Graphics.DrawString("リモートキュー[" + task.remoteQueueSize + "]", e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
                         } else if (task.autoRetryflg && task.autoRetrySleeping) {
                             //リトライ関連リトライ時間
-                            e.Graphics.DrawString("リトライ待機中(" + 120 + "秒)", e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
+                            e.Graphics.DrawString("リトライ待機中(" + AppCommon.DL_AUTO_RETRY_SLEEP + "秒)", e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
                         } else {
                             e.Graphics.DrawString("ダウンロード要求中", e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
                         }
@@ -681,8 +678,8 @@ namespace MineLia {
             this.listViewUpload.Items.Clear();
             UploadTaskInfo[] taskAry = UploadManager.getTaskAry();
             foreach (UploadTaskInfo info in taskAry) {
-                String[] tmp = { info.fileName, info.user + " [" + info.serverInfo.name + "]", info.linktype, "", "", "" };
-                ListViewItem item = new ListViewItem(tmp);
+                String[] cells = { info.fileName, info.user + " [" + info.serverInfo.name + "]", info.linktype, "", "", "" };
+                ListViewItem item = new ListViewItem(cells);
                 item.Tag = info;
                 this.listViewUpload.Items.Add(item);
             }
@@ -727,32 +724,32 @@ namespace MineLia {
             }
 
             //ファイル
-            if (e.Header.Text == COLNAME_UL1) {
+            if (e.Header.Text == COLNAME_UL_FILE) {
                 e.Graphics.DrawString(task.fileName, e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
             } else
             //ユーザー
-            if (e.Header.Text == COLNAME_UL2) {
+            if (e.Header.Text == COLNAME_UL_USER) {
                 e.Graphics.DrawString(task.user + " [" + task.serverInfo.name + "]", e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
             } else
             //リンクタイプ
-            if (e.Header.Text == COLNAME_UL3) {
+            if (e.Header.Text == COLNAME_UL_SPEED) {
                 e.Graphics.DrawString(task.linktype, e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
             } else
             //バイト
-            if (e.Header.Text == COLNAME_UL4) {
+            if (e.Header.Text == COLNAME_UL_BYTES) {
                 // The completed count is grouped with separators, while the total size is printed
                 // with a plain ToString.
-                String tmp = task.completeSize.ToString("###,###,###,##0") + " of " + task.fileSize.ToString();
-                e.Graphics.DrawString(tmp, e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
+                String bytesText = task.completeSize.ToString(AppCommon.FILE_SIZE_FORMAT) + " of " + task.fileSize.ToString();
+                e.Graphics.DrawString(bytesText, e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
             } else
             //k/s
-            if (e.Header.Text == COLNAME_UL5) {
+            if (e.Header.Text == COLNAME_UL_KS) {
                 if (task.ulSpeed != null) {
                     e.Graphics.DrawString(task.ulSpeed, e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
                 }
             } else
             //ステータス
-            if (e.Header.Text == COLNAME_UL6) {
+            if (e.Header.Text == COLNAME_UL_STATUS) {
                 switch (task.state) {
                     case UploadTaskState.CANCELED:
                         e.Graphics.DrawString("キャンセルしました", e.Item.Font, taskBrush, e.Bounds, this.consoleDrawFormat);
@@ -823,8 +820,8 @@ namespace MineLia {
             this.textBoxConsole.SelectionProtected = true;
 
             //コンソールが長すぎたらちょっと削る
-            if (this.textBoxConsole.Text.Length > 10000) {
-                this.textBoxConsole.Select(0, 1000);
+            if (this.textBoxConsole.Text.Length > AppCommon.PANEL_LOG_DROP_LIMIT) {
+                this.textBoxConsole.Select(0, AppCommon.PANEL_LOG_DROP_STEP);
                 this.textBoxConsole.SelectionProtected = false;
                 this.textBoxConsole.SelectedText = "";
             }
@@ -835,19 +832,19 @@ namespace MineLia {
         }
         ////////////////////////////////////////////////////////////////////////////
         /// ダウンロードリストの状態を再描画
-        private delegate void releshDownloadItemDelegate(DownloadTaskInfo task);
+        private delegate void refreshDownloadItemDelegate(DownloadTaskInfo task);
         /// <summary>
-        /// This always marshals through Invoke. Callers on the UI thread call releshDownloadItem
+        /// This always marshals through Invoke. Callers on the UI thread call refreshDownloadItem
         /// directly.
         /// </summary>
-        public void releshDownloadItemInvoke(DownloadTaskInfo task) {
-            this.Invoke(new releshDownloadItemDelegate(this.releshDownloadItem), new object[] { task });
+        public void refreshDownloadItemInvoke(DownloadTaskInfo task) {
+            this.Invoke(new refreshDownloadItemDelegate(this.refreshDownloadItem), new object[] { task });
         }
         /// <summary>
         /// The row is found by the task's index, not by object reference. Only the first matching
         /// row is redrawn, and if none matches nothing happens.
         /// </summary>
-        private void releshDownloadItem(DownloadTaskInfo task) {
+        private void refreshDownloadItem(DownloadTaskInfo task) {
             for (int i = 0; i < this.listViewDownload.Items.Count; i++) {
                 ListViewItem item = this.listViewDownload.Items[i];
                 DownloadTaskInfo ti = (DownloadTaskInfo)item.Tag;
@@ -859,14 +856,14 @@ namespace MineLia {
         }
         ////////////////////////////////////////////////////////////////////////////
         /// アップロードリストの状態を再描画
-        private delegate void releshUploadItemDelegate(UploadTaskInfo task);
-        public void releshUploadItemInvoke(UploadTaskInfo task) {
-            this.Invoke(new releshUploadItemDelegate(this.releshUploadItem), new object[] { task });
+        private delegate void refreshUploadItemDelegate(UploadTaskInfo task);
+        public void refreshUploadItemInvoke(UploadTaskInfo task) {
+            this.Invoke(new refreshUploadItemDelegate(this.refreshUploadItem), new object[] { task });
         }
         /// <summary>
         /// This matches upload rows by index in the same way as the download version.
         /// </summary>
-        private void releshUploadItem(UploadTaskInfo task) {
+        private void refreshUploadItem(UploadTaskInfo task) {
             for (int i = 0; i < this.listViewUpload.Items.Count; i++) {
                 ListViewItem item = this.listViewUpload.Items[i];
                 UploadTaskInfo ti = (UploadTaskInfo)item.Tag;
@@ -879,16 +876,16 @@ namespace MineLia {
 
         ////////////////////////////////////////////////////////////////////////////
         /// DLリストのイベント処理
-        private ListViewItem donwloadCtxViewItem = null;
+        private ListViewItem downloadCtxViewItem = null;
         /// <summary>
         /// A left double-click on a COMPLETE task opens the final file with its associated program.
         /// Double-clicks on other states do nothing.
         /// </summary>
         private void listViewDownload_MouseDoubleClick(object sender, MouseEventArgs e) {
             if (e.Button == MouseButtons.Left) {
-                this.donwloadCtxViewItem = this.listViewDownload.GetItemAt(e.X, e.Y);
-                if (this.donwloadCtxViewItem != null) {
-                    DownloadTaskInfo task = (DownloadTaskInfo)this.donwloadCtxViewItem.Tag;
+                this.downloadCtxViewItem = this.listViewDownload.GetItemAt(e.X, e.Y);
+                if (this.downloadCtxViewItem != null) {
+                    DownloadTaskInfo task = (DownloadTaskInfo)this.downloadCtxViewItem.Tag;
                     //完了してたら、ファイルを開く
                     if (task.state == DownloadTaskState.COMPLETE && task.localTrueFilePath != null) {
                         try {
@@ -906,16 +903,16 @@ namespace MineLia {
         /// leaves them off. A right click on a row turns back on only the items its state allows.
         /// </summary>
         private void listViewDownload_MouseClick(object sender, MouseEventArgs e) {
-            this.donwloadCtxViewItem = null;
+            this.downloadCtxViewItem = null;
             this.menuItemDLCancel.Enabled = false;
             this.menuItemDLRetry.Enabled = false;
             this.menuItemDLAutoRetry.Enabled = false;
             this.menuItemDLRemoteQueue.Enabled = false;
             if (e.Button == MouseButtons.Right) {
-                this.donwloadCtxViewItem = this.listViewDownload.GetItemAt(e.X, e.Y);
-                if (this.donwloadCtxViewItem != null) {
-                    this.ctxMenuDownLoadList.Show(Control.MousePosition);
-                    DownloadTaskInfo task = (DownloadTaskInfo)this.donwloadCtxViewItem.Tag;
+                this.downloadCtxViewItem = this.listViewDownload.GetItemAt(e.X, e.Y);
+                if (this.downloadCtxViewItem != null) {
+                    this.ctxMenuDownloadList.Show(Control.MousePosition);
+                    DownloadTaskInfo task = (DownloadTaskInfo)this.downloadCtxViewItem.Tag;
                     // COMPLETE tasks get neither Cancel nor Retry. Remote queue is offered only
                     // for a failed or cancelled task whose queueLimitFlg is set.
                     switch (task.state) {
@@ -956,12 +953,12 @@ namespace MineLia {
                         // The queue is nudged so another waiting task can start while the
                         // cancelled request is still winding down.
                         DownloadManager.startDownloadIfAble(true);
-                        this.releshDownloadItem(task);
+                        this.refreshDownloadItem(task);
                         break;
                     case DownloadTaskState.WAIT:
                     case DownloadTaskState.DOWNLOADING:
                         task.cancel();//即時に終わるのでidentifyとかしない
-                        this.releshDownloadItem(task);
+                        this.refreshDownloadItem(task);
                         break;
                 }
             }
@@ -1018,39 +1015,39 @@ namespace MineLia {
         /// queue.
         /// </summary>
         private void menuItemDLRetry_Click(object sender, EventArgs e) {
-            if (this.donwloadCtxViewItem != null) {
-                DownloadTaskInfo task = (DownloadTaskInfo)this.donwloadCtxViewItem.Tag;
+            if (this.downloadCtxViewItem != null) {
+                DownloadTaskInfo task = (DownloadTaskInfo)this.downloadCtxViewItem.Tag;
                 DownloadManager.removeDownloadTasks(task, false);
                 DownloadManager.addDownloadTask(task.serverInfo, task.searchResult, false, false);
             }
         }
         private void menuItemDLAutoRetry_Click(object sender, EventArgs e) {
-            if (this.donwloadCtxViewItem != null) {
-                DownloadTaskInfo task = (DownloadTaskInfo)this.donwloadCtxViewItem.Tag;
+            if (this.downloadCtxViewItem != null) {
+                DownloadTaskInfo task = (DownloadTaskInfo)this.downloadCtxViewItem.Tag;
                 DownloadManager.removeDownloadTasks(task, false);
                 DownloadManager.addDownloadTask(task.serverInfo, task.searchResult, false, true);
             }
         }
 
         private void menuItemDLRemoteQueue_Click(object sender, EventArgs e) {
-            if (this.donwloadCtxViewItem != null) {
-                DownloadTaskInfo task = (DownloadTaskInfo)this.donwloadCtxViewItem.Tag;
+            if (this.downloadCtxViewItem != null) {
+                DownloadTaskInfo task = (DownloadTaskInfo)this.downloadCtxViewItem.Tag;
                 DownloadManager.removeDownloadTasks(task, false);
                 DownloadManager.addDownloadTask(task.serverInfo, task.searchResult, true, false);
             }
         }
         
         private void tsMenuItemDownListUserInfo_Click(object sender, EventArgs e) {
-            if (this.donwloadCtxViewItem != null) {
-                DownloadTaskInfo task = (DownloadTaskInfo)this.donwloadCtxViewItem.Tag;
+            if (this.downloadCtxViewItem != null) {
+                DownloadTaskInfo task = (DownloadTaskInfo)this.downloadCtxViewItem.Tag;
                 // User info and file list use the nick from the right-clicked row, not from the
                 // selection.
                 ServerManager.whoisC2Server(task.serverInfo, task.searchResult.nick);
             }
         }
         private void tsMenuItemDownloadListFileList_Click(object sender, EventArgs e) {
-            if (this.donwloadCtxViewItem != null) {
-                DownloadTaskInfo task = (DownloadTaskInfo)this.donwloadCtxViewItem.Tag;
+            if (this.downloadCtxViewItem != null) {
+                DownloadTaskInfo task = (DownloadTaskInfo)this.downloadCtxViewItem.Tag;
                 FormPersonalBrowse.startNew(task.serverInfo, task.searchResult.nick);
             }
         }
@@ -1093,7 +1090,7 @@ namespace MineLia {
                     case UploadTaskState.WAIT:
                     case UploadTaskState.UPLOADING:
                         task.cancel();//即時に終わるのでidentifyとかしない
-                        this.releshUploadItem(task);
+                        this.refreshUploadItem(task);
                         break;
                 }
             }
@@ -1237,24 +1234,23 @@ namespace MineLia {
         private void listViewUpload_ColumnWidthChanged(object sender, ColumnWidthChangedEventArgs e) {
             if (AppCommon.setting.saveWindowPos) {
                 foreach (ColumnHeader col in this.listViewUpload.Columns) {
-                    String txt = col.Text;
-                    switch (txt) {
-                        case COLNAME_UL1:
+                    switch (col.Text) {
+                        case COLNAME_UL_FILE:
                             AppCommon.setting.ulListColWidthulFile = col.Width;
                             break;
-                        case COLNAME_UL2:
+                        case COLNAME_UL_USER:
                             AppCommon.setting.ulListColWidthulUser = col.Width;
                             break;
-                        case COLNAME_UL3:
+                        case COLNAME_UL_SPEED:
                             AppCommon.setting.ulListColWidthulSpeed = col.Width;
                             break;
-                        case COLNAME_UL4:
+                        case COLNAME_UL_BYTES:
                             AppCommon.setting.ulListColWidthulBytes = col.Width;
                             break;
-                        case COLNAME_UL5:
+                        case COLNAME_UL_KS:
                             AppCommon.setting.ulListColWidthulks = col.Width;
                             break;
-                        case COLNAME_UL6:
+                        case COLNAME_UL_STATUS:
                             AppCommon.setting.ulListColWidthulStatus = col.Width;
                             break;
                         default:
@@ -1272,24 +1268,23 @@ namespace MineLia {
         private void listViewDownload_ColumnWidthChanged(object sender, ColumnWidthChangedEventArgs e) {
             if (AppCommon.setting.saveWindowPos) {
                 foreach (ColumnHeader col in this.listViewDownload.Columns) {
-                    String txt = col.Text;
-                    switch (txt) {
-                        case COLNAME_DL1:
+                    switch (col.Text) {
+                        case COLNAME_DL_FILE:
                             AppCommon.setting.dlListColWidthdlFile = col.Width;
                             break;
-                        case COLNAME_DL2:
+                        case COLNAME_DL_USER:
                             AppCommon.setting.dlListColWidthdlUser = col.Width;
                             break;
-                        case COLNAME_DL3:
+                        case COLNAME_DL_SPEED:
                             AppCommon.setting.dlListColWidthdlSpeed = col.Width;
                             break;
-                        case COLNAME_DL4:
+                        case COLNAME_DL_BYTES:
                             AppCommon.setting.dlListColWidthdlBytes = col.Width;
                             break;
-                        case COLNAME_DL5:
+                        case COLNAME_DL_KS:
                             AppCommon.setting.dlListColWidthdlks = col.Width;
                             break;
-                        case COLNAME_DL6:
+                        case COLNAME_DL_STATUS:
                             AppCommon.setting.dlListColWidthdlStatus = col.Width;
                             break;
                         default:

@@ -729,7 +729,7 @@ namespace MineLia
         {
             
             string res = msg;
-            MatchCollection urlMatchCol = Regex.Matches(msg, @"s?https?://[-_.!~*'()a-zA-Z0-9;/?:@&=+$,%#]+");
+            MatchCollection urlMatchCol = Regex.Matches(msg, AppCommon.URL_PATTERN);
             foreach (Match match in urlMatchCol)
             {
                 // <a class="msg_link" href="http://google.com/">google.com</a>

@@ -80,7 +80,7 @@ namespace MineLia
                         }
                     case MsgType.MESSAGE_OF_DAY:
                         {
-                            mainForm.addServerMmessageInvoke(serverInfo, msg);
+                            mainForm.addServerMessageInvoke(serverInfo, msg);
                             break;
                         }
                     case MsgType.CHANNEL_USER_LIST:
@@ -122,7 +122,7 @@ namespace MineLia
                         {
                             string[] splitStr = stringSplitter(msg, 3);
                             ChannelInfo chInfo = s.getChannel(splitStr[0]);
-                            mainForm.addChMmessageInvoke(serverInfo, chInfo, splitStr[1], splitStr[2], false);
+                            mainForm.addChMessageInvoke(serverInfo, chInfo, splitStr[1], splitStr[2], false);
                             break;
                         }
                     case MsgType.PART_CHANNEL:
@@ -135,17 +135,17 @@ namespace MineLia
                         }
                     case MsgType.ERROR:
                         {
-                            mainForm.addServerMmessageInvoke(serverInfo, "ERROR:" + msg);
+                            mainForm.addServerMessageInvoke(serverInfo, "ERROR:" + msg);
                             break;
                         }
                     case MsgType.LOGIN_ATTEMPT:
                         {
-                            mainForm.addServerMmessageInvoke(serverInfo, "ログイン状態が割り込まれました");
+                            mainForm.addServerMessageInvoke(serverInfo, "ログイン状態が割り込まれました");
                             break;
                         }
                     case MsgType.ERROR_MESSAGE:
                         {
-                            mainForm.addServerMmessageInvoke(serverInfo, "エラーメッセージ：" + msg);
+                            mainForm.addServerMessageInvoke(serverInfo, "エラーメッセージ：" + msg);
                             break;
                         }
                     case MsgType.CLIENT_DISCONNECT:
@@ -167,7 +167,7 @@ namespace MineLia
                             }
 
                             ChannelInfo chInfo = s.getPrivChannel(splitStr[0]);
-                            mainForm.addChMmessageInvoke(serverInfo, chInfo, splitStr[0], splitStr[1], true);
+                            mainForm.addChMessageInvoke(serverInfo, chInfo, splitStr[0], splitStr[1], true);
                             break;
                         }
                     case MsgType.WHOIS_RESPONSE:    //ユーザー情報取得レスポンス
@@ -246,7 +246,7 @@ namespace MineLia
                         break;
                     default:
                         {
-                            mainForm.addServerMmessageInvoke(serverInfo,
+                            mainForm.addServerMessageInvoke(serverInfo,
                                 "不明なメッセージ種別(" + msgType.ToString() + "):" + msg);
                             break;
                         }
@@ -271,7 +271,7 @@ namespace MineLia
         {
             string message = msg + "\n" + e.Message + "\n" + e.StackTrace;
             Console.WriteLine(message);
-            mainForm.addServerMmessageInvoke(serverInfo, message);
+            mainForm.addServerMessageInvoke(serverInfo, message);
         }
 
         //検索文字たちをスペースで切る
@@ -306,12 +306,12 @@ namespace MineLia
                 }
                 else
                 {
-                    mainForm.addServerMmessageInvoke(serverInfo, "エラー　メッセージ送信対象のServerConnectionが未接続");
+                    mainForm.addServerMessageInvoke(serverInfo, "エラー　メッセージ送信対象のServerConnectionが未接続");
                 }
             }
             else
             {
-                mainForm.addServerMmessageInvoke(serverInfo, "エラー　接続対象のServerConnectionが取れない");
+                mainForm.addServerMessageInvoke(serverInfo, "エラー　接続対象のServerConnectionが取れない");
             }
         }
 
@@ -320,7 +320,7 @@ namespace MineLia
             // An explicit connect cancels any pending reconnect reservation.
             if (serverInfo.reconnectReserveKey != null)
             {
-                mainForm.addServerMmessageInvoke(serverInfo, "再接続予約を取り消します");
+                mainForm.addServerMessageInvoke(serverInfo, "再接続予約を取り消します");
                 serverInfo.reconnectReserveKey = null;
             }
             Task.Factory.StartNew(() =>
@@ -334,17 +334,17 @@ namespace MineLia
                 {
                     if (!s.isConnected)
                     {
-                        mainForm.addServerMmessageInvoke(serverInfo, serverInfo.name + "　接続します");
+                        mainForm.addServerMessageInvoke(serverInfo, serverInfo.name + "　接続します");
                         s.connect();
                     }
                     else
                     {
-                        mainForm.addServerMmessageInvoke(serverInfo, "エラー　対象は接続済み");
+                        mainForm.addServerMessageInvoke(serverInfo, "エラー　対象は接続済み");
                     }
                 }
                 else
                 {
-                    mainForm.addServerMmessageInvoke(serverInfo, "エラー　接続対象のServerConnectionが取れない");
+                    mainForm.addServerMessageInvoke(serverInfo, "エラー　接続対象のServerConnectionが取れない");
                 }
             });
         }
@@ -370,7 +370,7 @@ namespace MineLia
         {
             if (serverInfo.reconnectReserveKey != null)
             {
-                mainForm.addServerMmessageInvoke(serverInfo, "再接続予約を取り消します");
+                mainForm.addServerMessageInvoke(serverInfo, "再接続予約を取り消します");
                 serverInfo.reconnectReserveKey = null;
             }
             if (serverConnectMap.ContainsKey(serverInfo.index))
@@ -419,7 +419,7 @@ namespace MineLia
         {
             // The outgoing private message is echoed locally under the user's own name before it
             // is sent.
-            mainForm.addChMmessageInvoke(serverInfo, chInfo, serverInfo.user, message, true);
+            mainForm.addChMessageInvoke(serverInfo, chInfo, serverInfo.user, message, true);
 
             ServerConnection s = serverConnectMap[serverInfo.index];
             s.sendMessage(MsgType.PRIVATE_MESSAGE, chInfo.name + " " + message);

@@ -87,7 +87,7 @@ namespace MineLia.Tests
                 drop.Stop();
                 Ui.waitUntil(() => Ui.panelText(info).Split('\n').Count(l => l.Contains("再接続予約します")) == 2);
                 Ui.select(info, null);
-                Ui.run(() => Ui.call(Ui.main, "tsMenuItemServerCancelReconect_Click", null, EventArgs.Empty));
+                Ui.run(() => Ui.call(Ui.main, "tsMenuItemServerCancelReconnect_Click", null, EventArgs.Empty));
                 Ui.waitPanel(info, null, "再接続予約を取り消しました");
                 Assert.Null(info.reconnectReserveKey);
                 Assert.False(info.reconnectControlFlg);

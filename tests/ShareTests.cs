@@ -268,7 +268,7 @@ namespace MineLia.Tests
                 foreach (ListViewItem i in lv.Items) i.Selected = i == row;
                 var p = row.Bounds.Location;
                 Ui.call(tw, "listViewDownload_MouseClick", lv, new MouseEventArgs(MouseButtons.Right, 1, p.X + 2, p.Y + 2, 0));
-                Ui.field<ContextMenuStrip>(tw, "ctxMenuDownLoadList").Close();
+                Ui.field<ContextMenuStrip>(tw, "ctxMenuDownloadList").Close();
             });
         }
 
