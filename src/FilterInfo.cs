@@ -23,10 +23,9 @@ namespace MineLia
             {
                 // Splitting on single spaces keeps empty entries, e.g. "a  b" gives "A", "", "B";
                 // an empty entry is contained in every name, so it never rejects a result.
-                string[] tmpList = filterWord.Split(' ');
-                foreach(string tmpStr in tmpList)
+                foreach(string word in filterWord.Split(' '))
                 {
-                    filenameFilterList.Add(tmpStr.ToUpper());
+                    filenameFilterList.Add(word.ToUpper());
                 }
             }
             this.filterWord = filterWord;
@@ -71,11 +70,11 @@ namespace MineLia
 
         private bool checkFileNameFilter(string fileName)
         {
-            foreach(string tmpFilter in filenameFilterList)
+            foreach(string filter in filenameFilterList)
             {
                 // Both sides are upper-cased, so "abc" matches "ABC.txt"; an empty filter list
                 // passes every name.
-                if (!fileName.ToUpper().Contains(tmpFilter))
+                if (!fileName.ToUpper().Contains(filter))
                 {
                     return false; 
                 }
@@ -86,9 +85,9 @@ namespace MineLia
         public string logStr()
         {
             string str = "";
-            foreach (string tmpStr in filenameFilterList)
+            foreach (string filter in filenameFilterList)
             {
-                str += "[" + tmpStr + "]";
+                str += "[" + filter + "]";
             }
             // The shared-file flag is appended as "True" or "False", e.g. "[FOO][BAR]True".
             str += withoutSharedFile;

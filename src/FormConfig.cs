@@ -53,16 +53,16 @@ namespace MineLia {
 			this.textBoxLogDir.Text = setting.logDir;
 			this.checkBoxAutoRetry.Checked = setting.autoRetry;
 			this.checkBoxSaveWindow.Checked = setting.saveWindowPos;
-			this.checkBoxTrams.Checked = setting.enableTrans;
+			this.checkBoxTrans.Checked = setting.enableTrans;
 			// Values from the designer's Minimum of 10 to its default Maximum of 100 are loaded.
 			// Anything outside that range leaves the control at its designer value of 100.
-			if ((decimal)this.transVolume.Minimum <= setting.transVolume && setting.transVolume <= (decimal)this.transVolume.Maximum) {
+			if (this.transVolume.Minimum <= setting.transVolume && setting.transVolume <= this.transVolume.Maximum) {
                 this.transVolume.Value = setting.transVolume;
             }
 			// Setting Checked raises CheckedChanged only when the value actually changes, so the
 			// enabled state is applied explicitly here. This covers the case where the box stays
 			// unchecked.
-			this.checkBoxTramsChange();
+			this.checkBoxTransChange();
 
 			//NGリストへ反映
 			this.listBoxIgnore.Items.Clear();
@@ -132,7 +132,7 @@ namespace MineLia {
 				this.comboBoxLinkType.SelectedIndex  = 0;
 			}
 			this.textBoxSharedPort.Text              = AppCommon.setting.shareWaitPort.ToString();
-			this.textBoxDownLoadFolder.Text          = AppCommon.setting.downloadFolder;
+			this.textBoxDownloadFolder.Text          = AppCommon.setting.downloadFolder;
 			this.checkBoxShareSubfolder.Checked      = AppCommon.setting.enableSubFolder;
 			this.oldShareSubDirFlg					 = AppCommon.setting.enableSubFolder;
 			// This keeps the array reference itself. The save path assigns a new array to
@@ -163,9 +163,9 @@ namespace MineLia {
 		/// <summary>
 		/// 保存ボタン押下処理
 		/// </summary>
-		private void button1_Click(object sender, EventArgs e) {
+		private void buttonOK_Click(object sender, EventArgs e) {
 			SettingInfo setting = AppCommon.setting;
-			int httpPort = 8001;
+			int httpPort = AppCommon.DEFAULT_HTTPD_PORT;
 			// All validation runs before any setting is written. Returning early therefore leaves
 			// AppCommon.setting exactly as it was.
 			if (checkBoxHttpdEnabled.Checked) { // 簡易Httpd有効時のチェック
@@ -189,7 +189,7 @@ namespace MineLia {
 					"エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return;
 			}
-			int shareport = 6689;
+			int shareport = AppCommon.DEFAULT_SHARE_PORT;
 			// The sharing port is parsed unconditionally too. Its hint text asks for 0 when no
 			// port is open, so an empty box is rejected rather than treated as 0.
 			try {
@@ -215,7 +215,7 @@ namespace MineLia {
 				setting.windowWidth = this.parent.Width;
 				setting.windowHeight = this.parent.Height;
 			}
-			setting.enableTrans = this.checkBoxTrams.Checked;
+			setting.enableTrans = this.checkBoxTrans.Checked;
 			setting.transVolume = (int)this.transVolume.Value;
 
 			// NGリストへ反映
@@ -275,11 +275,10 @@ namespace MineLia {
 			AppCommon.setting.enableShare               = this.checkBoxEnableShare.Checked;
 			// The selected index is stored as a string so the constructor's int.Parse can restore
 			// it.
-			String tmpStr                               = this.comboBoxLinkType.SelectedIndex.ToString();
-			AppCommon.setting.linktype                  = tmpStr;
+			AppCommon.setting.linktype                  = this.comboBoxLinkType.SelectedIndex.ToString();
 			AppCommon.setting.enableSubFolder           = this.checkBoxShareSubfolder.Checked;
 			AppCommon.setting.shareWaitPort             = shareport;
-			AppCommon.setting.downloadFolder            = this.textBoxDownLoadFolder.Text;
+			AppCommon.setting.downloadFolder            = this.textBoxDownloadFolder.Text;
 			AppCommon.setting.shareFolderList           = new String[this.listBoxShareDirList.Items.Count];
 			for (int i = 0; i < this.listBoxShareDirList.Items.Count; i++) {
 				AppCommon.setting.shareFolderList[i] = this.listBoxShareDirList.Items[i].ToString();
@@ -397,7 +396,7 @@ namespace MineLia {
 		/// <summary>
 		/// 閉じる
 		/// </summary>
-		private void button2_Click(object sender, EventArgs e) {
+		private void buttonCancel_Click(object sender, EventArgs e) {
 			this.Close();
 		}
 		#endregion
@@ -601,7 +600,7 @@ namespace MineLia {
 			this.listBoxAddKeyword.Enabled = callingSetEnableFlg;
 			this.textBoxAddKeyword.Enabled = callingSetEnableFlg;
 			this.buttonKWAdd.Enabled = callingSetEnableFlg;
-			this.buttonKWDell.Enabled = callingSetEnableFlg;
+			this.buttonKWDel.Enabled = callingSetEnableFlg;
 
 		}
 
@@ -630,7 +629,7 @@ namespace MineLia {
 		/// <summary>
 		/// 呼出文字列削除ボタン
 		/// </summary>
-		private void buttonKWDell_Click(object sender, EventArgs e) {
+		private void buttonKWDel_Click(object sender, EventArgs e) {
 			int idx;
 			idx = this.listBoxAddKeyword.SelectedIndex;
 			// SelectedIndex is -1 with no selection, so the range check makes the delete button a
@@ -675,8 +674,8 @@ namespace MineLia {
 		/// <summary>
 		/// チェックボックスの状態変更イベント
 		/// </summary>
-		private void checkBoxTramsChange() {
-			bool enabled = this.checkBoxTrams.Checked;
+		private void checkBoxTransChange() {
+			bool enabled = this.checkBoxTrans.Checked;
 			this.transVolume.Enabled = enabled;
 			this.labelTrans1.Enabled = enabled;
 			this.labelTrans2.Enabled = enabled;
@@ -685,8 +684,8 @@ namespace MineLia {
 		/// <summary>
 		/// チェックボックスの状態変更イベント
 		/// </summary>
-		private void checkBoxTrams_CheckedChanged(object sender, EventArgs e) {
-			this.checkBoxTramsChange();
+		private void checkBoxTrans_CheckedChanged(object sender, EventArgs e) {
+			this.checkBoxTransChange();
 		}
 		#endregion
 
@@ -695,7 +694,7 @@ namespace MineLia {
 		/// <summary>
 		/// ダウンロードフォルダ設定ボタン
 		/// </summary>
-		private void buttonDownLoadFolder_Click(object sender, EventArgs e) {
+		private void buttonDownloadFolder_Click(object sender, EventArgs e) {
 			// 「フォルダ参照」ダイアログの設定。
 			FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
 			// ダイアログの説明文を指定する。
@@ -708,7 +707,7 @@ namespace MineLia {
 			// 「OK」ボタンが選択されたら、選択したフォルダ・パスを表示する。
 			if (folderBrowserDialog.ShowDialog(this) == DialogResult.OK) {
 				// The path is only shown in the text box; it is stored in settings when saving.
-				this.textBoxDownLoadFolder.Text = folderBrowserDialog.SelectedPath;
+				this.textBoxDownloadFolder.Text = folderBrowserDialog.SelectedPath;
 			}
 			folderBrowserDialog.Dispose();
 		}
@@ -764,8 +763,8 @@ namespace MineLia {
 			this.labelShare5.Enabled = enabled;
 			this.labelShare6.Enabled = enabled;
 			this.textBoxSharedPort.Enabled = enabled;
-			this.textBoxDownLoadFolder.Enabled = enabled;
-			this.buttonDownLoadFolder.Enabled = enabled;
+			this.textBoxDownloadFolder.Enabled = enabled;
+			this.buttonDownloadFolder.Enabled = enabled;
 			this.checkBoxShareSubfolder.Enabled = enabled;
 			this.listBoxShareDirList.Enabled = enabled;
 			this.buttonAddShareDir.Enabled = enabled;
@@ -825,7 +824,7 @@ namespace MineLia {
 			this.tableLayoutPanel13 = new TableLayoutPanel();
 			this.label16 = new Label();
 			this.tableLayoutPanel12 = new TableLayoutPanel();
-			this.checkBoxTrams = new CheckBox();
+			this.checkBoxTrans = new CheckBox();
 			this.transVolume = new NumericUpDown();
 			this.labelTrans1 = new Label();
 			this.labelTrans2 = new Label();
@@ -853,8 +852,8 @@ namespace MineLia {
 			this.buttonColor7 = new Button();
 			this.buttonColor8 = new Button();
 			this.buttonColor9 = new Button();
-			this.button1 = new Button();
-			this.button2 = new Button();
+			this.buttonOK = new Button();
+			this.buttonCancel = new Button();
 			this.tabControl1 = new TabControl();
 			this.tabPage1 = new TabPage();
 			this.tabPage2 = new TabPage();
@@ -876,7 +875,7 @@ namespace MineLia {
 			this.flowLayoutPanel2 = new FlowLayoutPanel();
 			this.textBoxAddKeyword = new TextBox();
 			this.buttonKWAdd = new Button();
-			this.buttonKWDell = new Button();
+			this.buttonKWDel = new Button();
 			this.labelCallByNick = new Label();
 			this.checkBoxCallByNick = new CheckBox();
 			this.flowLayoutPanel6 = new FlowLayoutPanel();
@@ -906,8 +905,8 @@ namespace MineLia {
 			this.checkBoxShareSubfolder = new CheckBox();
 			this.labelShare5 = new Label();
 			this.flowLayoutPanel3 = new FlowLayoutPanel();
-			this.textBoxDownLoadFolder = new TextBox();
-			this.buttonDownLoadFolder = new Button();
+			this.textBoxDownloadFolder = new TextBox();
+			this.buttonDownloadFolder = new Button();
 			this.flowLayoutPanel4 = new FlowLayoutPanel();
 			this.buttonAddShareDir = new Button();
 			this.buttonDelShareDir = new Button();
@@ -1156,7 +1155,7 @@ namespace MineLia {
 			this.tableLayoutPanel12.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 20F));
 			this.tableLayoutPanel12.ColumnStyles.Add(new ColumnStyle());
 			this.tableLayoutPanel12.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
-			this.tableLayoutPanel12.Controls.Add(this.checkBoxTrams, 0, 0);
+			this.tableLayoutPanel12.Controls.Add(this.checkBoxTrans, 0, 0);
 			this.tableLayoutPanel12.Controls.Add(this.transVolume, 1, 0);
 			this.tableLayoutPanel12.Controls.Add(this.labelTrans1, 2, 0);
 			this.tableLayoutPanel12.Controls.Add(this.labelTrans2, 0, 1);
@@ -1168,17 +1167,17 @@ namespace MineLia {
 			this.tableLayoutPanel12.Size = new Size(127, 32);
 			this.tableLayoutPanel12.TabIndex = 5;
 			// 
-			// checkBoxTrams
+			// checkBoxTrans
 			// 
-			this.checkBoxTrams.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-			this.checkBoxTrams.AutoSize = true;
-			this.checkBoxTrams.Location = new Point(0, 0);
-			this.checkBoxTrams.Margin = new Padding(0);
-			this.checkBoxTrams.Name = "checkBoxTrams";
-			this.checkBoxTrams.Size = new Size(20, 19);
-			this.checkBoxTrams.TabIndex = 8;
-			this.checkBoxTrams.UseVisualStyleBackColor = true;
-			this.checkBoxTrams.CheckedChanged += new EventHandler(this.checkBoxTrams_CheckedChanged);
+			this.checkBoxTrans.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+			this.checkBoxTrans.AutoSize = true;
+			this.checkBoxTrans.Location = new Point(0, 0);
+			this.checkBoxTrans.Margin = new Padding(0);
+			this.checkBoxTrans.Name = "checkBoxTrans";
+			this.checkBoxTrans.Size = new Size(20, 19);
+			this.checkBoxTrans.TabIndex = 8;
+			this.checkBoxTrans.UseVisualStyleBackColor = true;
+			this.checkBoxTrans.CheckedChanged += new EventHandler(this.checkBoxTrans_CheckedChanged);
 			// 
 			// transVolume
 			// 
@@ -1490,25 +1489,25 @@ namespace MineLia {
 			this.buttonColor9.UseVisualStyleBackColor = true;
 			this.buttonColor9.Click += new EventHandler(this.buttonColor9_Click);
 			// 
-			// button1
+			// buttonOK
 			// 
-			this.button1.Location = new Point(3, 3);
-			this.button1.Name = "button1";
-			this.button1.Size = new Size(94, 23);
-			this.button1.TabIndex = 11;
-			this.button1.Text = "保存";
-			this.button1.UseVisualStyleBackColor = true;
-			this.button1.Click += new EventHandler(this.button1_Click);
+			this.buttonOK.Location = new Point(3, 3);
+			this.buttonOK.Name = "buttonOK";
+			this.buttonOK.Size = new Size(94, 23);
+			this.buttonOK.TabIndex = 11;
+			this.buttonOK.Text = "保存";
+			this.buttonOK.UseVisualStyleBackColor = true;
+			this.buttonOK.Click += new EventHandler(this.buttonOK_Click);
 			// 
-			// button2
+			// buttonCancel
 			// 
-			this.button2.Location = new Point(103, 3);
-			this.button2.Name = "button2";
-			this.button2.Size = new Size(94, 23);
-			this.button2.TabIndex = 12;
-			this.button2.Text = "キャンセル";
-			this.button2.UseVisualStyleBackColor = true;
-			this.button2.Click += new EventHandler(this.button2_Click);
+			this.buttonCancel.Location = new Point(103, 3);
+			this.buttonCancel.Name = "buttonCancel";
+			this.buttonCancel.Size = new Size(94, 23);
+			this.buttonCancel.TabIndex = 12;
+			this.buttonCancel.Text = "キャンセル";
+			this.buttonCancel.UseVisualStyleBackColor = true;
+			this.buttonCancel.Click += new EventHandler(this.buttonCancel_Click);
 			// 
 			// tabControl1
 			// 
@@ -1745,7 +1744,7 @@ namespace MineLia {
 			// 
 			this.flowLayoutPanel2.Controls.Add(this.textBoxAddKeyword);
 			this.flowLayoutPanel2.Controls.Add(this.buttonKWAdd);
-			this.flowLayoutPanel2.Controls.Add(this.buttonKWDell);
+			this.flowLayoutPanel2.Controls.Add(this.buttonKWDel);
 			this.flowLayoutPanel2.Location = new Point(0, 88);
 			this.flowLayoutPanel2.Margin = new Padding(0);
 			this.flowLayoutPanel2.Name = "flowLayoutPanel2";
@@ -1774,18 +1773,18 @@ namespace MineLia {
 			this.buttonKWAdd.UseVisualStyleBackColor = true;
 			this.buttonKWAdd.Click += new EventHandler(this.buttonKWAdd_Click);
 			// 
-			// buttonKWDell
+			// buttonKWDel
 			// 
-			this.buttonKWDell.Anchor = AnchorStyles.Left;
-			this.buttonKWDell.Location = new Point(131, 1);
-			this.buttonKWDell.Margin = new Padding(1);
-			this.buttonKWDell.Name = "buttonKWDell";
-			this.buttonKWDell.Size = new Size(38, 23);
-			this.buttonKWDell.TabIndex = 2;
-			this.buttonKWDell.TabStop = false;
-			this.buttonKWDell.Text = "削除";
-			this.buttonKWDell.UseVisualStyleBackColor = true;
-			this.buttonKWDell.Click += new EventHandler(this.buttonKWDell_Click);
+			this.buttonKWDel.Anchor = AnchorStyles.Left;
+			this.buttonKWDel.Location = new Point(131, 1);
+			this.buttonKWDel.Margin = new Padding(1);
+			this.buttonKWDel.Name = "buttonKWDel";
+			this.buttonKWDel.Size = new Size(38, 23);
+			this.buttonKWDel.TabIndex = 2;
+			this.buttonKWDel.TabStop = false;
+			this.buttonKWDel.Text = "削除";
+			this.buttonKWDel.UseVisualStyleBackColor = true;
+			this.buttonKWDel.Click += new EventHandler(this.buttonKWDel_Click);
 			// 
 			// labelCallByNick
 			// 
@@ -2122,34 +2121,34 @@ namespace MineLia {
 			// 
 			this.flowLayoutPanel3.Anchor = AnchorStyles.Left | AnchorStyles.Right;
 			this.tableLayoutPanel15.SetColumnSpan(this.flowLayoutPanel3, 2);
-			this.flowLayoutPanel3.Controls.Add(this.textBoxDownLoadFolder);
-			this.flowLayoutPanel3.Controls.Add(this.buttonDownLoadFolder);
+			this.flowLayoutPanel3.Controls.Add(this.textBoxDownloadFolder);
+			this.flowLayoutPanel3.Controls.Add(this.buttonDownloadFolder);
 			this.flowLayoutPanel3.Location = new Point(30, 112);
 			this.flowLayoutPanel3.Margin = new Padding(0);
 			this.flowLayoutPanel3.Name = "flowLayoutPanel3";
 			this.flowLayoutPanel3.Size = new Size(251, 29);
 			this.flowLayoutPanel3.TabIndex = 5;
 			// 
-			// textBoxDownLoadFolder
+			// textBoxDownloadFolder
 			// 
-			this.textBoxDownLoadFolder.Anchor = AnchorStyles.Left;
-			this.textBoxDownLoadFolder.Location = new Point(0, 5);
-			this.textBoxDownLoadFolder.Margin = new Padding(0);
-			this.textBoxDownLoadFolder.Name = "textBoxDownLoadFolder";
-			this.textBoxDownLoadFolder.Size = new Size(191, 19);
-			this.textBoxDownLoadFolder.TabIndex = 54;
+			this.textBoxDownloadFolder.Anchor = AnchorStyles.Left;
+			this.textBoxDownloadFolder.Location = new Point(0, 5);
+			this.textBoxDownloadFolder.Margin = new Padding(0);
+			this.textBoxDownloadFolder.Name = "textBoxDownloadFolder";
+			this.textBoxDownloadFolder.Size = new Size(191, 19);
+			this.textBoxDownloadFolder.TabIndex = 54;
 			// 
-			// buttonDownLoadFolder
+			// buttonDownloadFolder
 			// 
-			this.buttonDownLoadFolder.Anchor = AnchorStyles.Left;
-			this.buttonDownLoadFolder.Location = new Point(194, 3);
-			this.buttonDownLoadFolder.Name = "buttonDownLoadFolder";
-			this.buttonDownLoadFolder.Size = new Size(41, 23);
-			this.buttonDownLoadFolder.TabIndex = 1;
-			this.buttonDownLoadFolder.TabStop = false;
-			this.buttonDownLoadFolder.Text = "設定";
-			this.buttonDownLoadFolder.UseVisualStyleBackColor = true;
-			this.buttonDownLoadFolder.Click += new EventHandler(this.buttonDownLoadFolder_Click);
+			this.buttonDownloadFolder.Anchor = AnchorStyles.Left;
+			this.buttonDownloadFolder.Location = new Point(194, 3);
+			this.buttonDownloadFolder.Name = "buttonDownloadFolder";
+			this.buttonDownloadFolder.Size = new Size(41, 23);
+			this.buttonDownloadFolder.TabIndex = 1;
+			this.buttonDownloadFolder.TabStop = false;
+			this.buttonDownloadFolder.Text = "設定";
+			this.buttonDownloadFolder.UseVisualStyleBackColor = true;
+			this.buttonDownloadFolder.Click += new EventHandler(this.buttonDownloadFolder_Click);
 			// 
 			// flowLayoutPanel4
 			// 
@@ -2278,8 +2277,8 @@ namespace MineLia {
 			this.tableLayoutPanel6.ColumnCount = 2;
 			this.tableLayoutPanel6.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50F));
 			this.tableLayoutPanel6.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50F));
-			this.tableLayoutPanel6.Controls.Add(this.button1, 0, 0);
-			this.tableLayoutPanel6.Controls.Add(this.button2, 1, 0);
+			this.tableLayoutPanel6.Controls.Add(this.buttonOK, 0, 0);
+			this.tableLayoutPanel6.Controls.Add(this.buttonCancel, 1, 0);
 			this.tableLayoutPanel6.Location = new Point(104, 370);
 			this.tableLayoutPanel6.Name = "tableLayoutPanel6";
 			this.tableLayoutPanel6.RowCount = 1;
@@ -2358,8 +2357,8 @@ namespace MineLia {
 		private System.Windows.Forms.Label label3;
 		private System.Windows.Forms.CheckBox checkBoxLogEnable;
 		private System.Windows.Forms.CheckBox checkBoxAutoRetry;
-		private System.Windows.Forms.Button button1;
-		private System.Windows.Forms.Button button2;
+		private System.Windows.Forms.Button buttonOK;
+		private System.Windows.Forms.Button buttonCancel;
 		private System.Windows.Forms.TableLayoutPanel tableLayoutPanel2;
 		private System.Windows.Forms.Label label4;
 		private System.Windows.Forms.TextBox textBoxLogDir;
@@ -2406,12 +2405,12 @@ namespace MineLia {
 		private Label labelCallByNick;
 		private CheckBox checkBoxCallByNick;
 		private FlowLayoutPanel flowLayoutPanel2;
-		private Button buttonKWDell;
+		private Button buttonKWDel;
 		private Label label14;
 		private TableLayoutPanel tableLayoutPanel13;
 		private Label label16;
 		private TableLayoutPanel tableLayoutPanel12;
-		private CheckBox checkBoxTrams;
+		private CheckBox checkBoxTrans;
 		private NumericUpDown transVolume;
 		private Label labelTrans1;
 		private Label labelTrans2;
@@ -2449,8 +2448,8 @@ namespace MineLia {
 		private Label labelShare5;
 		private ListBox listBoxShareDirList;
 		private FlowLayoutPanel flowLayoutPanel3;
-		private TextBox textBoxDownLoadFolder;
-		private Button buttonDownLoadFolder;
+		private TextBox textBoxDownloadFolder;
+		private Button buttonDownloadFolder;
 		private CheckBox checkBoxShareSubfolder;
 		private FlowLayoutPanel flowLayoutPanel4;
 		private Button buttonAddShareDir;

@@ -62,14 +62,14 @@ namespace MineLia.Tests
             Ui.run(() =>
             {
                 ((CheckBox)Ui.field(dlg, "checkBoxTopMost")).Checked = true;
-                ((CheckBox)Ui.field(dlg, "checkBoxTrams")).Checked = true;
+                ((CheckBox)Ui.field(dlg, "checkBoxTrans")).Checked = true;
                 ((NumericUpDown)Ui.field(dlg, "transVolume")).Value = 80;
                 ((ListBox)Ui.field(dlg, "listBoxIgnore")).SelectedIndex = 0;
             });
             // 無視リストの削除ボタンは折り返されず、追加ボタンと同じ行に見えている
             Ui.run(() => Assert.Equal(Ui.field<Button>(dlg, "buttonIgnoreAdd").Top, Ui.field<Button>(dlg, "buttonIgnoreDel").Top));
             Ui.clickButton(dlg, "buttonIgnoreDel");
-            Ui.clickButton(dlg, "button1");
+            Ui.clickButton(dlg, "buttonOK");
             Ui.waitUntil(() => Ui.findForm<FormConfig>() == null);
             Assert.True(Ui.run(() => Ui.main.TopMost));
             Assert.Equal(0.8, Ui.run(() => Ui.main.Opacity), 2);

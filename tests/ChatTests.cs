@@ -257,7 +257,7 @@ namespace MineLia.Tests
                 Ui.field<TextBox>(dlg, "textBoxHttpdUserName").Text = "web";
                 Ui.field<TextBox>(dlg, "textBoxHttpdPassword").Text = "pass";
             });
-            Ui.clickButton(dlg, "button1");
+            Ui.clickButton(dlg, "buttonOK");
             Ui.waitUntil(() => Ui.findForm<FormConfig>() == null);
             try
             {

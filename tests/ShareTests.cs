@@ -45,9 +45,9 @@ namespace MineLia.Tests
                 Ui.field<CheckBox>(dlg, "checkBoxEnableShare").Checked = true;
                 Ui.field<TextBox>(dlg, "textBoxSharedPort").Text = dataPort.ToString();
                 Ui.field<ListBox>(dlg, "listBoxShareDirList").Items.Add(shareDir);
-                Ui.field<TextBox>(dlg, "textBoxDownLoadFolder").Text = dlDir;
+                Ui.field<TextBox>(dlg, "textBoxDownloadFolder").Text = dlDir;
             });
-            Ui.clickButton(dlg, "button1");
+            Ui.clickButton(dlg, "buttonOK");
             Ui.waitUntil(() => Ui.findForm<FormConfig>() == null);
             Ui.waitUntil(() => (bool)upload("isRefreshOk"));
 
@@ -511,7 +511,7 @@ namespace MineLia.Tests
                 Ui.click(Ui.main, "configToolStripMenuItem_Click");
                 var dlg = Ui.waitForm<FormConfig>();
                 Ui.setText(dlg, "textBoxSharedPort", newPort.ToString());
-                Ui.clickButton(dlg, "button1");
+                Ui.clickButton(dlg, "buttonOK");
                 Ui.waitUntil(() => Ui.findForm<FormConfig>() == null);
                 dataPort = newPort;
                 Assert.False(stalled());
