@@ -165,7 +165,7 @@ namespace MineLia {
 		/// </summary>
 		private void buttonOK_Click(object sender, EventArgs e) {
 			SettingInfo setting = AppCommon.setting;
-			int httpPort = AppCommon.DEFAULT_HTTPD_PORT;
+			int httpPort;
 			// All validation runs before any setting is written. Returning early therefore leaves
 			// AppCommon.setting exactly as it was.
 			if (checkBoxHttpdEnabled.Checked) { // 簡易Httpd有効時のチェック
@@ -189,7 +189,7 @@ namespace MineLia {
 					"エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return;
 			}
-			int shareport = AppCommon.DEFAULT_SHARE_PORT;
+			int shareport;
 			// The sharing port is parsed unconditionally too. Its hint text asks for 0 when no
 			// port is open, so an empty box is rejected rather than treated as 0.
 			try {
