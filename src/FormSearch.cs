@@ -160,15 +160,20 @@ namespace MineLia
         Console.WriteLine("イグノア searchResponse [" + result.nick + "][" + result.filepath + "]");
         return;
       }
-      if (searchingForm != null) {
-        if (searchCountMap.ContainsKey(result.serverInfo.index)) {
-          // The per-server count is only bumped for servers registered in searchExec; results from
-          // any other server are still shown but not counted in the completion summary.
-          int counter = searchCountMap[result.serverInfo.index] + 1;
-          searchCountMap.Remove(result.serverInfo.index);
-          searchCountMap.Add(result.serverInfo.index , counter);
+      // Each server's read thread reports here, so the searching window is read once and the count
+      // map is locked; a cancel on the UI thread may clear searchingForm meanwhile.
+      FormSearch form = searchingForm;
+      if (form != null) {
+        lock (searchCountMap) {
+          if (searchCountMap.ContainsKey(result.serverInfo.index)) {
+            // The per-server count is only bumped for servers registered in searchExec; results from
+            // any other server are still shown but not counted in the completion summary.
+            int counter = searchCountMap[result.serverInfo.index] + 1;
+            searchCountMap.Remove(result.serverInfo.index);
+            searchCountMap.Add(result.serverInfo.index , counter);
+          }
         }
-        searchingForm.receiveSearchResponseInvoke(result);
+        form.receiveSearchResponseInvoke(result);
       }
     }
     /// <summary>
@@ -177,20 +182,22 @@ namespace MineLia
     /// </summary>
     /// <param name="serverInfo"></param>
     public static void receiveSearchComplete(ServerInfo serverInfo) {
-      if (searchingForm != null) {
-        searchingForm.writeConsoleMessageInvoke("[" + serverInfo.name + "] から検索完了通知");
-        searchServerCounter++;
+      FormSearch form = searchingForm;
+      if (form != null) {
+        form.writeConsoleMessageInvoke("[" + serverInfo.name + "] から検索完了通知");
         // Completion is counted, not tracked per server: the search ends once as many notices as
         // target servers have arrived, so with 3 servers the third notice unlocks every window.
-        if (searchServerCounter >= searchServerNum) {
+        if (System.Threading.Interlocked.Increment(ref searchServerCounter) >= searchServerNum) {
           // 全サーバーからの検索完了通知が届いたので、検索中状態を閉幕する
           string strFin = "検索が完了しました ";
-          foreach (var info in searchKey.targetServers) {
-            if (searchCountMap.ContainsKey(info.index)) {
-              strFin += " [" + info.name + "：" + searchCountMap[info.index] + "件]";
+          lock (searchCountMap) {
+            foreach (var info in searchKey.targetServers) {
+              if (searchCountMap.ContainsKey(info.index)) {
+                strFin += " [" + info.name + "：" + searchCountMap[info.index] + "件]";
+              }
             }
           }
-          searchingForm.writeConsoleMessageInvoke(strFin);
+          form.writeConsoleMessageInvoke(strFin);
           unlockProc(false);
         }
       }
@@ -210,9 +217,11 @@ namespace MineLia
       searchingForm = parent;
       searchServerNum = info.targetServers.Length;
       searchServerCounter = 0;
-      searchCountMap.Clear();
-      foreach (var server in info.targetServers) {
-        searchCountMap.Add(server.index , 0);
+      lock (searchCountMap) {
+        searchCountMap.Clear();
+        foreach (var server in info.targetServers) {
+          searchCountMap.Add(server.index , 0);
+        }
       }
       searchKey = info;
       // The request goes out before the blocking form is shown; responses are marshalled through
